@@ -1,0 +1,6 @@
+namespace Deposit
+{
+    internal class strLineNar
+    {
+    }
+}

@@ -4,7 +4,6 @@ using System.Data.Common;
 using Common;
 using DataAccess;
 using Loan.DAL;
-using Loan.DS;
 
 namespace Deposit.DAL
 {

@@ -46,3 +46,140 @@ INSERT INTO intslabitem (intslabitemid, intslabitemname, intslabparentid, type) 
     ('#DPWIDOW', 'Widow', '#ISLBDEPOSIT', 2), ('#DPHCAP', 'Handicapped', '#ISLBDEPOSIT', 2),
     ('#DPEXSMEN', 'Ex-serviceman', '#ISLBDEPOSIT', 2), ('#IDPINSTITUTE', 'Institution', '#ISLBDEPOSIT', 2),
     ('#DPDISCREATION', 'Discretion', '#ISLBDEPOSIT', 2);
+
+-- Shared layer (accounts, parties, config, numbering, ledger) ---------------------------------
+-- Accounts: product heads (AcActId '#FD'.., AcSuperId '#ACMAS...') and their sub-accounts (Type 3).
+CREATE TABLE acmast (acmastid varchar(50) PRIMARY KEY, acparentid varchar(50), acactid varchar(50), acsuperid varchar(50),
+    account varchar(100), accountk varchar(100), name varchar(200), pname varchar(200), prelation varchar(50), contactperson varchar(200),
+    eccno varchar(50), extcode varchar(50), pfix varchar(20) DEFAULT '', vcno integer DEFAULT 0, sfix varchar(20) DEFAULT '',
+    nomastid varchar(50), noentrytype integer DEFAULT 0, partymastid varchar(50), locid varchar(50), secid varchar(50), phid varchar(50),
+    mid varchar(50), uc varchar(50), ucid varchar(50), acopendt date, type integer DEFAULT 0, balsheet integer DEFAULT 0,
+    hassubac integer DEFAULT 0, linksub integer DEFAULT 0, inveffect integer DEFAULT 0, quickadd integer DEFAULT 0,
+    isfromcenter integer DEFAULT 0, isclosed integer DEFAULT 0, dpintcalctype integer DEFAULT 0, paysaldmdmastid varchar(50),
+    r integer DEFAULT 0, t integer DEFAULT 0, tno bigint, edt timestamp);
+CREATE TABLE acmastk (acmastkid varchar(50) PRIMARY KEY, acmastid varchar(50), lang varchar(10), namek varchar(200),
+    r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+CREATE TABLE acextra (acextraid varchar(50) PRIMARY KEY, acmastid varchar(50), acsubbaseid varchar(50), acsubparentid varchar(50),
+    cfmastid varchar(50), collectoracid varchar(50), collectorsubid varchar(50), dpacmastid varchar(50), dpacparentid varchar(50),
+    operatepartyid varchar(50), partymemid varchar(50), referpartyid varchar(50), activetype integer DEFAULT 0, freezetype integer DEFAULT 0,
+    lhmfreezdt date, director integer DEFAULT 0, ignorepay integer DEFAULT 0, ignorepayd integer DEFAULT 0, isexservice integer DEFAULT 0,
+    ishandicap integer DEFAULT 0, isinstitute integer DEFAULT 0, ismnlshdl integer DEFAULT 0, isstndinstuyn integer DEFAULT 0,
+    iswidow integer DEFAULT 0, operatenos integer DEFAULT 0, operatetype integer DEFAULT 0, srcitizen integer DEFAULT 0, staff integer DEFAULT 0,
+    r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+-- Opening balance of an account brought into the books (credit positive on liabilities)
+CREATE TABLE acop (acopid varchar(50) PRIMARY KEY, acmastid varchar(50), opamt numeric DEFAULT 0, opcr numeric DEFAULT 0, opdr numeric DEFAULT 0,
+    opint numeric DEFAULT 0, oppaidint numeric DEFAULT 0, oppint numeric DEFAULT 0, opproduct numeric DEFAULT 0, opdmd numeric DEFAULT 0,
+    divdue numeric DEFAULT 0, opintdt date, bookbegindt date, opflag integer DEFAULT 0, r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+CREATE TABLE acmem (acmemid varchar(50) PRIMARY KEY, acmastid varchar(50), partymastid varchar(50), designationid varchar(50),
+    sharerate numeric DEFAULT 0, slno integer DEFAULT 0, r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+CREATE TABLE acnote (acnoteid varchar(50) PRIMARY KEY, acmastid varchar(50), note varchar(500), r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+CREATE TABLE nominee (nomineeid varchar(50) PRIMARY KEY, acmastid varchar(50), partymastid varchar(50), name varchar(200), namek varchar(200),
+    relationid varchar(50), birthdt date, minor integer DEFAULT 0, add1 varchar(200), guarname varchar(200), guaradd1 varchar(200), dt date,
+    slno integer DEFAULT 0, r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+-- Pledges: deposits held as security for a loan/locker account (AcmastId), salary pledges, others, sureties.
+-- PledgeDPId must stay the first column (DepositMastDB copies PledgeDP.* column by column).
+CREATE TABLE pledgedp (pledgedpid varchar(50) PRIMARY KEY, acmastid varchar(50), dpacheadid varchar(50), dpacsubid varchar(50),
+    renvacmastid varchar(50), remark varchar(200), releasedt date, securityoutid varchar(50), slno integer DEFAULT 0,
+    r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+CREATE TABLE pledgesalary (pledgesalaryid varchar(50) PRIMARY KEY, acmastid varchar(50), paysaldmdmastid varchar(50), remark varchar(200),
+    r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+CREATE TABLE pledgeothr (pledgeothrid varchar(50) PRIMARY KEY, acmastid varchar(50), remark varchar(200), amount numeric DEFAULT 0,
+    r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+CREATE TABLE surity (surityid varchar(50) PRIMARY KEY, acmastid varchar(50), partymastid varchar(50), r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+
+-- Customers (parties) and their regional-language rows
+CREATE TABLE partymast (partymastid varchar(50) PRIMARY KEY, partyno varchar(50), name varchar(200), pname varchar(200), prelation varchar(50),
+    salute varchar(20), sex varchar(1), birthdt date, minor integer DEFAULT 0, doorno varchar(50), add1 varchar(200), add2 varchar(200),
+    add3 varchar(200), post varchar(100), pincode varchar(20), panno varchar(20), mobileno varchar(20), intropartyid varchar(50),
+    r integer DEFAULT 0, t integer DEFAULT 0);
+CREATE TABLE partymastk (partymastkid varchar(50) PRIMARY KEY, partymastid varchar(50), lang varchar(10), namek varchar(200), pnamek varchar(200),
+    salutek varchar(50), add1k varchar(200), add2k varchar(200), add3k varchar(200), postk varchar(100), r integer DEFAULT 0);
+CREATE TABLE fingermast (fingermastid varchar(50) PRIMARY KEY, partymastid varchar(50), r integer DEFAULT 0);
+
+-- Branches (LocSecId = LocId) with the date their books begin, and the branches a user may view
+CREATE TABLE locsec (locsecid varchar(50) PRIMARY KEY, name varchar(100), bookbegindt date, r integer DEFAULT 0);
+CREATE TABLE userloc (userlocid varchar(50) PRIMARY KEY, userid varchar(50), viewlocid varchar(50), r integer DEFAULT 0);
+
+-- Settings #CMnnn: the global value and text (also the message of a #CM message code), and
+-- overrides per account or product head, branch, section or user, from a date.
+CREATE TABLE configmast (configmastid varchar(20) PRIMARY KEY, name varchar(300), numvalue numeric DEFAULT 0, strvalue varchar(200));
+CREATE TABLE configdet (configdetid varchar(50) PRIMARY KEY, configmastid varchar(20), acmastid varchar(50), locid varchar(50),
+    secid varchar(50), userid varchar(50), dt date, numvalue numeric DEFAULT 0, strvalue varchar(200), r integer DEFAULT 0);
+-- Lists of accounts or product codes a setting applies to, each with a value
+CREATE TABLE userconfig (userconfigid varchar(50) PRIMARY KEY, configmastid varchar(20), configkindfieldname varchar(50),
+    acmastid varchar(50), acactid varchar(50), numvalue numeric DEFAULT 0, r integer DEFAULT 0);
+
+-- Account numbering per product head (branch/section '#ALL' = any): Pfix + number + Sfix.
+-- NoEntryType 0 = number given by the series, 1 = typed by the user.
+CREATE TABLE nomast (nomastid varchar(50) PRIMARY KEY, acparentid varchar(50), locid varchar(50) DEFAULT '#ALL', secid varchar(50) DEFAULT '#ALL',
+    pfix varchar(20) DEFAULT '', sfix varchar(20) DEFAULT '', lastno bigint DEFAULT 0, noentrytype integer DEFAULT 0, r integer DEFAULT 0);
+-- Document types and the numbering series they use
+CREATE TABLE doctrtype (doctrtypeid varchar(50) PRIMARY KEY, name varchar(100), nomastid varchar(50), r integer DEFAULT 0);
+-- Screens (menu items) by form and entity, stamped as Mid on saved rows
+CREATE TABLE menumast (menumastid varchar(50) PRIMARY KEY, formid varchar(100), entityid varchar(50), name varchar(100));
+-- Period and amount slabs used to group accounts in reports
+CREATE TABLE prdslabtrdet (prdslabtrdetid varchar(50) PRIMARY KEY, prdslabtrid varchar(50), slno integer DEFAULT 0, name varchar(100),
+    prdslsubtype varchar(50), prdslsubtypename varchar(100), fromprd integer, toprd integer, fromamt numeric, toamt numeric, r integer DEFAULT 0);
+
+-- The ledger: a bill (voucher header, dated) and its lines. AcmastId is the ledger head of a line;
+-- AcmastId = AcHeadId marks the line of the account itself (head AcHeadId, sub-account AcSubId).
+CREATE TABLE billmast (billmastid varchar(50) PRIMARY KEY, dt date, vctypeid varchar(20), locid varchar(50), secid varchar(50),
+    r integer DEFAULT 0, t integer DEFAULT 0, tno bigint, edt timestamp);
+CREATE TABLE voucher (voucherid varchar(50) PRIMARY KEY, billmastid varchar(50), acmastid varchar(50), acheadid varchar(50), acsubid varchar(50),
+    dr numeric DEFAULT 0, cr numeric DEFAULT 0, r integer DEFAULT 0, t integer DEFAULT 0);
+-- Collections taken by an agent's hand-held machine (PDA); rows with no bill are not yet posted
+CREATE TABLE pmcdet (pmcdetid varchar(50) PRIMARY KEY, acmastid varchar(50), acsubid varchar(50), billmastid varchar(50), collectoracid varchar(50),
+    collectorsubid varchar(50), locid varchar(50), dt date, cr numeric DEFAULT 0, dr numeric DEFAULT 0, r integer DEFAULT 0, t integer DEFAULT 0);
+
+-- Sub-accounts with their head's product codes, extra fields and customer
+CREATE VIEW acsub AS
+    SELECT a.acmastid, a.acparentid, h.acactid, h.acsuperid, h.name AS acparentname, h.pfix AS acpfix, a.account, a.name, a.pfix, a.vcno,
+        a.sfix, a.account AS shortac, a.locid, a.secid, a.phid, a.mid, a.acopendt, a.type, a.isclosed, a.balsheet, a.hassubac, a.linksub,
+        a.partymastid, a.r, a.t, x.collectoracid, x.collectorsubid, x.operatepartyid, x.operatetype, x.operatenos, x.activetype, x.freezetype,
+        x.srcitizen, x.staff, x.director, x.iswidow, x.ishandicap, x.isexservice, x.isinstitute, x.cfmastid, p.partyno, p.pname, p.prelation,
+        p.salute, p.sex, p.birthdt, p.minor, p.doorno, p.add1, p.add2, p.add3, p.post, p.pincode, p.panno, p.mobileno, p.intropartyid
+    FROM acmast a JOIN acmast h ON h.acmastid = a.acparentid LEFT JOIN acextra x ON x.acmastid = a.acmastid AND x.r = 0
+        LEFT JOIN partymast p ON p.partymastid = a.partymastid
+    WHERE a.r = 0;
+-- The same, all modules, with the branch
+CREATE VIEW acsuball AS
+    SELECT acsub.*, locsec.name AS brname FROM acsub LEFT JOIN locsec ON locsec.locsecid = acsub.locid;
+-- Regional-language names of accounts with their customer's (PartyLang = the customer row's language)
+CREATE VIEW acsubk AS
+    SELECT k.acmastid, k.lang, k.namek, pk.lang AS partylang, pk.salutek, pk.pnamek, pk.add1k, pk.add2k, pk.add3k, pk.postk
+    FROM acmastk k JOIN acmast a ON a.acmastid = k.acmastid LEFT JOIN partymastk pk ON pk.partymastid = a.partymastid AND pk.lang = k.lang
+    WHERE k.r = 0;
+
+-- Balance of a sub-account as on a date (credit minus debit, with its opening balance); '#ALL' = every branch/section.
+CREATE FUNCTION dbo.subacclbal(subacid varchar, headid varchar, asondt timestamp, yrstartdt varchar, plocid varchar, psecid varchar)
+RETURNS numeric AS $$
+    SELECT COALESCE((SELECT SUM(o.opcr - o.opdr) FROM acop o WHERE o.acmastid = subacid AND o.r = 0), 0)
+         + COALESCE((SELECT SUM(v.cr - v.dr) FROM voucher v JOIN billmast b ON b.billmastid = v.billmastid
+            WHERE v.acsubid = subacid AND v.acheadid = headid AND v.acmastid = headid AND v.r = 0 AND b.r = 0 AND b.t IN (0, -1)
+              AND b.dt <= asondt::date AND (plocid = '#ALL' OR b.locid = plocid) AND (psecid = '#ALL' OR b.secid = psecid)), 0);
+$$ LANGUAGE sql STABLE;
+-- Balance before a date (the opening balance of a period)
+CREATE FUNCTION dbo.subacopbal(subacid varchar, headid varchar, fromdt timestamp, yrstartdt varchar, plocid varchar, psecid varchar)
+RETURNS numeric AS $$
+    SELECT dbo.subacclbal(subacid, headid, fromdt - interval '1 day', yrstartdt, plocid, psecid);
+$$ LANGUAGE sql STABLE;
+-- Pledges with the account they secure (loan or locker)
+CREATE VIEW pledgedpall AS
+    SELECT p.*, ln.acparentid AS lnacparentid, ln.locid AS lnlocid, ln.acopendt AS lnacopendt, ln.account AS lnaccount,
+        h.name AS lnacparentname, h.pfix AS lnacpfix
+    FROM pledgedp p JOIN acmast ln ON ln.acmastid = p.acmastid LEFT JOIN acmast h ON h.acmastid = ln.acparentid
+    WHERE p.r = 0;
+-- Terms of a deposit account (one row per AcmastId); flags NOT NULL, read with int.Parse
+CREATE TABLE deposit (depositid varchar(50) PRIMARY KEY, acmastid varchar(50), dt date, acopcqno varchar(50), inttrachead varchar(50),
+    inttracno varchar(50), riskcode varchar(1), rnwacmastid varchar(50), rnwacsubid varchar(50), intfromdt date, intshdlstartdt date,
+    inttoprstartdt date, matdt date, acopmode integer NOT NULL DEFAULT 0, bonusaplcbl integer NOT NULL DEFAULT 0, dpunit numeric DEFAULT 0,
+    instprd integer DEFAULT 0, instprdtype integer DEFAULT 0, intcalprdtype integer DEFAULT 0, intpaytype integer DEFAULT 0,
+    introundoff numeric DEFAULT 0, inttopr integer DEFAULT 0, inttrprdtype integer DEFAULT 0, inttype integer DEFAULT 0, intwlprd integer DEFAULT 0,
+    intwlprdtype integer DEFAULT 0, itransprd integer DEFAULT 0, itransprdtype integer DEFAULT 0, isautorenew integer NOT NULL DEFAULT 0,
+    iscalcpint integer DEFAULT 0, iscqfacilty integer NOT NULL DEFAULT 0, isdisint integer DEFAULT 0, isinttr integer DEFAULT 0,
+    isjointac integer DEFAULT 0, ispermntdp integer DEFAULT 0, isrnmulti integer NOT NULL DEFAULT 0, isshdleom integer DEFAULT 0,
+    iswithoutint integer DEFAULT 0, prdd integer DEFAULT 0, prdm integer DEFAULT 0, prdy integer DEFAULT 0, baseintrate numeric DEFAULT 0,
+    bonusintrate numeric DEFAULT 0, discriintamt numeric DEFAULT 0, discriintrate numeric DEFAULT 0, dpamt numeric NOT NULL DEFAULT 0,
+    dpunitrate numeric DEFAULT 0, instamt numeric DEFAULT 0, intrate numeric DEFAULT 0, intrateu numeric DEFAULT 0, intrateper numeric DEFAULT 0,
+    matamt numeric DEFAULT 0, pintrate numeric DEFAULT 0, pintrateper numeric DEFAULT 0, slabintrate numeric DEFAULT 0,
+    discrreason varchar(200), oldacno varchar(50), r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);

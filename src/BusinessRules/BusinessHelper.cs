@@ -94,6 +94,88 @@ namespace BusinessRules
             return false;
         }
 
+        public static bool logerror(string messageCode, ErrorData errorData)
+        {
+            return logerror(messageCode, errorData, true, null, null, null);
+        }
+
+        /// <summary>
+        /// Logs the text of message code #CMnnn from the config table (or, with isCode false, the
+        /// first argument as the text), followed by the detail.
+        /// </summary>
+        public static bool logerror(string messageCode, ErrorData errorData, bool isCode, string detail)
+        {
+            return logerror(messageCode, errorData, isCode, detail, null, null);
+        }
+
+        public static bool logerror(string messageCode, ErrorData errorData, bool isCode, string detail, IDbConnection conn)
+        {
+            return logerror(messageCode, errorData, isCode, detail, conn, null);
+        }
+
+        public static bool logerror(string messageCode, ErrorData errorData, bool isCode, string detail, IDbTransaction tran)
+        {
+            return logerror(messageCode, errorData, isCode, detail, null, tran);
+        }
+
+        private static bool logerror(string messageCode, ErrorData errorData, bool isCode, string detail, IDbConnection conn, IDbTransaction tran)
+        {
+            string text = messageCode;
+            if (isCode)
+            {
+                object name = DbQuery.scalar(conn, tran, "SELECT Name FROM ConfigMast " + Settings.dbNoLockString + " WHERE ConfigMastId = @id",
+                    "@id", messageCode);
+                if (name != null && name != DBNull.Value && name.ToString().Trim() != string.Empty) text = name.ToString().Trim();
+            }
+            if (!string.IsNullOrEmpty(detail)) text += " " + detail;
+            return logerror(isCode ? messageCode : string.Empty, text, errorData);
+        }
+
+        private static DateTime workingDate()
+        {
+            string today = Settings.userInfo.today;
+            return string.IsNullOrEmpty(today) ? DateTime.Today : DateTime.Parse(Utility.CleanDate(today));
+        }
+
+        /// <summary>False when the date lies after the working date.</summary>
+        public bool validateFutureDateMasterEntry(string date)
+        {
+            return DateTime.Parse(Utility.CleanDate(date)) <= workingDate();
+        }
+
+        /// <summary>
+        /// False when a new entry is dated before the open financial year (its books are closed);
+        /// edits keep their date.
+        /// </summary>
+        public bool validateBackDateMasterEntry(string date, EntryEnum entry)
+        {
+            if (entry != EntryEnum.Add || string.IsNullOrEmpty(Settings.locationInfo.yearStartDt)) return true;
+            return DateTime.Parse(Utility.CleanDate(date)) >= DateTime.Parse(Utility.CleanDate(Settings.locationInfo.yearStartDt));
+        }
+
+        /// <summary>
+        /// The calendar months from one date to another, one row each: MN, YR and the part of the month
+        /// in the range (startdt to enddt).
+        /// </summary>
+        public static DataSet getThareeku(string fromDt, string toDt)
+        {
+            DataTable table = new DataTable("Thareeku");
+            table.Columns.Add("MN", typeof(int));
+            table.Columns.Add("YR", typeof(int));
+            table.Columns.Add("startdt", typeof(DateTime));
+            table.Columns.Add("enddt", typeof(DateTime));
+            DateTime from = DateTime.Parse(Utility.CleanDate(fromDt));
+            DateTime to = DateTime.Parse(Utility.CleanDate(toDt));
+            for (DateTime start = from; start <= to; start = Utility.getMonthStartDt(start).AddMonths(1))
+            {
+                DateTime end = Utility.getMonthEndDt(start);
+                table.Rows.Add(start.Month, start.Year, start, end < to ? end : to);
+            }
+            DataSet dataSet = new DataSet();
+            dataSet.Tables.Add(table);
+            return dataSet;
+        }
+
         public static void createColumn(DataSet dataSet, string columnName, string typeName)
         {
             createColumn(dataSet.Tables[0], columnName, typeName);

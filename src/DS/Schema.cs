@@ -52,5 +52,16 @@ namespace Deposit.DS
             return build("IntSlabTrDet", "IntSlabTrDetId IntSlabTrId IntSlabItemID IntSlabName Dt:d FromPrd:i ToPrd:i IntRate:n " +
                 "SrCitizenIntR:n StaffIntR:n BonusIntR:n DirectorIntR:n FIntR:n WidowIntR:n HCapIntR:n ExServiceIntR:n InstutIntR:n R:i T:i Edt:d");
         }
+
+        /// <summary>Terms of a deposit account (one row per AcmastId).</summary>
+        public DataTable deposit()
+        {
+            return build("Deposit", "DepositId AcmastId Dt:d AcOpCqNo IntTrAcHead IntTrAcNo RiskCode RnwAcmastId RnwAcSubId IntFromDt:d " +
+                "IntShdlStartdt:d IntToPrStartDt:d MatDt:d AcopMode:i BonusAplcbl:i DpUnit:n InstPrd:i InstPrdtype:i IntCalPrdType:i " +
+                "IntPayType:i IntRoundOff:n IntToPr:i IntTrPrdType:i IntType:i IntwlPrd:i IntwlPrdType:i ItransPrd:i ItransPrdType:i " +
+                "IsAutoRenew:i IsCalcPint:i IsCqFacilty:i IsDisInt:i IsIntTr:i IsJointAc:i IsPermntDp:i IsRnMulti:i IsShdlEOM:i " +
+                "IsWithoutInt:i Prdd:i Prdm:i Prdy:i BaseIntRate:n BonusIntRate:n DiscriIntAmt:n DiscriIntRate:n DpAmt:n DpUnitRate:n " +
+                "InstAmt:n IntRate:n IntRateU:n Intrateper:n MatAmt:n PintRate:n PintRateper:n SlabIntRate:n DiscrReason OldAcno R:i T:i Edt:d");
+        }
     }
 }

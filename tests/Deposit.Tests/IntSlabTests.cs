@@ -48,6 +48,9 @@ namespace Deposit.Tests
             DataSet sixMonths = slab.getIntSlabItemWiseSlabList(headId, "L1", "2026-06-01", "2026-12-01");
             Assert.Equal(6.5m, rateOf(sixMonths, "#DPNORMAL"));
             Assert.Equal(11, sixMonths.Tables[0].Rows.Count);
+            DataSet last = slab.getLastInterestSlab(headId, "L1");
+            Assert.Equal(new object[] { 6.5m, 7.25m }, new object[] { last.Tables[0].Rows[0]["IntRate"], last.Tables[0].Rows[1]["IntRate"] });
+            Assert.Equal(slabId, slab.getCACInterestRateList("L1", headId, "2026-12-31").Tables[0].Rows[0]["IntSlabTrId"]);
             // Every detail row is saved as the normal item on the slab's date.
             Assert.Equal("#DPNORMAL", TestDb.scalar("SELECT MIN(IntSlabItemID) FROM IntSlabTrDet WHERE IntSlabTrId = '" + slabId + "'"));
         }

@@ -109,9 +109,10 @@ namespace BusinessRules
 
         public decimal getPDAShadowBalance(string acSubID, object fromDate, object toDate, IDbTransaction tran)
         {
+            object from = DbQuery.date(Convert.ToString(fromDate)), to = DbQuery.date(Convert.ToString(toDate));
             return DbQuery.toDecimal(DbQuery.scalar(null, tran, "SELECT SUM(Cr - Dr) FROM PmcDet " + Settings.dbNoLockString +
-                " WHERE AcSubId = @sub AND R = 0 AND (BillmastId IS NULL OR BillmastId = '') AND (@fdt IS NULL OR Dt >= @fdt) AND (@tdt IS NULL OR Dt <= @tdt)",
-                "@sub", acSubID, "@fdt", DbQuery.date(Convert.ToString(fromDate)), "@tdt", DbQuery.date(Convert.ToString(toDate))));
+                " WHERE AcSubId = @sub AND R = 0 AND (BillmastId IS NULL OR BillmastId = '')" + (from == DBNull.Value ? "" : " AND Dt >= @fdt") +
+                (to == DBNull.Value ? "" : " AND Dt <= @tdt"), "@sub", acSubID, "@fdt", from, "@tdt", to));
         }
 
         /// <summary>
@@ -132,7 +133,7 @@ namespace BusinessRules
             return DbQuery.toDecimal(DbQuery.scalar(null, tran, "SELECT SUM(v.Cr) FROM Voucher v " + Settings.dbNoLockString +
                 " INNER JOIN Billmast b " + Settings.dbNoLockString + " ON b.BillmastId = v.BillmastId INNER JOIN AcMast a " + Settings.dbNoLockString +
                 " ON a.AcmastId = v.AcSubId WHERE a.PartyMastId = @party AND v.AcmastId = v.AcHeadId AND v.AcHeadId IN (" + heads + ") " +
-                "AND b.VcTypeId = '#1' AND b.Dt = @dt AND v.R = 0 AND b.R = 0 AND (@bill IS NULL OR b.BillmastId <> @bill)",
+                "AND b.VcTypeId = '#1' AND b.Dt = @dt AND v.R = 0 AND b.R = 0" + (exceptBillMastID == null ? "" : " AND b.BillmastId <> @bill"),
                 "@party", partyMastID, "@dt", DbQuery.date(date), "@bill", exceptBillMastID));
         }
 

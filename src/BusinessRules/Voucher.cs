@@ -39,7 +39,8 @@ namespace BusinessRules
         {
             return Convert.ToInt32(DbQuery.scalar("SELECT COUNT(DISTINCT b.BillmastId) FROM Voucher v " + Settings.dbNoLockString +
                 " INNER JOIN Billmast b " + Settings.dbNoLockString + " ON b.BillmastId = v.BillmastId WHERE v.AcmastId = @ac AND v.AcHeadId = @ac " +
-                "AND v.AcSubId = @sub AND v.Dr <> 0 AND v.R = 0 AND b.R = 0 AND b.Dt >= @fdt AND b.Dt <= @tdt AND (@bill IS NULL OR b.BillmastId <> @bill)",
+                "AND v.AcSubId = @sub AND v.Dr <> 0 AND v.R = 0 AND b.R = 0 AND b.Dt >= @fdt AND b.Dt <= @tdt" +
+                (exceptBillMastID == null ? "" : " AND b.BillmastId <> @bill"),
                 "@ac", acMastID, "@sub", acSubID, "@fdt", DbQuery.date(fromDate), "@tdt", DbQuery.date(toDate), "@bill", exceptBillMastID));
         }
     }

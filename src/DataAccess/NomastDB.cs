@@ -14,7 +14,9 @@ namespace DataAccess
         /// </summary>
         public void createNewAccountNumber(DataRow acmastRow, IDbTransaction tran, DataBase dataBase)
         {
-            DataSet series = DbQuery.dataSet(null, tran, "SELECT Pfix, Sfix, LastNo, NoEntryType FROM Nomast WHERE NomastId = @id FOR UPDATE",
+            // The series row stays locked by this update until the caller's transaction ends.
+            DbQuery.nonQuery(tran, "UPDATE Nomast SET LastNo = LastNo WHERE NomastId = @id", "@id", acmastRow["NomastId"].ToString());
+            DataSet series = DbQuery.dataSet(null, tran, "SELECT Pfix, Sfix, LastNo, NoEntryType FROM Nomast WHERE NomastId = @id",
                 "@id", acmastRow["NomastId"].ToString());
             long vcNo = acmastRow["VcNo"] == DBNull.Value ? 0 : Convert.ToInt64(acmastRow["VcNo"]);
             if (series.Tables[0].Rows.Count != 0)

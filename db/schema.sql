@@ -90,14 +90,18 @@ CREATE TABLE surity (surityid varchar(50) PRIMARY KEY, acmastid varchar(50), par
 -- Customers (parties) and their regional-language rows
 CREATE TABLE partymast (partymastid varchar(50) PRIMARY KEY, partyno varchar(50), name varchar(200), pname varchar(200), prelation varchar(50),
     salute varchar(20), sex varchar(1), birthdt date, minor integer DEFAULT 0, doorno varchar(50), add1 varchar(200), add2 varchar(200),
-    add3 varchar(200), post varchar(100), pincode varchar(20), panno varchar(20), mobileno varchar(20), intropartyid varchar(50),
-    r integer DEFAULT 0, t integer DEFAULT 0);
+    add3 varchar(200), post varchar(100), pincode varchar(20), panno varchar(20), aadharidno varchar(20), email varchar(100), mobilecode varchar(10),
+    mobileno varchar(20), resphonecode varchar(10), resphoneno varchar(20), officephonecode varchar(10), officephoneno varchar(20),
+    areaname varchar(100), occupationname varchar(100), designationname varchar(100), categoryid varchar(50), categoryname varchar(100),
+    casteid varchar(50), memberno varchar(50), villageid varchar(50), intropartyid varchar(50), pripartymastid varchar(50), r integer DEFAULT 0,
+    t integer DEFAULT 0);
 CREATE TABLE partymastk (partymastkid varchar(50) PRIMARY KEY, partymastid varchar(50), lang varchar(10), namek varchar(200), pnamek varchar(200),
     salutek varchar(50), add1k varchar(200), add2k varchar(200), add3k varchar(200), postk varchar(100), r integer DEFAULT 0);
 CREATE TABLE fingermast (fingermastid varchar(50) PRIMARY KEY, partymastid varchar(50), r integer DEFAULT 0);
 
 -- Branches (LocSecId = LocId) with the date their books begin, and the branches a user may view
-CREATE TABLE locsec (locsecid varchar(50) PRIMARY KEY, name varchar(100), bookbegindt date, r integer DEFAULT 0);
+CREATE TABLE locsec (locsecid varchar(50) PRIMARY KEY, name varchar(100), pfix varchar(20), printorder integer DEFAULT 0, bookbegindt date,
+    r integer DEFAULT 0);
 CREATE TABLE userloc (userlocid varchar(50) PRIMARY KEY, userid varchar(50), viewlocid varchar(50), r integer DEFAULT 0);
 
 -- Settings #CMnnn: the global value and text (also the message of a #CM message code), and
@@ -134,16 +138,20 @@ CREATE TABLE pmcdet (pmcdetid varchar(50) PRIMARY KEY, acmastid varchar(50), acs
 -- Sub-accounts with their head's product codes, extra fields and customer
 CREATE VIEW acsub AS
     SELECT a.acmastid, a.acparentid, h.acactid, h.acsuperid, h.name AS acparentname, h.pfix AS acpfix, a.account, a.name, a.pfix, a.vcno,
-        a.sfix, a.account AS shortac, a.locid, a.secid, a.phid, a.mid, a.acopendt, a.type, a.isclosed, a.balsheet, a.hassubac, a.linksub,
-        a.partymastid, a.r, a.t, x.collectoracid, x.collectorsubid, x.operatepartyid, x.operatetype, x.operatenos, x.activetype, x.freezetype,
-        x.srcitizen, x.staff, x.director, x.iswidow, x.ishandicap, x.isexservice, x.isinstitute, x.cfmastid, p.partyno, p.pname, p.prelation,
-        p.salute, p.sex, p.birthdt, p.minor, p.doorno, p.add1, p.add2, p.add3, p.post, p.pincode, p.panno, p.mobileno, p.intropartyid
+        a.sfix, a.account AS shortac, a.eccno, a.locid, a.secid, a.phid, a.mid, a.acopendt, a.type, a.isclosed, a.balsheet, a.hassubac,
+        a.linksub, a.partymastid, a.r, a.t, a.tno, x.collectoracid, x.collectorsubid, x.operatepartyid, x.operatetype, x.operatenos,
+        x.activetype, x.freezetype, x.srcitizen, x.staff, x.director, x.iswidow, x.ishandicap, x.isexservice, x.isinstitute, x.cfmastid,
+        x.acsubbaseid, p.partyno, p.pname, p.prelation, p.salute, p.sex, p.birthdt, p.minor, p.doorno, p.add1, p.add2, p.add3, p.post,
+        p.pincode, p.panno, p.aadharidno, p.email, p.mobilecode, p.mobileno, p.resphonecode, p.resphoneno, p.officephonecode, p.officephoneno,
+        p.areaname, p.occupationname, p.designationname, p.categoryid, p.categoryname, p.casteid, p.memberno, p.pripartymastid,
+        p.villageid, p.intropartyid, ip.name AS introname,
+        (SELECT hk.namek FROM acmastk hk WHERE hk.acmastid = a.acparentid AND hk.r = 0 LIMIT 1) AS acparentnamek
     FROM acmast a JOIN acmast h ON h.acmastid = a.acparentid LEFT JOIN acextra x ON x.acmastid = a.acmastid AND x.r = 0
-        LEFT JOIN partymast p ON p.partymastid = a.partymastid
+        LEFT JOIN partymast p ON p.partymastid = a.partymastid LEFT JOIN partymast ip ON ip.partymastid = p.intropartyid
     WHERE a.r = 0;
 -- The same, all modules, with the branch
 CREATE VIEW acsuball AS
-    SELECT acsub.*, locsec.name AS brname FROM acsub LEFT JOIN locsec ON locsec.locsecid = acsub.locid;
+    SELECT acsub.*, locsec.name AS brname, locsec.pfix AS brpfix, locsec.printorder FROM acsub LEFT JOIN locsec ON locsec.locsecid = acsub.locid;
 -- Regional-language names of accounts with their customer's (PartyLang = the customer row's language)
 CREATE VIEW acsubk AS
     SELECT k.acmastid, k.lang, k.namek, pk.lang AS partylang, pk.salutek, pk.pnamek, pk.add1k, pk.add2k, pk.add3k, pk.postk
@@ -183,3 +191,44 @@ CREATE TABLE deposit (depositid varchar(50) PRIMARY KEY, acmastid varchar(50), d
     dpunitrate numeric DEFAULT 0, instamt numeric DEFAULT 0, intrate numeric DEFAULT 0, intrateu numeric DEFAULT 0, intrateper numeric DEFAULT 0,
     matamt numeric DEFAULT 0, pintrate numeric DEFAULT 0, pintrateper numeric DEFAULT 0, slabintrate numeric DEFAULT 0,
     discrreason varchar(200), oldacno varchar(50), r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+
+-- The deposit core in the build; open, edit and delete a deposit account; product defaults (jobs J1, J2)
+-- Interest rates of an account from a date (#INT-NORMAL, #INT-PENAL) and instalment amendments
+CREATE TABLE inttran (inttranid varchar(50) PRIMARY KEY, acmastid varchar(50), factacmastid varchar(50), acparentid varchar(50),
+    elementid varchar(50), intamendid varchar(50), locid varchar(50), phid varchar(50), wefdt date, instamt numeric DEFAULT 0,
+    intrate numeric DEFAULT 0, slno integer DEFAULT 0, r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+CREATE TABLE dpintshdl (dpintshdlid varchar(50) PRIMARY KEY, acmastid varchar(50), dt date, amount numeric DEFAULT 0, slno integer DEFAULT 0,
+    locid varchar(50), phid varchar(50), r integer DEFAULT 0, t integer DEFAULT 0, tno bigint, edt timestamp);
+CREATE TABLE acintdet (acintdetid varchar(50) PRIMARY KEY, acmastid varchar(50), intslabitemid varchar(50), intrate numeric DEFAULT 0,
+    remark varchar(200), dt date, r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+CREATE TABLE dprnwac (dprnwacid varchar(50) PRIMARY KEY, acmastid varchar(50), rnacmastid varchar(50), iswithint integer DEFAULT 0,
+    r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+-- Lookups: relations, castes and the like (AllMast), designations, coded lists (PLCodeMast), villages
+CREATE TABLE allmast (allmastid varchar(50) PRIMARY KEY, name varchar(100), namek varchar(100), r integer DEFAULT 0, t integer DEFAULT 0);
+CREATE TABLE designation (designationid varchar(50) PRIMARY KEY, name varchar(100));
+CREATE TABLE plcodemast (plentityid varchar(50), intcode integer, type integer DEFAULT 0, plcodename varchar(100), namek varchar(100),
+    PRIMARY KEY (plentityid, intcode));
+CREATE TABLE village (villageid varchar(50) PRIMARY KEY, placename varchar(100));
+CREATE VIEW relation AS SELECT allmastid AS relationid, name, namek FROM allmast WHERE r = 0;
+CREATE VIEW acopmode AS SELECT intcode, plcodename, namek FROM plcodemast WHERE plentityid = '#MODEOPERATION';
+CREATE VIEW acoptype AS SELECT intcode, plcodename, namek FROM plcodemast WHERE plentityid = '#ACOPTYPE';
+CREATE VIEW partystatus AS SELECT intcode, plcodename, namek FROM plcodemast WHERE plentityid = '#PARTYSTATUS';
+CREATE VIEW partylist AS
+    SELECT partymastid, partyno, name, pname, prelation, sex, doorno, add1, add2, add3, post, pincode, panno, memberno, casteid
+    FROM partymast WHERE r = 0;
+-- Collector (agent) accounts, and collections on the agent's machine not yet posted
+CREATE VIEW subaccollector AS SELECT acmastid, shortac FROM acsub;
+CREATE VIEW pmcdetsum AS
+    SELECT acmastid AS acheadid, acmastid, acsubid, collectorsubid, locid, dt, SUM(cr) AS cr, SUM(dr) AS dr, SUM(cr - dr) AS bal
+    FROM pmcdet WHERE r = 0 AND (billmastid IS NULL OR billmastid = '') GROUP BY acmastid, acsubid, collectorsubid, locid, dt;
+-- Live deposit rows, live schedule rows, and one row per deposit sub-account with its head, customer, branch and terms
+CREATE VIEW depositview AS SELECT * FROM deposit WHERE r = 0;
+CREATE VIEW dpintshdlview AS SELECT * FROM dpintshdl WHERE r = 0 AND t = 0;
+CREATE VIEW depositviewall AS
+    SELECT s.*, d.depositid, d.dt, d.acopcqno, d.inttrachead, d.inttracno, d.riskcode, d.rnwacmastid, d.rnwacsubid, d.intfromdt,
+        d.intshdlstartdt, d.inttoprstartdt, d.matdt, d.acopmode, d.bonusaplcbl, d.dpunit, d.instprd, d.instprdtype, d.intcalprdtype,
+        d.intpaytype, d.introundoff, d.inttopr, d.inttrprdtype, d.inttype, d.intwlprd, d.intwlprdtype, d.itransprd, d.itransprdtype,
+        d.isautorenew, d.iscalcpint, d.iscqfacilty, d.isdisint, d.isinttr, d.isjointac, d.ispermntdp, d.isrnmulti, d.isshdleom,
+        d.iswithoutint, d.prdd, d.prdm, d.prdy, d.baseintrate, d.bonusintrate, d.discriintamt, d.discriintrate, d.dpamt, d.dpunitrate,
+        d.instamt, d.intrate, d.intrateu, d.intrateper, d.matamt, d.pintrate, d.pintrateper, d.slabintrate, d.discrreason, d.oldacno
+    FROM acsuball s JOIN depositview d ON d.acmastid = s.acmastid;

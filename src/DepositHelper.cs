@@ -3,8 +3,6 @@ using System.Data;
 using Common;
 using Deposit.DAL;
 using BusinessRules;
-using SSDB = SHARE.DataBaseUtility;
-using res = Resources.CommonHelperRes;
 using SmUtils;
 
 

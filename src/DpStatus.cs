@@ -1,17 +1,10 @@
 using System;
 using System.Data;
-using BaseFunction;
 using BusinessRules;
-using Deposit.Base;
-using System.Data.SqlClient;
 using Deposit.DAL;
 using Common;
 using Deposit.Model;
-using CQC_Mov_Main.Model;
-using Accounting.Model;
 using Common.Model;
-using Deposit.Exceptions;
-using Microsoft.Win32;
 
 
 
@@ -106,7 +99,7 @@ namespace Deposit
         /// </summary>
         public DataSet getDepoistIntDueList(DpIntDueListProperty dpIntDueListProperty, string strLocID, string aisCustomerID, string yrstartDT)
         {
-            Account account = new BusinessRules.Account();
+            BusinessRules.Account account = new BusinessRules.Account();
             DataSet RetDS = new DataSet();
             // Trim is needed because the type code may come back padded, and a padded code would
             // fall to the default case.

@@ -4,13 +4,11 @@ namespace Deposit
 {
     using BusinessRules;
     using Common;
-    using Common.Classes.GeneralLedger;
     using Deposit.Model;
     using Deposit.DAL;
     using DataAccess;
     using Loan;
     using Loan.DAL;
-    using Share.DAL;
 
     public abstract class DpStatusBase
     {

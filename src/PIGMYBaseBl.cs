@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 using System.Collections.Generic;
-using System.Data.SqlClient;
 using Deposit.Model;
 using Deposit.DAL;
 using Common;

@@ -4,7 +4,6 @@ using System.Data;
 using Deposit.DAL;
 using Deposit.Model;
 using BLL = BusinessRules;
-using Microsoft.Win32;
 using Common;
 using SmUtils;
 

@@ -4,10 +4,8 @@ using System.Data;
 using Deposit.DAL;
 using Deposit.Model;
 using BLL = BusinessRules;
-using Microsoft.Win32;
 using Common;
 using SmUtils;
-using BusinessRules.Loans;
 
 namespace Deposit
 {

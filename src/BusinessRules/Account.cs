@@ -15,7 +15,7 @@ namespace BusinessRules
             "COALESCE(a.AcSuperId, h.AcSuperId) AS AcSuperId, CASE WHEN a.AcActId IS NULL THEN h.DpIntCalcType ELSE a.DpIntCalcType END AS DpIntCalcType, " +
             "CASE WHEN a.AcActId IS NULL AND h.AcmastId IS NOT NULL THEN h.Name ELSE a.Name END AS AcParentName, a.Name, a.Pfix, " +
             "a.BalSheet, a.HasSubAc, a.LinkSub, a.Inveffect, COALESCE(a.PaySalDmdMastID, h.PaySalDmdMastID) AS PaySalDmdMastID " +
-            "FROM AcMast a LEFT JOIN AcMast h ON h.AcmastId = a.AcParentId WHERE a.AcmastId = @id";
+            "FROM AcMast a LEFT JOIN AcMast h ON h.AcmastId = a.AcParentId WHERE UPPER(a.AcmastId) = UPPER(@id)";
 
         private static DataSet feature(string acMastID, IDbTransaction tran)
         {

@@ -63,5 +63,30 @@ namespace Deposit.DS
                 "IsWithoutInt:i Prdd:i Prdm:i Prdy:i BaseIntRate:n BonusIntRate:n DiscriIntAmt:n DiscriIntRate:n DpAmt:n DpUnitRate:n " +
                 "InstAmt:n IntRate:n IntRateU:n Intrateper:n MatAmt:n PintRate:n PintRateper:n SlabIntRate:n DiscrReason OldAcno R:i T:i Edt:d");
         }
+
+        /// <summary>Interest rates of an account from a date: #INT-NORMAL and #INT-PENAL rows, and instalment amendments.</summary>
+        public DataTable intTran()
+        {
+            return build("IntTran", "IntTranId AcmastId FactAcmastId AcParentId ElementID IntAmendId LocId PhId WefDt:d InstAmt:n IntRate:n " +
+                "SlNo:i R:i T:i Edt:d");
+        }
+
+        /// <summary>Interest (or instalment) schedule of a deposit: amount due on each date.</summary>
+        public DataTable dpIntShdl()
+        {
+            return build("DpIntShdl", "DpIntShdlId AcmastId Dt:d Amount:n SlNo:i LocId PhId R:i T:i TNo:l Edt:d");
+        }
+
+        /// <summary>Extra rates of an account by slab item (the discretionary rate under #DPDISCREATION).</summary>
+        public DataTable acIntDet()
+        {
+            return build("AcIntDet", "AcIntDetId AcmastId IntSlabItemId IntRate:n Remark Dt:d R:i T:i Edt:d");
+        }
+
+        /// <summary>Accounts a renewed deposit was opened from.</summary>
+        public DataTable dpRnwAc()
+        {
+            return build("DpRnwAc", "DpRnwAcId AcmastId RnAcmastId IsWithInt:i R:i T:i Edt:d");
+        }
     }
 }

@@ -232,3 +232,9 @@ CREATE VIEW depositviewall AS
         d.iswithoutint, d.prdd, d.prdm, d.prdy, d.baseintrate, d.bonusintrate, d.discriintamt, d.discriintrate, d.dpamt, d.dpunitrate,
         d.instamt, d.intrate, d.intrateu, d.intrateper, d.matamt, d.pintrate, d.pintrateper, d.slabintrate, d.discrreason, d.oldacno
     FROM acsuball s JOIN depositview d ON d.acmastid = s.acmastid;
+-- Deposit lines of vouchers: principal and interest elements (#PRINCIPLE, #INT-NORMAL, ...) per account
+CREATE TABLE vodepodet (vodepodetid varchar(50) PRIMARY KEY, vomastid varchar(50), voucherid varchar(50), billmastid varchar(50),
+    acmastid varchar(50), acheadid varchar(50), acsubid varchar(50), elementid varchar(50), vodeporefid varchar(50), effectdt date,
+    amount numeric DEFAULT 0, cr numeric DEFAULT 0, dr numeric DEFAULT 0, intrate numeric DEFAULT 0, trintprince integer DEFAULT 0,
+    ispremat integer DEFAULT 0, isf60rcv integer DEFAULT 0, isf61rcv integer DEFAULT 0, locid varchar(50), secid varchar(50),
+    r integer DEFAULT 0, t integer DEFAULT 0);

@@ -2,19 +2,23 @@ using System;
 using System.Data;
 using System.Data.Common;
 using System.IO;
+using BusinessRules;
 using Common;
 using DataAccess;
 using Deposit;
 using Deposit.DS;
+using Deposit.Model;
 using SqlServerStandIn;
 
-// Saves an FD interest slab with two period bands through the Deposit layer and prints the rate
-// that applies to a deposit, read back from the database.
+// Opens a one-year fixed deposit with a nominee through the Deposit layer and prints the account
+// read back from the database.
 DbProviderFactories.RegisterFactory("SqlServerStandIn", SqlServerStandInFactory.Instance);
 Settings.dbProviderName = "SqlServerStandIn";
 Settings.connectionString = "Host=localhost;Username=deposit;Password=deposit;Database=" +
     (Environment.GetEnvironmentVariable("DEPOSIT_DB") ?? "deposit");
-Settings.userInfo.today = DateTime.Today.ToString("yyyy-MM-dd");
+DateTime today = DateTime.Today;
+Settings.userInfo.today = Utility.CleanDate(today);
+Settings.locationInfo.yearStartDt = Utility.getFinancialStartDt(Settings.userInfo.today);
 Settings.generalSetting.lang = "KN";
 
 DataBase db = new DataBase();
@@ -25,21 +29,47 @@ using (IDbCommand cmd = conn.CreateCommand())
     cmd.ExecuteNonQuery();
 }
 
-IntSlabDS slabDS = new IntSlabDS();
-slabDS.Tables["IntSlabTr"].Rows.Add("EX-SLAB", "2026-04-01", "FD rates from April 2026", "L1", "DP");
-slabDS.Tables["IntSlabTrAc"].Rows.Add("EX-SLAB-AC", "EX-SLAB", "FD-HEAD");
-DataRow band = slabDS.Tables["IntSlabTrDet"].Rows.Add("EX-SLAB-1", "EX-SLAB");
-band["IntSlabName"] = "Up to 1 year"; band["FromPrd"] = 0; band["ToPrd"] = 365; band["IntRate"] = 6.5m; band["SrCitizenIntR"] = 0.5m;
-band = slabDS.Tables["IntSlabTrDet"].Rows.Add("EX-SLAB-2", "EX-SLAB");
-band["IntSlabName"] = "Above 1 year"; band["FromPrd"] = 366; band["ToPrd"] = 3650; band["IntRate"] = 7.25m; band["SrCitizenIntR"] = 0.75m;
+DepositMast depositMast = new DepositMast();
+DepositAct product = depositMast.getDepositAct("EX-FD");
+Console.WriteLine("Product EX-FD: " + product.dpAcActID + ", interest to principal " + product.intToPr);
 
-IntSlab slab = new IntSlab();
-ErrorData errors = new ErrorData();
-Console.WriteLine("Slab saved: " + slab.insert(slabDS, errors));
-
-DataSet rates = slab.getIntSlabItemWiseSlabList("FD-HEAD", "L1", "2026-06-01", "2028-06-01");
-Console.WriteLine("Slab in force on 2026-06-01: " + slab.getTopIntSlabTrID("FD-HEAD", "L1", "2026-06-01"));
-foreach (DataRow row in rates.Tables[0].Select("IntRate IS NOT NULL", "IntOrd"))
+// The opening form: account, customer, terms and the quarterly interest schedule.
+DepositMastDS ds = new DepositMastDS();
+BusinessHelper.SetPrimaryId(ds);
+DataRow newRow(string table)
 {
-    Console.WriteLine("  2-year deposit, " + row["IntSlabItemID"] + ": " + row["IntRate"] + "%");
+    DataRow row = ds.Tables[table].NewRow();
+    Utility.setBlankRow(row, 0);
+    ds.Tables[table].Rows.Add(row);
+    return row;
 }
+DataRow ac = newRow("AcMast");
+ac["AcParentId"] = "EX-FD"; ac["AcOpenDt"] = today; ac["LocId"] = "L1"; ac["SecId"] = "S1"; ac["PhId"] = "L1"; ac["PartyMastId"] = "EX-CUST";
+newRow("AcmastK");
+newRow("AcExtra")["OperateType"] = 1;
+newRow("AcIntDet");
+DataRow dp = newRow("Deposit");
+dp["Dt"] = dp["IntFromDt"] = dp["IntShdlStartdt"] = today; dp["MatDt"] = today.AddYears(1); dp["Prdy"] = 1;
+dp["DpAmt"] = 25000m; dp["IntRate"] = 7.5m; dp["MatAmt"] = 26875m; dp["IntwlPrd"] = 3; dp["IntwlPrdType"] = 1;
+DataRow nominee = newRow("Nominee");
+nominee["Name"] = "Ravi Rao"; nominee["PartymastId"] = "EX-NOM";
+DpSheduleProperty shedule = new DpSheduleProperty();
+shedule.dpAmt = 25000m; shedule.intRate = 7.5m; shedule.intFromDt = shedule.intShdlStartdt = today; shedule.matDt = today.AddYears(1);
+shedule.intwlPrd = 3; shedule.intwlPrdtype = 1;
+new FDBaseBl().fillFDShedule(ds.Tables["DpIntShdl"], shedule, "1");
+
+ErrorData errors = new ErrorData();
+if (!depositMast.insert(ds, errors, "L1", "1", Settings.locationInfo.yearStartDt, 0))
+{
+    foreach (DataRow error in errors.Rows) Console.WriteLine("Refused: " + error["Message"]);
+    return;
+}
+string id = ds.Tables["AcMast"].Rows[0]["AcmastId"].ToString();
+DataRow saved = depositMast.getDepositMastFeature(id).Tables[0].Rows[0];
+Console.WriteLine("Opened " + saved["AcParentName"] + " account " + saved["Account"] + " for " + saved["Name"] + ": " +
+    saved["DpAmt"] + " at " + saved["IntRate"] + "% from " + Utility.CleanDate(saved["IntFromDt"].ToString()) +
+    " to " + Utility.CleanDate(saved["MatDt"].ToString()));
+foreach (DataRow row in depositMast.getDpIntSheduleList(id, null).Tables[0].Rows)
+    Console.WriteLine("  interest due " + Utility.CleanDate(row["Dt"].ToString()) + ": " + row["Amount"]);
+foreach (DataRow row in depositMast.getNomineeList("Nominee.AcmastId = '" + id + "'").Tables[0].Rows)
+    Console.WriteLine("  nominee: " + row["Name"]);

@@ -46,3 +46,15 @@ INSERT INTO intslabitem (intslabitemid, intslabitemname, intslabparentid, type) 
     ('#DPWIDOW', 'Widow', '#ISLBDEPOSIT', 2), ('#DPHCAP', 'Handicapped', '#ISLBDEPOSIT', 2),
     ('#DPEXSMEN', 'Ex-serviceman', '#ISLBDEPOSIT', 2), ('#IDPINSTITUTE', 'Institution', '#ISLBDEPOSIT', 2),
     ('#DPDISCREATION', 'Discretion', '#ISLBDEPOSIT', 2);
+
+-- Account freeze and account activity status (jobs J6, J7) ---------------------------------
+-- A freeze (FreezeType 1) or de-freeze (0) of a sub-account; the last live entry by EffectDt, TNo is its state.
+CREATE TABLE acfreezemast (acfreezemastid varchar(50) PRIMARY KEY, dt date, acheadid varchar(50), acsubid varchar(50), name varchar(100),
+    effectdt date, isminbal integer DEFAULT 0, minbalamt numeric(15,2) DEFAULT 0, freezetype integer DEFAULT 0, isfreezeall integer DEFAULT 0,
+    mid varchar(50), r integer DEFAULT 0, t integer DEFAULT 0, tno bigint, edt timestamp);
+CREATE TABLE acfreezedet (acfreezedetid varchar(50) PRIMARY KEY, acfreezemastid varchar(50), r integer DEFAULT 0, t integer DEFAULT 0);
+-- Activity states (0 active, 1 inactive, 2 dormant, 8 auto-renew stopped; EntityId '#RNWSTOP' with AcIn 1,
+-- '#ACTRNWSTOP' with AcOut 1) and loan recovery codes (U, L, N) of a sub-account.
+CREATE TABLE acactivestate (acactivestateid varchar(50) PRIMARY KEY, acheadid varchar(50), acsubid varchar(50), dt date,
+    activetype integer DEFAULT 0, lnrecoverycode varchar(10), entityid varchar(50), acin integer DEFAULT 0, acout integer DEFAULT 0,
+    mid varchar(50), oid varchar(50), un varchar(100), r integer DEFAULT 0, t integer DEFAULT 0, tno bigint, edt timestamp);

@@ -38,7 +38,7 @@ namespace Deposit
 
 				int ActiveType =int.Parse( acActiveStateDS.Tables[AcActiveStateTable.TABLE].Rows[0]["ActiveType"].ToString());
 				AcActiveDB acActiveDB = new AcActiveDB();
-				return acActiveDB.post(acActiveStateDS, EntryEnum.Modify,ActiveType);
+				return acActiveDB.post(acActiveStateDS, EntryEnum.Modify,ActiveType,acActiveStateDS.Tables[AcActiveStateTable.TABLE].Rows[0]["LnRecoveryCode"].ToString());
 			}
 			return isValidated;
 		}
@@ -49,7 +49,7 @@ namespace Deposit
 				BusinessHelper.FillDeleteFlag(acActiveStateDS,  AcActiveStateTable.TABLE,  AcActiveStateTable.ACACTIVESTATEID_FLD);
 				int ActiveType =int.Parse( acActiveStateDS.Tables[AcActiveStateTable.TABLE].Rows[0]["ActiveType"].ToString());
 				AcActiveDB acActiveDB = new AcActiveDB();
-				return acActiveDB.post(acActiveStateDS, EntryEnum.Delete,ActiveType);
+				return acActiveDB.post(acActiveStateDS, EntryEnum.Delete,ActiveType,acActiveStateDS.Tables[AcActiveStateTable.TABLE].Rows[0]["LnRecoveryCode"].ToString());
 			}
 			catch
 			{

@@ -45,6 +45,20 @@ namespace Deposit.DAL
                             DataSet dsAcExtra = dacExtra.getAcExtaRowByAcMastID(rAcAcTiVe["AcsubId"].ToString());
                             dsAcExtra.Tables[0].TableName = "AcExtra";
                             DataRow rAcExtra = dsAcExtra.Tables["AcExtra"].Rows[0];
+                            if (entry == EntryEnum.Delete)
+                            {
+                                // a deleted entry leaves the account in the state of its last live entry
+                                IDbCommand cmd = dbConn.CreateCommand();
+                                cmd.Transaction = dbTran;
+                                cmd.CommandText = "SELECT TOP 1 ActiveType FROM AcActiveState " + Common.Settings.dbNoLockString
+                                    + " WHERE AcSubId = @AcSubId AND R = 0 AND T = 0 AND ISNULL(LnRecoveryCode, '') = '' ORDER BY DT DESC, TNO DESC";
+                                IDbDataParameter p = cmd.CreateParameter();
+                                p.ParameterName = "@AcSubId";
+                                p.Value = rAcAcTiVe["AcsubId"].ToString();
+                                cmd.Parameters.Add(p);
+                                object lastType = cmd.ExecuteScalar();
+                                activeType = lastType == null ? 0 : Convert.ToInt32(lastType);
+                            }
                             rAcExtra["ActiveType"] = activeType;
                             rAcExtra["Edt"] = Utility.CleanDate(rAcAcTiVe["EDT"].ToString());
 

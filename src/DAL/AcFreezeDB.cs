@@ -37,8 +37,15 @@ namespace Deposit.DAL
                     db.UpdateDataset(acFreezeDS, entry, dbTran, "AcFreezeMast", "AcFreezeMastId");
                     db.UpdateDataForHO(acFreezeDS, entry, dbTran, "AcFreezeMast", "AcFreezeMastId");
 
+                    object freezeType = acFreezeDS.Tables["AcFreezeMast"].Rows[0]["FreezeType"];
+                    if (entry == EntryEnum.Delete)
+                    {
+                        // a deleted entry leaves the account in the state of its last live entry
+                        DataSet lastDs = getAcFreezeLastStatus(acFreezeDS.Tables["AcFreezeMast"].Rows[0]["AcSubId"].ToString(), "1=1", null, dbTran);
+                        freezeType = lastDs.Tables[0].Rows.Count == 0 ? (object)0 : lastDs.Tables[0].Rows[0]["FreezeType"];
+                    }
                    //updating ACCOUNT MASTER
-                    string updateString = "UPDATE AcExtra SET FreezeType = " + acFreezeDS.Tables["AcFreezeMast"].Rows[0]["FreezeType"] +
+                    string updateString = "UPDATE AcExtra SET FreezeType = " + freezeType +
                             ", EDT ='" + Utility.CleanDate(acFreezeDS.Tables["AcFreezeMast"].Rows[0]["EDT"].ToString()) + "'";
 
                     if (lhmFreezDt != null)

@@ -52,5 +52,22 @@ namespace Deposit.DS
             return build("IntSlabTrDet", "IntSlabTrDetId IntSlabTrId IntSlabItemID IntSlabName Dt:d FromPrd:i ToPrd:i IntRate:n " +
                 "SrCitizenIntR:n StaffIntR:n BonusIntR:n DirectorIntR:n FIntR:n WidowIntR:n HCapIntR:n ExServiceIntR:n InstutIntR:n R:i T:i Edt:d");
         }
+
+        /// <summary>A freeze (FreezeType 1, optionally keeping MinBalAmt from EffectDt) or a de-freeze (0).</summary>
+        public DataTable acFreezeMast()
+        {
+            return build("AcFreezeMast", "AcFreezeMastId Dt:d AcHeadId AcSubId Name EffectDt:d IsMinBal:i MinBalAmt:n FreezeType:i IsFreezeAll:i MID R:i T:i TNo:l Edt:d");
+        }
+
+        public DataTable acFreezeDet()
+        {
+            return build("AcFreezeDet", "AcFreezeDetId AcFreezeMastId R:i T:i");
+        }
+
+        /// <summary>An activity state (0 active, 1 inactive, 2 dormant, 8 auto-renew stopped) or a loan recovery code.</summary>
+        public DataTable acActiveState()
+        {
+            return build("AcActiveState", "AcActiveStateId AcHeadId AcSubId Dt:d ActiveType:i LnRecoveryCode EntityId AcIn:i AcOut:i MID OID UN R:i T:i TNo:l EDT:d");
+        }
     }
 }

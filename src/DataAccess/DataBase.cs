@@ -302,6 +302,8 @@ namespace DataAccess
                 DataRowVersion version = row.RowState == DataRowState.Deleted ? DataRowVersion.Original : DataRowVersion.Current;
                 keys.Add(row[keyColumn, version].ToString());
             }
+            if (keys.Count == 0)
+                foreach (DataRow row in table.Rows) if (row.RowState != DataRowState.Deleted && row.RowState != DataRowState.Detached) keys.Add(row[keyColumn].ToString());
             return keys;
         }
 

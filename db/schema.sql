@@ -47,17 +47,6 @@ INSERT INTO intslabitem (intslabitemid, intslabitemname, intslabparentid, type) 
     ('#DPEXSMEN', 'Ex-serviceman', '#ISLBDEPOSIT', 2), ('#IDPINSTITUTE', 'Institution', '#ISLBDEPOSIT', 2),
     ('#DPDISCREATION', 'Discretion', '#ISLBDEPOSIT', 2);
 
--- Account freeze and account activity status (jobs J6, J7) ---------------------------------
--- A freeze (FreezeType 1) or de-freeze (0) of a sub-account; the last live entry by EffectDt, TNo is its state.
-CREATE TABLE acfreezemast (acfreezemastid varchar(50) PRIMARY KEY, dt date, acheadid varchar(50), acsubid varchar(50), name varchar(100),
-    effectdt date, isminbal integer DEFAULT 0, minbalamt numeric(15,2) DEFAULT 0, freezetype integer DEFAULT 0, isfreezeall integer DEFAULT 0,
-    mid varchar(50), r integer DEFAULT 0, t integer DEFAULT 0, tno bigint, edt timestamp);
-CREATE TABLE acfreezedet (acfreezedetid varchar(50) PRIMARY KEY, acfreezemastid varchar(50), r integer DEFAULT 0, t integer DEFAULT 0);
--- Activity states (0 active, 1 inactive, 2 dormant, 8 auto-renew stopped; EntityId '#RNWSTOP' with AcIn 1,
--- '#ACTRNWSTOP' with AcOut 1) and loan recovery codes (U, L, N) of a sub-account.
-CREATE TABLE acactivestate (acactivestateid varchar(50) PRIMARY KEY, acheadid varchar(50), acsubid varchar(50), dt date,
-    activetype integer DEFAULT 0, lnrecoverycode varchar(10), entityid varchar(50), acin integer DEFAULT 0, acout integer DEFAULT 0,
-    mid varchar(50), oid varchar(50), un varchar(100), r integer DEFAULT 0, t integer DEFAULT 0, tno bigint, edt timestamp);
 -- Shared layer (accounts, parties, config, numbering, ledger) ---------------------------------
 -- Accounts: product heads (AcActId '#FD'.., AcSuperId '#ACMAS...') and their sub-accounts (Type 3).
 CREATE TABLE acmast (acmastid varchar(50) PRIMARY KEY, acparentid varchar(50), acactid varchar(50), acsuperid varchar(50),
@@ -194,3 +183,23 @@ CREATE TABLE deposit (depositid varchar(50) PRIMARY KEY, acmastid varchar(50), d
     dpunitrate numeric DEFAULT 0, instamt numeric DEFAULT 0, intrate numeric DEFAULT 0, intrateu numeric DEFAULT 0, intrateper numeric DEFAULT 0,
     matamt numeric DEFAULT 0, pintrate numeric DEFAULT 0, pintrateper numeric DEFAULT 0, slabintrate numeric DEFAULT 0,
     discrreason varchar(200), oldacno varchar(50), r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+
+-- Account freeze and account activity status (jobs J6, J7) ---------------------------------
+-- A freeze (FreezeType 1) or de-freeze (0) of a sub-account; the last live entry by EffectDt, TNo is its state.
+CREATE TABLE acfreezemast (acfreezemastid varchar(50) PRIMARY KEY, dt date, acheadid varchar(50), acsubid varchar(50), name varchar(100),
+    effectdt date, isminbal integer DEFAULT 0, minbalamt numeric(15,2) DEFAULT 0, freezetype integer DEFAULT 0, isfreezeall integer DEFAULT 0,
+    mid varchar(50), r integer DEFAULT 0, t integer DEFAULT 0, tno bigint, edt timestamp);
+CREATE TABLE acfreezedet (acfreezedetid varchar(50) PRIMARY KEY, acfreezemastid varchar(50), r integer DEFAULT 0, t integer DEFAULT 0);
+-- Activity states (0 active, 1 inactive, 2 dormant, 8 auto-renew stopped; EntityId '#RNWSTOP' with AcIn 1,
+-- '#ACTRNWSTOP' with AcOut 1) and loan recovery codes (U, L, N) of a sub-account.
+CREATE TABLE acactivestate (acactivestateid varchar(50) PRIMARY KEY, acheadid varchar(50), acsubid varchar(50), dt date,
+    activetype integer DEFAULT 0, lnrecoverycode varchar(10), entityid varchar(50), acin integer DEFAULT 0, acout integer DEFAULT 0,
+    mid varchar(50), oid varchar(50), un varchar(100), r integer DEFAULT 0, t integer DEFAULT 0, tno bigint, edt timestamp);
+-- The batch inactive run reads the date of a ledger line (Voucher.Dt)
+ALTER TABLE voucher ADD COLUMN IF NOT EXISTS dt date;
+-- Sub-accounts with the date of their last KYC-review (LHM) freeze, or their opening date when never frozen
+CREATE VIEW lhmfreezview AS
+    SELECT s.acparentid, s.acmastid, s.acparentname, s.acpfix, s.account, s.shortac, s.name, s.pfix, s.vcno, s.sfix, s.locid,
+        COALESCE(x.lhmfreezdt, s.acopendt) AS lastlhmfreezdt
+    FROM acsub s LEFT JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0
+    WHERE s.type = 3;

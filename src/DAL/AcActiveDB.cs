@@ -48,15 +48,9 @@ namespace Deposit.DAL
                             if (entry == EntryEnum.Delete)
                             {
                                 // a deleted entry leaves the account in the state of its last live entry
-                                IDbCommand cmd = dbConn.CreateCommand();
-                                cmd.Transaction = dbTran;
-                                cmd.CommandText = "SELECT TOP 1 ActiveType FROM AcActiveState " + Common.Settings.dbNoLockString
-                                    + " WHERE AcSubId = @AcSubId AND R = 0 AND T = 0 AND ISNULL(LnRecoveryCode, '') = '' ORDER BY DT DESC, TNO DESC";
-                                IDbDataParameter p = cmd.CreateParameter();
-                                p.ParameterName = "@AcSubId";
-                                p.Value = rAcAcTiVe["AcsubId"].ToString();
-                                cmd.Parameters.Add(p);
-                                object lastType = cmd.ExecuteScalar();
+                                object lastType = DbQuery.scalar(null, dbTran, "SELECT TOP 1 ActiveType FROM AcActiveState " + Common.Settings.dbNoLockString
+                                    + " WHERE AcSubId = @id AND R = 0 AND T = 0 AND ISNULL(LnRecoveryCode, '') = '' AND ActiveType <> " + (int)ActiveType.Close
+                                    + " ORDER BY DT DESC, TNO DESC", "@id", rAcAcTiVe["AcsubId"].ToString());
                                 activeType = lastType == null ? 0 : Convert.ToInt32(lastType);
                             }
                             rAcExtra["ActiveType"] = activeType;

@@ -68,6 +68,8 @@ namespace Deposit.DS
         public DataTable acActiveState()
         {
             return build("AcActiveState", "AcActiveStateId AcHeadId AcSubId Dt:d ActiveType:i LnRecoveryCode EntityId AcIn:i AcOut:i MID OID UN R:i T:i TNo:l EDT:d");
+        }
+
         /// <summary>Terms of a deposit account (one row per AcmastId).</summary>
         public DataTable deposit()
         {

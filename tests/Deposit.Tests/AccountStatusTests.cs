@@ -189,6 +189,9 @@ namespace Deposit.Tests
                 "INSERT INTO UserConfig (UserConfigId, ConfigMastId, AcmastId, NumValue) VALUES ('" + TestDb.newId("UC") + "', '#CM397', '" + headId + "', 90), " +
                 "('" + TestDb.newId("UC") + "', '#CM398', '" + headId + "', 180)");
             AcActive active = new AcActive();
+            DataSet due = active.getInactivingAcListByCondi("DepositViewAll.LocId = '" + locId + "'", "LedgBalance.Bal > 0", headId, "2026-12-13", null, "2026-04-01");
+            Assert.Equal(2, due.Tables[0].Rows.Count);
+            Assert.Equal(2, due.Tables[0].Select("AcMastId IN ('" + idle + "', '" + usedLongAgo + "') AND BAL = 1000").Length);
 
             Assert.True(active.insertInactivingAcList(new DateTime(2026, 12, 13), locId, "U1", "Clerk"));
             Assert.Equal(1, extra("ActiveType", idle));

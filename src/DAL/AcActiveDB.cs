@@ -45,6 +45,14 @@ namespace Deposit.DAL
                             DataSet dsAcExtra = dacExtra.getAcExtaRowByAcMastID(rAcAcTiVe["AcsubId"].ToString());
                             dsAcExtra.Tables[0].TableName = "AcExtra";
                             DataRow rAcExtra = dsAcExtra.Tables["AcExtra"].Rows[0];
+                            if (entry == EntryEnum.Delete)
+                            {
+                                // a deleted entry leaves the account in the state of its last live entry
+                                object lastType = DbQuery.scalar(null, dbTran, "SELECT TOP 1 ActiveType FROM AcActiveState " + Common.Settings.dbNoLockString
+                                    + " WHERE AcSubId = @id AND R = 0 AND T = 0 AND ISNULL(LnRecoveryCode, '') = '' AND ActiveType <> " + (int)ActiveType.Close
+                                    + " ORDER BY DT DESC, TNO DESC", "@id", rAcAcTiVe["AcsubId"].ToString());
+                                activeType = lastType == null ? 0 : Convert.ToInt32(lastType);
+                            }
                             rAcExtra["ActiveType"] = activeType;
                             rAcExtra["Edt"] = Utility.CleanDate(rAcAcTiVe["EDT"].ToString());
 

@@ -1018,7 +1018,7 @@ namespace Deposit
 					switch(acActId)
 					{
 						case "#FD":
-							intactualAmt=myFDBaseBl.getFDInterest(decimal.Parse(acRow["DpAmt"].ToString()),decimal.Parse(acRow["IntRate"].ToString()),DateTime.Parse(acRow["IntFromDt"].ToString()),DateTime.Parse(acRow["MatDt"].ToString()),int.Parse(acRow["IntCalPrdType"].ToString()),false,DateTime.Parse(acRow["IntFromDt"].ToString()),DateTime.Parse(acRow["MatDt"].ToString()));
+							intactualAmt=myFDBaseBl.getFDInterest(decimal.Parse(acRow["DpAmt"].ToString()),decimal.Parse(acRow["IntRate"].ToString()),DateTime.Parse(acRow["IntFromDt"].ToString()),DateTime.Parse(acRow["MatDt"].ToString()),int.Parse(acRow["IntCalPrdType"].ToString()),acRow["IsDisInt"].ToString()=="1",DateTime.Parse(acRow["IntFromDt"].ToString()),DateTime.Parse(acRow["MatDt"].ToString()));
 							break;
 						case "#CC":
 							intactualAmt=myCCBaseBl.getCCInterest(decimal.Parse(acRow["DpAmt"].ToString()),decimal.Parse(acRow["IntRate"].ToString()),DateTime.Parse(acRow["IntFromDt"].ToString()),DateTime.Parse(acRow["MatDt"].ToString()),int.Parse(acRow["InstPrd"].ToString()),int.Parse(acRow["InstPrdtype"].ToString()));

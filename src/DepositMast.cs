@@ -673,7 +673,7 @@ namespace Deposit
             rowDeposit["IsJointAc"] = sourceDpRow["IsJointAc"];
             rowDeposit["IsPermntDp"] = sourceDpRow["IsPermntDp"];
             rowDeposit["IntTrAcHead"] = sourceDpRow["IntTrAcHead"];
-            rowDeposit["IntTrAcNo"] = sourceDpRow["IntTrAcHead"];
+            rowDeposit["IntTrAcNo"] = sourceDpRow["IntTrAcNo"];
             rowDeposit["AcOpMode"] = 1;
             rowDeposit["IntToPr"] = sourceDpRow["IntToPr"];
 
@@ -898,7 +898,7 @@ namespace Deposit
                 
             }
             rowAcExtra["CollectorAcId"] = sourceDpRow["CollectorAcId"];
-            rowAcExtra["CollectorSubId"] = sourceDpRow["CollectorAcId"];
+            rowAcExtra["CollectorSubId"] = sourceDpRow["CollectorSubId"];
 
 
             // Nominees are copied only when the source has at least one. Otherwise the blank
@@ -1004,7 +1004,7 @@ namespace Deposit
             // column.
             if (sourceDpRow.Table.Columns.Contains("NEWACNO"))
             {
-                sourceDpRow["NEWACNO"] = ljDepositMastDS.Tables["Acmast"].Rows[0]["AccountK"];
+                sourceDpRow["NEWACNO"] = ljDepositMastDS.Tables["Acmast"].Rows[0]["Account"];
             }
 
             return ljValid;
@@ -1141,7 +1141,7 @@ namespace Deposit
             rowAcExtra["IsInstitute"] = sourceRow["IsInstitute"];
 
             rowAcExtra["CollectorAcId"] = sourceRow["CollectorAcId"];
-            rowAcExtra["CollectorSubId"] = sourceRow["CollectorAcId"];
+            rowAcExtra["CollectorSubId"] = sourceRow["CollectorSubId"];
 
 
             DataSet ljDataSet = getDpNomineeByAcmastID(sourceRow["AcmastId"].ToString());
@@ -1194,7 +1194,7 @@ namespace Deposit
             {
                 newAcmastID =ljDepositMastDS.Tables["Acmast"].Rows[0]["AcmastId"].ToString();
                 // The source row must have a NewAcno column. It is written only on success.
-                sourceRow["NewAcno"] = ljDepositMastDS.Tables["Acmast"].Rows[0]["Accountk"];
+                sourceRow["NewAcno"] = ljDepositMastDS.Tables["Acmast"].Rows[0]["Account"];
 
             }
             else

@@ -47,13 +47,26 @@ namespace BusinessRules
             }
         }
 
-        /// <summary>Adds one blank row, numbers at 0 and the transaction number set, to the table.</summary>
+        /// <summary>
+        /// Makes the blank document: one blank row (numbers at 0, the transaction number set) in the
+        /// named table and, carrying its key, in each other table that holds that key. Validators drop
+        /// the blank lines of list tables (nominees, members, schedule, rates) left unfilled.
+        /// </summary>
         public static void CreateBlank(DataSet dataSet, string tableName, long tranNumber)
         {
-            DataTable table = dataSet.Tables[tableName];
-            DataRow row = table.NewRow();
-            Utility.setBlankRow(row, tranNumber);
-            table.Rows.Add(row);
+            DataTable root = dataSet.Tables[tableName];
+            DataRow rootRow = root.NewRow();
+            Utility.setBlankRow(rootRow, tranNumber);
+            root.Rows.Add(rootRow);
+            DataColumn key = root.PrimaryKey.Length > 0 ? root.PrimaryKey[0] : root.Columns[0];
+            foreach (DataTable table in dataSet.Tables)
+            {
+                if (table == root || !table.Columns.Contains(key.ColumnName)) continue;
+                DataRow row = table.NewRow();
+                Utility.setBlankRow(row, tranNumber);
+                row[key.ColumnName] = rootRow[key];
+                table.Rows.Add(row);
+            }
         }
 
         /// <summary>

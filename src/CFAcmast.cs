@@ -680,9 +680,8 @@ namespace Deposit
             CFMast cfmast = new CFMast();
             foreach (DataRow perRow in myDs.Tables[0].Rows)
             {
-                // The bidding-date list is fetched once, from the first row's CfMastId, and every
-                // amount is set to that row's Instamt; all later rows reuse the same list.
-                if (isChitOnline == 1 && instlList == null)
+                // Each member gets its own bidding-date list, each amount set to its Instamt.
+                if (isChitOnline == 1)
                 {
                     //chit installment will be fixed amont in online rather than decending
                     //will not have instlist; need to calculate from total demand, and its again a matter of calulation to get instlist and fetch total chit demand

@@ -43,8 +43,8 @@ namespace Deposit
         {
             try
             {
-                // Marks CFMast rows for deletion, keyed on CFMastId.
-                BusinessHelper.FillDeleteFlag(cFInstlDS, "CFMast", "CFMastId");
+                // Marks the auction date and its instalment lines deleted, keyed on CFInstlMId.
+                BusinessHelper.FillDeleteFlag(cFInstlDS, "CFInstlM", "CFInstlMId");
                 CFInstlDB cFInstlDB = new CFInstlDB();
                 cFInstlDB.post(cFInstlDS, EntryEnum.DELETE);
                 return true;

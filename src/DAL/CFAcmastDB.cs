@@ -324,7 +324,7 @@ namespace Deposit.DAL
         private string getDate(string dt,IDbTransaction tran, DataBase dataBase) 
         {
             string sqlCmd = "SELECT CFInstlM.CFInstlMId from CFInstlM " + Settings.dbNoLockString + 
-                " where CFInstlM.Dt='"+Utility.CleanDate(dt)+"'";
+                " where CFInstlM.R = 0 AND CFInstlM.Dt='"+Utility.CleanDate(dt)+"'";
             return (string)dataBase.ExecuteScalar(tran,CommandType.Text,sqlCmd);
         }
 

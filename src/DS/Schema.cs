@@ -52,5 +52,23 @@ namespace Deposit.DS
             return build("IntSlabTrDet", "IntSlabTrDetId IntSlabTrId IntSlabItemID IntSlabName Dt:d FromPrd:i ToPrd:i IntRate:n " +
                 "SrCitizenIntR:n StaffIntR:n BonusIntR:n DirectorIntR:n FIntR:n WidowIntR:n HCapIntR:n ExServiceIntR:n InstutIntR:n R:i T:i Edt:d");
         }
+
+        /// <summary>Chit series: fund, number and amount of instalments, account number parts, branch's own chit head.</summary>
+        public DataTable cFMast()
+        {
+            return build("CFMast", "CFMastId Name ShortName FundAmt:n NoOfInstl:i InstAmt:n Pfix Vcno:i Sfix BNAcmastId BNAcSubId R:i T:i");
+        }
+
+        /// <summary>Auction (bidding) date of a chit series.</summary>
+        public DataTable cFInstlM()
+        {
+            return build("CFInstlM", "CFInstlMId CFMastId Dt:d UN UC R:i T:i TNo:l Edt:d");
+        }
+
+        /// <summary>Instalment due from each member on an auction date.</summary>
+        public DataTable cFInstl()
+        {
+            return build("CFInstl", "CFInstlId CFInstlMId CFMastId Dt:d Amount:n R:i T:i Edt:d");
+        }
     }
 }

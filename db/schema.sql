@@ -46,3 +46,14 @@ INSERT INTO intslabitem (intslabitemid, intslabitemname, intslabparentid, type) 
     ('#DPWIDOW', 'Widow', '#ISLBDEPOSIT', 2), ('#DPHCAP', 'Handicapped', '#ISLBDEPOSIT', 2),
     ('#DPEXSMEN', 'Ex-serviceman', '#ISLBDEPOSIT', 2), ('#IDPINSTITUTE', 'Institution', '#ISLBDEPOSIT', 2),
     ('#DPDISCREATION', 'Discretion', '#ISLBDEPOSIT', 2);
+
+-- Chit fund: member accounts, auction schedule, dues (jobs J8, J9, J10) ----------------------
+-- Chit series; BNAcmastId/BNAcSubId: the head and account of the branch's own chit in the series
+CREATE TABLE cfmast (cfmastid varchar(50) PRIMARY KEY, name varchar(100), shortname varchar(20), fundamt numeric(15,2),
+    noofinstl integer DEFAULT 0, instamt numeric(15,2), pfix varchar(20), vcno integer, sfix varchar(20),
+    bnacmastid varchar(50), bnacsubid varchar(50), r integer DEFAULT 0, t integer DEFAULT 0);
+-- Auction (bidding) dates, and the instalment due from each member on them
+CREATE TABLE cfinstlm (cfinstlmid varchar(50) PRIMARY KEY, cfmastid varchar(50), dt date, un varchar(50), uc varchar(50),
+    r integer DEFAULT 0, t integer DEFAULT 0, tno bigint, edt timestamp);
+CREATE TABLE cfinstl (cfinstlid varchar(50) PRIMARY KEY, cfinstlmid varchar(50), cfmastid varchar(50), dt date, amount numeric(15,2),
+    r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);

@@ -47,16 +47,6 @@ INSERT INTO intslabitem (intslabitemid, intslabitemname, intslabparentid, type) 
     ('#DPEXSMEN', 'Ex-serviceman', '#ISLBDEPOSIT', 2), ('#IDPINSTITUTE', 'Institution', '#ISLBDEPOSIT', 2),
     ('#DPDISCREATION', 'Discretion', '#ISLBDEPOSIT', 2);
 
--- Chit fund: member accounts, auction schedule, dues (jobs J8, J9, J10) ----------------------
--- Chit series; BNAcmastId/BNAcSubId: the head and account of the branch's own chit in the series
-CREATE TABLE cfmast (cfmastid varchar(50) PRIMARY KEY, name varchar(100), shortname varchar(20), fundamt numeric(15,2),
-    noofinstl integer DEFAULT 0, instamt numeric(15,2), pfix varchar(20), vcno integer, sfix varchar(20),
-    bnacmastid varchar(50), bnacsubid varchar(50), r integer DEFAULT 0, t integer DEFAULT 0);
--- Auction (bidding) dates, and the instalment due from each member on them
-CREATE TABLE cfinstlm (cfinstlmid varchar(50) PRIMARY KEY, cfmastid varchar(50), dt date, un varchar(50), uc varchar(50),
-    r integer DEFAULT 0, t integer DEFAULT 0, tno bigint, edt timestamp);
-CREATE TABLE cfinstl (cfinstlid varchar(50) PRIMARY KEY, cfinstlmid varchar(50), cfmastid varchar(50), dt date, amount numeric(15,2),
-    r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
 -- Shared layer (accounts, parties, config, numbering, ledger) ---------------------------------
 -- Accounts: product heads (AcActId '#FD'.., AcSuperId '#ACMAS...') and their sub-accounts (Type 3).
 CREATE TABLE acmast (acmastid varchar(50) PRIMARY KEY, acparentid varchar(50), acactid varchar(50), acsuperid varchar(50),
@@ -242,3 +232,19 @@ CREATE VIEW depositviewall AS
         d.iswithoutint, d.prdd, d.prdm, d.prdy, d.baseintrate, d.bonusintrate, d.discriintamt, d.discriintrate, d.dpamt, d.dpunitrate,
         d.instamt, d.intrate, d.intrateu, d.intrateper, d.matamt, d.pintrate, d.pintrateper, d.slabintrate, d.discrreason, d.oldacno
     FROM acsuball s JOIN depositview d ON d.acmastid = s.acmastid;
+
+-- Chit fund: member accounts, auction schedule, dues (jobs J8, J9, J10) ----------------------
+-- Chit series; BNAcmastId/BNAcSubId: the head and account of the branch's own chit in the series
+CREATE TABLE cfmast (cfmastid varchar(50) PRIMARY KEY, name varchar(100), shortname varchar(20), fundamt numeric(15,2),
+    noofinstl integer DEFAULT 0, instamt numeric(15,2), pfix varchar(20), vcno integer, sfix varchar(20),
+    bnacmastid varchar(50), bnacsubid varchar(50), r integer DEFAULT 0, t integer DEFAULT 0);
+-- Auction (bidding) dates, and the instalment due from each member on them
+CREATE TABLE cfinstlm (cfinstlmid varchar(50) PRIMARY KEY, cfmastid varchar(50), dt date, un varchar(50), uc varchar(50),
+    r integer DEFAULT 0, t integer DEFAULT 0, tno bigint, edt timestamp);
+CREATE TABLE cfinstl (cfinstlid varchar(50) PRIMARY KEY, cfinstlmid varchar(50), cfmastid varchar(50), dt date, amount numeric(15,2),
+    r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+-- The prize (payment) bill of a member who has taken the chit (ActiveType 9)
+ALTER TABLE acextra ADD COLUMN refbillmastid varchar(50);
+-- Chit member accounts (sub-accounts carrying their series) with customer and branch
+CREATE VIEW cfviewall AS
+    SELECT s.*, x.refbillmastid FROM acsuball s JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0 WHERE s.cfmastid IS NOT NULL;

@@ -53,22 +53,6 @@ namespace Deposit.DS
                 "SrCitizenIntR:n StaffIntR:n BonusIntR:n DirectorIntR:n FIntR:n WidowIntR:n HCapIntR:n ExServiceIntR:n InstutIntR:n R:i T:i Edt:d");
         }
 
-        /// <summary>Chit series: fund, number and amount of instalments, account number parts, branch's own chit head.</summary>
-        public DataTable cFMast()
-        {
-            return build("CFMast", "CFMastId Name ShortName FundAmt:n NoOfInstl:i InstAmt:n Pfix Vcno:i Sfix BNAcmastId BNAcSubId R:i T:i");
-        }
-
-        /// <summary>Auction (bidding) date of a chit series.</summary>
-        public DataTable cFInstlM()
-        {
-            return build("CFInstlM", "CFInstlMId CFMastId Dt:d UN UC R:i T:i TNo:l Edt:d");
-        }
-
-        /// <summary>Instalment due from each member on an auction date.</summary>
-        public DataTable cFInstl()
-        {
-            return build("CFInstl", "CFInstlId CFInstlMId CFMastId Dt:d Amount:n R:i T:i Edt:d");
         /// <summary>Terms of a deposit account (one row per AcmastId).</summary>
         public DataTable deposit()
         {
@@ -103,6 +87,24 @@ namespace Deposit.DS
         public DataTable dpRnwAc()
         {
             return build("DpRnwAc", "DpRnwAcId AcmastId RnAcmastId IsWithInt:i R:i T:i Edt:d");
+        }
+
+        /// <summary>Chit series: fund, number and amount of instalments, account number parts, branch's own chit head.</summary>
+        public DataTable cFMast()
+        {
+            return build("CFMast", "CFMastId Name ShortName FundAmt:n NoOfInstl:i InstAmt:n Pfix Vcno:i Sfix BNAcmastId BNAcSubId R:i T:i");
+        }
+
+        /// <summary>Auction (bidding) date of a chit series.</summary>
+        public DataTable cFInstlM()
+        {
+            return build("CFInstlM", "CFInstlMId CFMastId Dt:d UN UC R:i T:i TNo:l Edt:d");
+        }
+
+        /// <summary>Instalment due from each member on an auction date.</summary>
+        public DataTable cFInstl()
+        {
+            return build("CFInstl", "CFInstlId CFInstlMId CFMastId Dt:d Amount:n R:i T:i Edt:d");
         }
     }
 }

@@ -248,3 +248,9 @@ ALTER TABLE acextra ADD COLUMN refbillmastid varchar(50);
 -- Chit member accounts (sub-accounts carrying their series) with customer and branch
 CREATE VIEW cfviewall AS
     SELECT s.*, x.refbillmastid FROM acsuball s JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0 WHERE s.cfmastid IS NOT NULL;
+-- Deposit lines of vouchers: principal and interest elements (#PRINCIPLE, #INT-NORMAL, ...) per account
+CREATE TABLE vodepodet (vodepodetid varchar(50) PRIMARY KEY, vomastid varchar(50), voucherid varchar(50), billmastid varchar(50),
+    acmastid varchar(50), acheadid varchar(50), acsubid varchar(50), elementid varchar(50), vodeporefid varchar(50), effectdt date,
+    amount numeric DEFAULT 0, cr numeric DEFAULT 0, dr numeric DEFAULT 0, intrate numeric DEFAULT 0, trintprince integer DEFAULT 0,
+    ispremat integer DEFAULT 0, isf60rcv integer DEFAULT 0, isf61rcv integer DEFAULT 0, locid varchar(50), secid varchar(50),
+    r integer DEFAULT 0, t integer DEFAULT 0);

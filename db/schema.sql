@@ -233,6 +233,13 @@ CREATE VIEW depositviewall AS
         d.instamt, d.intrate, d.intrateu, d.intrateper, d.matamt, d.pintrate, d.pintrateper, d.slabintrate, d.discrreason, d.oldacno
     FROM acsuball s JOIN depositview d ON d.acmastid = s.acmastid;
 
+-- Deposit lines of vouchers: principal and interest elements (#PRINCIPLE, #INT-NORMAL, ...) per account
+CREATE TABLE vodepodet (vodepodetid varchar(50) PRIMARY KEY, vomastid varchar(50), voucherid varchar(50), billmastid varchar(50),
+    acmastid varchar(50), acheadid varchar(50), acsubid varchar(50), elementid varchar(50), vodeporefid varchar(50), effectdt date,
+    amount numeric DEFAULT 0, cr numeric DEFAULT 0, dr numeric DEFAULT 0, intrate numeric DEFAULT 0, trintprince integer DEFAULT 0,
+    ispremat integer DEFAULT 0, isf60rcv integer DEFAULT 0, isf61rcv integer DEFAULT 0, locid varchar(50), secid varchar(50),
+    r integer DEFAULT 0, t integer DEFAULT 0);
+
 -- Chit fund: member accounts, auction schedule, dues (jobs J8, J9, J10) ----------------------
 -- Chit series; BNAcmastId/BNAcSubId: the head and account of the branch's own chit in the series
 CREATE TABLE cfmast (cfmastid varchar(50) PRIMARY KEY, name varchar(100), shortname varchar(20), fundamt numeric(15,2),
@@ -248,9 +255,3 @@ ALTER TABLE acextra ADD COLUMN refbillmastid varchar(50);
 -- Chit member accounts (sub-accounts carrying their series) with customer and branch
 CREATE VIEW cfviewall AS
     SELECT s.*, x.refbillmastid FROM acsuball s JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0 WHERE s.cfmastid IS NOT NULL;
--- Deposit lines of vouchers: principal and interest elements (#PRINCIPLE, #INT-NORMAL, ...) per account
-CREATE TABLE vodepodet (vodepodetid varchar(50) PRIMARY KEY, vomastid varchar(50), voucherid varchar(50), billmastid varchar(50),
-    acmastid varchar(50), acheadid varchar(50), acsubid varchar(50), elementid varchar(50), vodeporefid varchar(50), effectdt date,
-    amount numeric DEFAULT 0, cr numeric DEFAULT 0, dr numeric DEFAULT 0, intrate numeric DEFAULT 0, trintprince integer DEFAULT 0,
-    ispremat integer DEFAULT 0, isf60rcv integer DEFAULT 0, isf61rcv integer DEFAULT 0, locid varchar(50), secid varchar(50),
-    r integer DEFAULT 0, t integer DEFAULT 0);

@@ -377,6 +377,7 @@ namespace Deposit
                     //opening details 
                     openingBalCr = myMastRow.IsNull("OPCR") ? 0 : decimal.Parse(myMastRow["OPCR"].ToString());
                     openingBalAmt = myMastRow.IsNull("OPAMT") ? 0 : decimal.Parse(myMastRow["OPAMT"].ToString());
+                    chitAmt = decimal.Parse(myMastRow["InstAmt"].ToString());
                     // Total to spread over months is the opening credit plus the opening demand;
                     // nothing is generated when this is zero or less.
                     demand = openingBalCr + (myMastRow.IsNull("OPDMD") ? 0 : decimal.Parse(myMastRow["OPDMD"].ToString()));
@@ -387,7 +388,6 @@ namespace Deposit
                         // and the book begin date; the loop is inclusive, so it can emit one more
                         // row than this.
                         noOfInstl = Utility.monthDifference(openingDate, DateTime.Parse(Settings.locationInfo.bookBeginDT));
-                        chitAmt = decimal.Parse(myMastRow["InstAmt"].ToString());
                         for (int i = 0; i <= noOfInstl; i++)
                         {
                             DataRow instlRow = cfInstlList.Tables[0].NewRow();

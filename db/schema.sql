@@ -46,3 +46,17 @@ INSERT INTO intslabitem (intslabitemid, intslabitemname, intslabparentid, type) 
     ('#DPWIDOW', 'Widow', '#ISLBDEPOSIT', 2), ('#DPHCAP', 'Handicapped', '#ISLBDEPOSIT', 2),
     ('#DPEXSMEN', 'Ex-serviceman', '#ISLBDEPOSIT', 2), ('#IDPINSTITUTE', 'Institution', '#ISLBDEPOSIT', 2),
     ('#DPDISCREATION', 'Discretion', '#ISLBDEPOSIT', 2);
+
+-- Locker cabinets, locker items and rent amendment (jobs J16, J17) ---------------------------
+-- Rent items: groups (type 1) and lockers (type 2), each locker a button of its cabinet's layout
+CREATE TABLE rentcabmast (rentcabmastid varchar(50) PRIMARY KEY, cabname varchar(100), parentid varchar(50), acactid varchar(50),
+    mid varchar(50), r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+CREATE TABLE rentitextra (rentitextraid varchar(50) PRIMARY KEY, rentcabmastid varchar(50), rentitmastid varchar(50), btntext varchar(50),
+    btntag varchar(50), rowno integer, colno integer, r integer DEFAULT 0);
+CREATE TABLE rentitmast (rentitmastid varchar(50) PRIMARY KEY, rentcabmastid varchar(50), parentid varchar(50), rentitcode varchar(100),
+    rentitname varchar(100), type integer DEFAULT 0, acactid varchar(50), mid varchar(50), slno integer, r integer DEFAULT 0,
+    t integer DEFAULT 0, edt timestamp);
+CREATE TABLE rentamend (rentamendid varchar(50) PRIMARY KEY, dt date, intwlprd integer, intwlprdtype integer, remark varchar(200),
+    un varchar(50), r integer DEFAULT 0, t integer DEFAULT 0, tno bigint, edt timestamp);
+CREATE TABLE rentamenddet (rentamenddetid varchar(50) PRIMARY KEY, rentamendid varchar(50), rentitmastid varchar(50), dt date,
+    rentamt numeric(15,2), r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.Data.OleDb;
 using Deposit.DS;
 using Deposit.DAL;
 using Common;
@@ -32,7 +31,7 @@ namespace Deposit
 
 		public bool update(RentCabMastDS rentCabMastDS, ErrorData errorData)
 		{
-			setData(rentCabMastDS, EntryEnum.NEW);
+			setData(rentCabMastDS, EntryEnum.MODIFY);
 			isValidated = validate(rentCabMastDS, errorData, EntryEnum.MODIFY);
 			if (isValidated)
 			{
@@ -134,8 +133,8 @@ namespace Deposit
                 {
                     // modify
 
-                    dr.BeginEdit();
                     dr = rentCabMastDS.Tables["RentItMast"].Rows.Find(row["RentItmastId"]);
+                    dr.BeginEdit();
                     
                     dr["ParentId"] = rentCabMastDS.Tables["RentCabMast"].Rows[0]["ParentId"];
                     dr["AcActId"] = rentCabMastDS.Tables["RentCabMast"].Rows[0]["AcActId"];
@@ -143,7 +142,7 @@ namespace Deposit
                     dr["RentItCode"] = rentCabMastDS.Tables["RentCabMast"].Rows[0]["CabName"].ToString().Trim() + "-" + row["BtnText"].ToString().Trim();
                    
                     //link the parent doc
-                    BusinessHelper.FillLink(dr, rentCabMastDS.Tables["RentCabMast"].Rows[0], "RentCabMastId", rentCabMastDS.Tables["RentCabMast"].Rows[0]["RentCabMast"].ToString(), rowOrder);
+                    BusinessHelper.FillLink(dr, rentCabMastDS.Tables["RentCabMast"].Rows[0], "RentCabMastId", rentCabMastDS.Tables["RentCabMast"].Rows[0]["RentCabMastId"].ToString(), rowOrder);
 
                     dr.EndEdit();
                 }

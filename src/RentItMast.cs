@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.Data.OleDb;
 using Deposit.DS;
 using Deposit.DAL;
 using Common;

@@ -4,8 +4,6 @@ using DataAccess;
 using Common;
 using System.Data.Common;
 using Deposit.DS;
-using Deposit.BO;
-using Deposit.BLL;
 
 namespace Deposit.DAL
 {

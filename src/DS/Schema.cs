@@ -52,5 +52,34 @@ namespace Deposit.DS
             return build("IntSlabTrDet", "IntSlabTrDetId IntSlabTrId IntSlabItemID IntSlabName Dt:d FromPrd:i ToPrd:i IntRate:n " +
                 "SrCitizenIntR:n StaffIntR:n BonusIntR:n DirectorIntR:n FIntR:n WidowIntR:n HCapIntR:n ExServiceIntR:n InstutIntR:n R:i T:i Edt:d");
         }
+
+        /// <summary>A locker cabinet; its items belong to the item group ParentId.</summary>
+        public DataTable rentCabMast()
+        {
+            return build("RentCabMast", "RentCabMastId CabName ParentId AcActId Mid R:i T:i Edt:d");
+        }
+
+        /// <summary>One button of a cabinet's layout (grid cell RowNo, ColNo) and the item it stands for.</summary>
+        public DataTable rentItExtra()
+        {
+            return build("RentItExtra", "RentItExtraId RentCabMastId RentItMastId BtnText BtnTag RowNo:i ColNo:i R:i");
+        }
+
+        /// <summary>Rent items: groups (Type 1) and the lockers of a cabinet (Type 2, ordered by SlNo).</summary>
+        public DataTable rentItMast()
+        {
+            return build("RentItMast", "RentItMastId RentCabMastId ParentId RentItCode RentItName Type:i AcActId Mid SlNo:i R:i T:i Edt:d");
+        }
+
+        /// <summary>A rent amendment for a rent interval (IntwlPrd of IntwlPrdtype) from date Dt.</summary>
+        public DataTable rentAmend()
+        {
+            return build("RentAmend", "RentAmendId Dt:d IntwlPrd:i IntwlPrdtype:i Remark UN R:i T:i TNo:l Edt:d");
+        }
+
+        public DataTable rentAmendDet()
+        {
+            return build("RentAmendDet", "RentAmendDetId RentAmendId RentItMastId Dt:d RentAmt:n R:i T:i Edt:d");
+        }
     }
 }

@@ -1,0 +1,104 @@
+using System;
+using System.Data;
+using System.Data.Common;
+using DataAccess;
+using Common;
+using Deposit.DS;
+
+namespace Deposit.DAL
+{
+	/// <summary>
+	/// Rent items: groups (Type 1) and the lockers of the cabinets (Type 2).
+	/// </summary>
+	public class RentItMastDB
+	{
+		public bool post(RentItMastDS rentItMastDS, EntryEnum entry)
+		{
+			DataBase db = new DataBase();
+			IDbTransaction myTransaction = null;
+
+			try
+			{
+				using(IDbConnection conn = db.GetConnection())
+				{
+					myTransaction = conn.BeginTransaction(IsolationLevel.ReadCommitted);
+
+					db.prepareDsForUpdation((DataSet)rentItMastDS, "RentItMast", entry);
+					db.TrackUpdate((DataSet)rentItMastDS, entry, myTransaction, "RentItMast", "RentItMastId");
+					db.UpdateDataset((DataSet)rentItMastDS, entry, myTransaction, "RentItMast", "RentItMastId");
+					db.UpdateDataForHO((DataSet)rentItMastDS, entry, myTransaction, "RentItMast", "RentItMastId");
+
+					myTransaction.Commit();
+					return true;
+				}
+			}
+			finally
+			{
+				if (myTransaction != null) myTransaction.Dispose();
+			}
+		}
+
+		public void fillByID(RentItMastDS rentItMastDS, string rentItMastId)
+		{
+			DataBase db = new DataBase();
+			using(IDbConnection conn = db.GetConnection())
+			{
+				db.FillDatasetByID((DataSet)rentItMastDS, conn, "RentItMastId", rentItMastId);
+			}
+		}
+
+		public DataSet getentityproperty(string rentItMastId)
+		{
+			DataBase db = new DataBase();
+			DbCommand cmd = (DbCommand)db.getSqlStringCommand("SELECT RentItMast.* FROM RentItMast " + Settings.dbNoLockString +
+				" WHERE RentItMast.R = 0 AND RentItMast.RentItMastId = @id");
+			db.addInParameter(cmd, "@id", DbType.String, rentItMastId);
+			using(IDbConnection conn = db.GetConnection())
+			{
+				return db.ExecuteDataset(conn, cmd);
+			}
+		}
+
+		/// <summary>The item groups by condition, for their list.</summary>
+		public DataSet getRentItMastGroupList(string paraCondiString)
+		{
+			return getDataset("SELECT RentItMastId, RentItCode, RentItName, AcActId FROM RentItMast " + Settings.dbNoLockString +
+				" WHERE R = 0 AND T = 0 AND Type = 1 AND " + paraCondiString + " ORDER BY RentItName");
+		}
+
+		/// <summary>The item groups, for a choice.</summary>
+		public DataSet getRentItMastGroups(string filterCondition)
+		{
+			return getDataset("SELECT RentItMastId, RentItName FROM RentItMast " + Settings.dbNoLockString +
+				" WHERE R = 0 AND T = 0 AND Type = 1 AND " + filterCondition + " ORDER BY RentItName");
+		}
+
+		/// <summary>The items (lockers), in their cabinet's order.</summary>
+		public DataSet getRentItMastNames(string filterCondition)
+		{
+			return getDataset("SELECT RentItMastId, RentItCode, RentItName, RentCabMastId FROM RentItMast " + Settings.dbNoLockString +
+				" WHERE R = 0 AND T = 0 AND Type = 2 AND " + filterCondition + " ORDER BY RentCabMastId, SlNo");
+		}
+
+		/// <summary>The items by condition with their cabinet and group.</summary>
+		public DataSet getRentItemsByCondi(string paraCondiString)
+		{
+			return getDataset("SELECT RentItMast.RentItMastId, RentItMast.RentItCode, RentItMast.RentItName, RentItMast.ParentId," +
+				" ItGroup.RentItName AS GroupName, RentItMast.RentCabMastId, RentCabMast.CabName" +
+				" FROM RentItMast " + Settings.dbNoLockString +
+				" LEFT JOIN RentItMast ItGroup " + Settings.dbNoLockString + " ON ItGroup.RentItMastId = RentItMast.ParentId" +
+				" LEFT JOIN RentCabMast " + Settings.dbNoLockString + " ON RentCabMast.RentCabMastId = RentItMast.RentCabMastId" +
+				" WHERE RentItMast.R = 0 AND RentItMast.T = 0 AND RentItMast.Type = 2 AND " + paraCondiString +
+				" ORDER BY RentCabMast.CabName, RentItMast.SlNo");
+		}
+
+		private DataSet getDataset(string strQuery)
+		{
+			DataBase db = new DataBase();
+			using(IDbConnection conn = db.GetConnection())
+			{
+				return db.ExecuteDataset(conn, CommandType.Text, strQuery);
+			}
+		}
+	}
+}

@@ -53,6 +53,59 @@ namespace Deposit.DS
                 "SrCitizenIntR:n StaffIntR:n BonusIntR:n DirectorIntR:n FIntR:n WidowIntR:n HCapIntR:n ExServiceIntR:n InstutIntR:n R:i T:i Edt:d");
         }
 
+        /// <summary>A freeze (FreezeType 1, optionally keeping MinBalAmt from EffectDt) or a de-freeze (0).</summary>
+        public DataTable acFreezeMast()
+        {
+            return build("AcFreezeMast", "AcFreezeMastId Dt:d AcHeadId AcSubId Name EffectDt:d IsMinBal:i MinBalAmt:n FreezeType:i IsFreezeAll:i MID R:i T:i TNo:l Edt:d");
+        }
+
+        public DataTable acFreezeDet()
+        {
+            return build("AcFreezeDet", "AcFreezeDetId AcFreezeMastId R:i T:i");
+        }
+
+        /// <summary>An activity state (0 active, 1 inactive, 2 dormant, 8 auto-renew stopped) or a loan recovery code.</summary>
+        public DataTable acActiveState()
+        {
+            return build("AcActiveState", "AcActiveStateId AcHeadId AcSubId Dt:d ActiveType:i LnRecoveryCode EntityId AcIn:i AcOut:i MID OID UN R:i T:i TNo:l EDT:d");
+        }
+
+        /// <summary>Terms of a deposit account (one row per AcmastId).</summary>
+        public DataTable deposit()
+        {
+            return build("Deposit", "DepositId AcmastId Dt:d AcOpCqNo IntTrAcHead IntTrAcNo RiskCode RnwAcmastId RnwAcSubId IntFromDt:d " +
+                "IntShdlStartdt:d IntToPrStartDt:d MatDt:d AcopMode:i BonusAplcbl:i DpUnit:n InstPrd:i InstPrdtype:i IntCalPrdType:i " +
+                "IntPayType:i IntRoundOff:n IntToPr:i IntTrPrdType:i IntType:i IntwlPrd:i IntwlPrdType:i ItransPrd:i ItransPrdType:i " +
+                "IsAutoRenew:i IsCalcPint:i IsCqFacilty:i IsDisInt:i IsIntTr:i IsJointAc:i IsPermntDp:i IsRnMulti:i IsShdlEOM:i " +
+                "IsWithoutInt:i Prdd:i Prdm:i Prdy:i BaseIntRate:n BonusIntRate:n DiscriIntAmt:n DiscriIntRate:n DpAmt:n DpUnitRate:n " +
+                "InstAmt:n IntRate:n IntRateU:n Intrateper:n MatAmt:n PintRate:n PintRateper:n SlabIntRate:n DiscrReason OldAcno R:i T:i Edt:d");
+        }
+
+        /// <summary>Interest rates of an account from a date: #INT-NORMAL and #INT-PENAL rows, and instalment amendments.</summary>
+        public DataTable intTran()
+        {
+            return build("IntTran", "IntTranId AcmastId FactAcmastId AcParentId ElementID IntAmendId LocId PhId WefDt:d InstAmt:n IntRate:n " +
+                "SlNo:i R:i T:i Edt:d");
+        }
+
+        /// <summary>Interest (or instalment) schedule of a deposit: amount due on each date.</summary>
+        public DataTable dpIntShdl()
+        {
+            return build("DpIntShdl", "DpIntShdlId AcmastId Dt:d Amount:n SlNo:i LocId PhId R:i T:i TNo:l Edt:d");
+        }
+
+        /// <summary>Extra rates of an account by slab item (the discretionary rate under #DPDISCREATION).</summary>
+        public DataTable acIntDet()
+        {
+            return build("AcIntDet", "AcIntDetId AcmastId IntSlabItemId IntRate:n Remark Dt:d R:i T:i Edt:d");
+        }
+
+        /// <summary>Accounts a renewed deposit was opened from.</summary>
+        public DataTable dpRnwAc()
+        {
+            return build("DpRnwAc", "DpRnwAcId AcmastId RnAcmastId IsWithInt:i R:i T:i Edt:d");
+        }
+
         /// <summary>A locker cabinet; its items belong to the item group ParentId.</summary>
         public DataTable rentCabMast()
         {

@@ -396,9 +396,7 @@ namespace Deposit
                 DataSet dsCQMast = getCQMastIdList(condition);
                 if(dsCQMast.Tables[0].Rows.Count>0)
                     bret &= BusinessHelper.logerror(string.Empty, "This Cheque Book already found,Verify", errorData);
-                // Second check: another book's first or last leaf number equals the new first or
-                // last leaf number. Each pair of bounds collapses to equality, so a leaf range
-                // that only partly overlaps without sharing an end is not found.
+                // Second check: another book's leaf range overlaps the new first to last leaf range.
                 condition = "Cqmast.DocMastId ='" + escapeSql(rowTr["DocMastId"]) + "'";
                 condition +=" AND CQKindId ='#CQBOOK'" +
                     " AND Cqmast.EleafPfix ='" + escapeSql(rowTr["EleafPfix"]) +
@@ -407,10 +405,10 @@ namespace Deposit
                 string sleafVcnoText = sqlNumber(rowTr["SleafVcno"]);
                 string eleafVcnoText = sqlNumber(rowTr["EleafVcno"]);
                 condition += " AND ( (" + sleafVcnoText+ " >= CQmast.SleafVcno AND "+
-                    sleafVcnoText+" <= CQmast.SleafVcno )  OR ("+eleafVcnoText+" >= CqMast.EleafVcno AND "+
+                    sleafVcnoText+" <= CQmast.EleafVcno )  OR ("+eleafVcnoText+" >= CqMast.SleafVcno AND "+
                     eleafVcnoText+" <= CqMast.EleafVcno )" 
                     +"  OR (CQmast.SleafVcno >="+  sleafVcnoText + " AND CqMast.SleafVcno <= "+
-                    sleafVcnoText+") OR (CQmast.EleafVcno >="+ eleafVcnoText +
+                    eleafVcnoText+") OR (CQmast.EleafVcno >="+ sleafVcnoText +
                     " AND CqMast.EleafVcno <= "+eleafVcnoText+"))";
                 if (!isCQCategoryAllowed)
                     condition += " AND CQMast.LocId ='" + escapeSql(rowTr["LocId"]) + "'";

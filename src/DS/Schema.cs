@@ -52,5 +52,38 @@ namespace Deposit.DS
             return build("IntSlabTrDet", "IntSlabTrDetId IntSlabTrId IntSlabItemID IntSlabName Dt:d FromPrd:i ToPrd:i IntRate:n " +
                 "SrCitizenIntR:n StaffIntR:n BonusIntR:n DirectorIntR:n FIntR:n WidowIntR:n HCapIntR:n ExServiceIntR:n InstutIntR:n R:i T:i Edt:d");
         }
+
+        /// <summary>Cheque books (#CQBOOK) and leaves (#CQLEAF); a leaf's CqBaseId and ParentId are its book.</summary>
+        public DataTable cQMast()
+        {
+            return build("CQMast", "CQMastId CqBaseId ParentId CQTrId DocMastId LocId Pfix Vcno:i Sfix CQDocNo CQKindId SleafPfix SleafVcno:i " +
+                "SleafSfix SleafNo EleafPfix EleafVcno:i EleafSfix EleafNo LeafNos:i CqType:i MID R:i T:i Edt:d");
+        }
+
+        /// <summary>Opening stock of cheque books of a branch.</summary>
+        public DataTable cqOpMast()
+        {
+            return build("CqOpMast", "CqOpMastId CqTrId Dt:d LocId DocMastId Remark MID R:i T:i Edt:d");
+        }
+
+        /// <summary>Cheque movement header; DocTrTypeId gives purchase, issue, loose leaf, transfer or surrender.</summary>
+        public DataTable cQTr()
+        {
+            return build("CQTr", "CqTrId DocTrTypeId DocTrTypeSubId NomastId NoEntryType:i Dt:d LocId FromLocId ToLocId DocMastId CQMastId " +
+                "AcmastId AcHeadId AcSubId SecId SbkPfix SbkVcno:i SbkSfix EbkVcno:i SleafPfix SleafVcno:i SleafSfix EleafPfix EleafVcno:i " +
+                "EleafSfix LeafNos:i Remark MID R:i T:i TNo:l Edt:d");
+        }
+
+        /// <summary>Leaf movements of an account: SalesQty 1 = leaf given to the account, PurchQty 1 = leaf back or used.</summary>
+        public DataTable cQTrack()
+        {
+            return build("CQTrack", "CQTrackId CqTrId CQMastId CQBaseId Dt:d LocId AcmastId AcHeadId AcSubId PurchQty:i SalesQty:i VoMastId MTMastId MID R:i T:i Edt:d");
+        }
+
+        /// <summary>Book movements of the branch stock: PurchQty 1 = book in, SalesQty 1 = book out.</summary>
+        public DataTable cQTrDet()
+        {
+            return build("CQTrDet", "CQTrDetId CqTrId CQMastId CQBaseId Dt:d LocId PurchQty:i SalesQty:i MID R:i T:i Edt:d");
+        }
     }
 }

@@ -84,6 +84,8 @@ namespace Deposit.DS
         public DataTable cQTrDet()
         {
             return build("CQTrDet", "CQTrDetId CqTrId CQMastId CQBaseId Dt:d LocId PurchQty:i SalesQty:i MID R:i T:i Edt:d");
+        }
+
         /// <summary>Terms of a deposit account (one row per AcmastId).</summary>
         public DataTable deposit()
         {

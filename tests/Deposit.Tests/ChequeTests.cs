@@ -152,9 +152,14 @@ namespace Deposit.Tests
             Assert.Equal(1, cqTran.getCqTranListAgainstSales(issueId).Tables[0].Rows.Count);
 
             // Revoking the stop gives the leaf back to the account.
-            leafEntry("#CQLOSTRVKGRP", head, sub, leaf);
+            string revokeId = leafEntry("#CQLOSTRVKGRP", head, sub, leaf);
             Assert.Equal(25, pending(head, sub).Rows.Count);
             Assert.Equal(0, cqTran.getPendingStopedCQLeafList(head, head, sub, "2026-06-30").Tables[0].Rows.Count);
+            // Deleting the revoke stops the leaf again.
+            CqSurrenderDS ds = new CqSurrenderDS();
+            surrender.fillByID(ds, revokeId);
+            Assert.True(surrender.delete(ds, new ErrorData()));
+            Assert.Equal(24, pending(head, sub).Rows.Count);
         }
 
         [Fact]

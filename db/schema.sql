@@ -47,6 +47,38 @@ INSERT INTO intslabitem (intslabitemid, intslabitemname, intslabparentid, type) 
     ('#DPEXSMEN', 'Ex-serviceman', '#ISLBDEPOSIT', 2), ('#IDPINSTITUTE', 'Institution', '#ISLBDEPOSIT', 2),
     ('#DPDISCREATION', 'Discretion', '#ISLBDEPOSIT', 2);
 
+-- Cheque books: purchase, issue, loose leaves, transfer, enquiries, surrender (jobs J11, J12, J13)
+-- Cheque categories (CQTr.DocMastId); DocKindId '#DOCCQ' marks a cheque item
+CREATE TABLE docmast (docmastid varchar(50) PRIMARY KEY, docname varchar(100), dockindid varchar(50), r integer DEFAULT 0);
+CREATE TABLE cqtr (cqtrid varchar(50) PRIMARY KEY, doctrtypeid varchar(50), doctrtypesubid varchar(50), nomastid varchar(50), noentrytype integer DEFAULT 0,
+    dt date, locid varchar(50), fromlocid varchar(50), tolocid varchar(50), docmastid varchar(50), cqmastid varchar(50), acmastid varchar(50),
+    acheadid varchar(50), acsubid varchar(50), secid varchar(50), sbkpfix varchar(20), sbkvcno integer, sbksfix varchar(20), ebkvcno integer,
+    sleafpfix varchar(20), sleafvcno integer, sleafsfix varchar(20), eleafpfix varchar(20), eleafvcno integer, eleafsfix varchar(20),
+    leafnos integer, remark varchar(200), mid varchar(50), r integer DEFAULT 0, t integer DEFAULT 0, tno bigint, edt timestamp);
+CREATE TABLE cqmast (cqmastid varchar(50) PRIMARY KEY, cqbaseid varchar(50), parentid varchar(50), cqtrid varchar(50), docmastid varchar(50),
+    locid varchar(50), pfix varchar(20), vcno integer, sfix varchar(20), cqdocno varchar(60), cqkindid varchar(50), sleafpfix varchar(20),
+    sleafvcno integer, sleafsfix varchar(20), sleafno varchar(60), eleafpfix varchar(20), eleafvcno integer, eleafsfix varchar(20),
+    eleafno varchar(60), leafnos integer, cqtype integer DEFAULT 0, mid varchar(50), r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+CREATE TABLE cqtrack (cqtrackid varchar(50) PRIMARY KEY, cqtrid varchar(50), cqmastid varchar(50), cqbaseid varchar(50), dt date, locid varchar(50),
+    acmastid varchar(50), acheadid varchar(50), acsubid varchar(50), purchqty integer DEFAULT 0, salesqty integer DEFAULT 0,
+    vomastid varchar(50), mtmastid varchar(50), mid varchar(50), r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+CREATE TABLE cqtrdet (cqtrdetid varchar(50) PRIMARY KEY, cqtrid varchar(50), cqmastid varchar(50), cqbaseid varchar(50), dt date, locid varchar(50),
+    purchqty integer DEFAULT 0, salesqty integer DEFAULT 0, mid varchar(50), r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+CREATE TABLE cqopmast (cqopmastid varchar(50) PRIMARY KEY, cqtrid varchar(50), dt date, locid varchar(50), docmastid varchar(50),
+    remark varchar(200), mid varchar(50), r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+-- Leaves held by each account: SalesQty (given) less PurchQty (back, stopped or used); BalQty 1 = unused leaf
+CREATE VIEW cqtrackcursum AS
+    SELECT cqmastid, cqbaseid, acmastid, acheadid, acsubid, SUM(salesqty) AS salesqty, SUM(purchqty) AS purchqty,
+        SUM(salesqty - purchqty) AS balqty
+    FROM cqtrack WHERE r = 0 GROUP BY cqmastid, cqbaseid, acmastid, acheadid, acsubid;
+-- Books in each branch's stock: live book movements, and an outward transfer brings the book in at ToLocId
+CREATE VIEW cqbookbal AS
+    SELECT cqmastid, locid, SUM(purchqty) AS purchqty, SUM(salesqty) AS salesqty, SUM(purchqty - salesqty) AS balqty FROM (
+        SELECT d.cqmastid, t.locid, d.purchqty, d.salesqty FROM cqtrdet d JOIN cqtr t ON t.cqtrid = d.cqtrid WHERE d.r = 0 AND t.r = 0
+        UNION ALL
+        SELECT d.cqmastid, t.tolocid, d.salesqty, 0 FROM cqtrdet d JOIN cqtr t ON t.cqtrid = d.cqtrid
+        WHERE d.r = 0 AND t.r = 0 AND t.doctrtypeid = '#CQBKOUTGRP' AND t.tolocid IS NOT NULL) m
+    GROUP BY cqmastid, locid;
 -- Shared layer (accounts, parties, config, numbering, ledger) ---------------------------------
 -- Accounts: product heads (AcActId '#FD'.., AcSuperId '#ACMAS...') and their sub-accounts (Type 3).
 CREATE TABLE acmast (acmastid varchar(50) PRIMARY KEY, acparentid varchar(50), acactid varchar(50), acsuperid varchar(50),
@@ -232,13 +264,46 @@ CREATE VIEW depositviewall AS
         d.iswithoutint, d.prdd, d.prdm, d.prdy, d.baseintrate, d.bonusintrate, d.discriintamt, d.discriintrate, d.dpamt, d.dpunitrate,
         d.instamt, d.intrate, d.intrateu, d.intrateper, d.matamt, d.pintrate, d.pintrateper, d.slabintrate, d.discrreason, d.oldacno
     FROM acsuball s JOIN depositview d ON d.acmastid = s.acmastid;
-
 -- Deposit lines of vouchers: principal and interest elements (#PRINCIPLE, #INT-NORMAL, ...) per account
 CREATE TABLE vodepodet (vodepodetid varchar(50) PRIMARY KEY, vomastid varchar(50), voucherid varchar(50), billmastid varchar(50),
     acmastid varchar(50), acheadid varchar(50), acsubid varchar(50), elementid varchar(50), vodeporefid varchar(50), effectdt date,
     amount numeric DEFAULT 0, cr numeric DEFAULT 0, dr numeric DEFAULT 0, intrate numeric DEFAULT 0, trintprince integer DEFAULT 0,
     ispremat integer DEFAULT 0, isf60rcv integer DEFAULT 0, isf61rcv integer DEFAULT 0, locid varchar(50), secid varchar(50),
     r integer DEFAULT 0, t integer DEFAULT 0);
+
+-- Account freeze and account activity status (jobs J6, J7) ---------------------------------
+-- A freeze (FreezeType 1) or de-freeze (0) of a sub-account; the last live entry by EffectDt, TNo is its state.
+CREATE TABLE acfreezemast (acfreezemastid varchar(50) PRIMARY KEY, dt date, acheadid varchar(50), acsubid varchar(50), name varchar(100),
+    effectdt date, isminbal integer DEFAULT 0, minbalamt numeric(15,2) DEFAULT 0, freezetype integer DEFAULT 0, isfreezeall integer DEFAULT 0,
+    mid varchar(50), r integer DEFAULT 0, t integer DEFAULT 0, tno bigint, edt timestamp);
+CREATE TABLE acfreezedet (acfreezedetid varchar(50) PRIMARY KEY, acfreezemastid varchar(50), r integer DEFAULT 0, t integer DEFAULT 0);
+-- Activity states (0 active, 1 inactive, 2 dormant, 8 auto-renew stopped; EntityId '#RNWSTOP' with AcIn 1,
+-- '#ACTRNWSTOP' with AcOut 1) and loan recovery codes (U, L, N) of a sub-account.
+CREATE TABLE acactivestate (acactivestateid varchar(50) PRIMARY KEY, acheadid varchar(50), acsubid varchar(50), dt date,
+    activetype integer DEFAULT 0, lnrecoverycode varchar(10), entityid varchar(50), acin integer DEFAULT 0, acout integer DEFAULT 0,
+    mid varchar(50), oid varchar(50), un varchar(100), r integer DEFAULT 0, t integer DEFAULT 0, tno bigint, edt timestamp);
+-- The batch inactive run reads the date of a ledger line (Voucher.Dt)
+ALTER TABLE voucher ADD COLUMN IF NOT EXISTS dt date;
+-- Sub-accounts with the date of their last KYC-review (LHM) freeze, or their opening date when never frozen
+CREATE VIEW lhmfreezview AS
+    SELECT s.acparentid, s.acmastid, s.acparentname, s.acpfix, s.account, s.shortac, s.name, s.pfix, s.vcno, s.sfix, s.locid,
+        COALESCE(x.lhmfreezdt, s.acopendt) AS lastlhmfreezdt
+    FROM acsub s LEFT JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0
+    WHERE s.type = 3;
+
+-- Locker cabinets, locker items and rent amendment (jobs J16, J17) ---------------------------
+-- Rent items: groups (type 1) and lockers (type 2), each locker a button of its cabinet's layout
+CREATE TABLE rentcabmast (rentcabmastid varchar(50) PRIMARY KEY, cabname varchar(100), parentid varchar(50), acactid varchar(50),
+    mid varchar(50), r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+CREATE TABLE rentitextra (rentitextraid varchar(50) PRIMARY KEY, rentcabmastid varchar(50), rentitmastid varchar(50), btntext varchar(50),
+    btntag varchar(50), rowno integer, colno integer, r integer DEFAULT 0);
+CREATE TABLE rentitmast (rentitmastid varchar(50) PRIMARY KEY, rentcabmastid varchar(50), parentid varchar(50), rentitcode varchar(100),
+    rentitname varchar(100), type integer DEFAULT 0, acactid varchar(50), mid varchar(50), slno integer, r integer DEFAULT 0,
+    t integer DEFAULT 0, edt timestamp);
+CREATE TABLE rentamend (rentamendid varchar(50) PRIMARY KEY, dt date, intwlprd integer, intwlprdtype integer, remark varchar(200),
+    un varchar(50), r integer DEFAULT 0, t integer DEFAULT 0, tno bigint, edt timestamp);
+CREATE TABLE rentamenddet (rentamenddetid varchar(50) PRIMARY KEY, rentamendid varchar(50), rentitmastid varchar(50), dt date,
+    rentamt numeric(15,2), r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
 
 -- Chit fund: member accounts, auction schedule, dues (jobs J8, J9, J10) ----------------------
 -- Chit series; BNAcmastId/BNAcSubId: the head and account of the branch's own chit in the series

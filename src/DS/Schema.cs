@@ -53,6 +53,56 @@ namespace Deposit.DS
                 "SrCitizenIntR:n StaffIntR:n BonusIntR:n DirectorIntR:n FIntR:n WidowIntR:n HCapIntR:n ExServiceIntR:n InstutIntR:n R:i T:i Edt:d");
         }
 
+        /// <summary>A freeze (FreezeType 1, optionally keeping MinBalAmt from EffectDt) or a de-freeze (0).</summary>
+        public DataTable acFreezeMast()
+        {
+            return build("AcFreezeMast", "AcFreezeMastId Dt:d AcHeadId AcSubId Name EffectDt:d IsMinBal:i MinBalAmt:n FreezeType:i IsFreezeAll:i MID R:i T:i TNo:l Edt:d");
+        }
+
+        public DataTable acFreezeDet()
+        {
+            return build("AcFreezeDet", "AcFreezeDetId AcFreezeMastId R:i T:i");
+        }
+
+        /// <summary>An activity state (0 active, 1 inactive, 2 dormant, 8 auto-renew stopped) or a loan recovery code.</summary>
+        public DataTable acActiveState()
+        {
+            return build("AcActiveState", "AcActiveStateId AcHeadId AcSubId Dt:d ActiveType:i LnRecoveryCode EntityId AcIn:i AcOut:i MID OID UN R:i T:i TNo:l EDT:d");
+        }
+
+        /// <summary>Cheque books (#CQBOOK) and leaves (#CQLEAF); a leaf's CqBaseId and ParentId are its book.</summary>
+        public DataTable cQMast()
+        {
+            return build("CQMast", "CQMastId CqBaseId ParentId CQTrId DocMastId LocId Pfix Vcno:i Sfix CQDocNo CQKindId SleafPfix SleafVcno:i " +
+                "SleafSfix SleafNo EleafPfix EleafVcno:i EleafSfix EleafNo LeafNos:i CqType:i MID R:i T:i Edt:d");
+        }
+
+        /// <summary>Opening stock of cheque books of a branch.</summary>
+        public DataTable cqOpMast()
+        {
+            return build("CqOpMast", "CqOpMastId CqTrId Dt:d LocId DocMastId Remark MID R:i T:i Edt:d");
+        }
+
+        /// <summary>Cheque movement header; DocTrTypeId gives purchase, issue, loose leaf, transfer or surrender.</summary>
+        public DataTable cQTr()
+        {
+            return build("CQTr", "CqTrId DocTrTypeId DocTrTypeSubId NomastId NoEntryType:i Dt:d LocId FromLocId ToLocId DocMastId CQMastId " +
+                "AcmastId AcHeadId AcSubId SecId SbkPfix SbkVcno:i SbkSfix EbkVcno:i SleafPfix SleafVcno:i SleafSfix EleafPfix EleafVcno:i " +
+                "EleafSfix LeafNos:i Remark MID R:i T:i TNo:l Edt:d");
+        }
+
+        /// <summary>Leaf movements of an account: SalesQty 1 = leaf given to the account, PurchQty 1 = leaf back or used.</summary>
+        public DataTable cQTrack()
+        {
+            return build("CQTrack", "CQTrackId CqTrId CQMastId CQBaseId Dt:d LocId AcmastId AcHeadId AcSubId PurchQty:i SalesQty:i VoMastId MTMastId MID R:i T:i Edt:d");
+        }
+
+        /// <summary>Book movements of the branch stock: PurchQty 1 = book in, SalesQty 1 = book out.</summary>
+        public DataTable cQTrDet()
+        {
+            return build("CQTrDet", "CQTrDetId CqTrId CQMastId CQBaseId Dt:d LocId PurchQty:i SalesQty:i MID R:i T:i Edt:d");
+        }
+
         /// <summary>Terms of a deposit account (one row per AcmastId).</summary>
         public DataTable deposit()
         {
@@ -87,6 +137,35 @@ namespace Deposit.DS
         public DataTable dpRnwAc()
         {
             return build("DpRnwAc", "DpRnwAcId AcmastId RnAcmastId IsWithInt:i R:i T:i Edt:d");
+        }
+
+        /// <summary>A locker cabinet; its items belong to the item group ParentId.</summary>
+        public DataTable rentCabMast()
+        {
+            return build("RentCabMast", "RentCabMastId CabName ParentId AcActId Mid R:i T:i Edt:d");
+        }
+
+        /// <summary>One button of a cabinet's layout (grid cell RowNo, ColNo) and the item it stands for.</summary>
+        public DataTable rentItExtra()
+        {
+            return build("RentItExtra", "RentItExtraId RentCabMastId RentItMastId BtnText BtnTag RowNo:i ColNo:i R:i");
+        }
+
+        /// <summary>Rent items: groups (Type 1) and the lockers of a cabinet (Type 2, ordered by SlNo).</summary>
+        public DataTable rentItMast()
+        {
+            return build("RentItMast", "RentItMastId RentCabMastId ParentId RentItCode RentItName Type:i AcActId Mid SlNo:i R:i T:i Edt:d");
+        }
+
+        /// <summary>A rent amendment for a rent interval (IntwlPrd of IntwlPrdtype) from date Dt.</summary>
+        public DataTable rentAmend()
+        {
+            return build("RentAmend", "RentAmendId Dt:d IntwlPrd:i IntwlPrdtype:i Remark UN R:i T:i TNo:l Edt:d");
+        }
+
+        public DataTable rentAmendDet()
+        {
+            return build("RentAmendDet", "RentAmendDetId RentAmendId RentItMastId Dt:d RentAmt:n R:i T:i Edt:d");
         }
 
         /// <summary>Chit series: fund, number and amount of instalments, account number parts, branch's own chit head.</summary>

@@ -290,3 +290,106 @@ CREATE VIEW lhmfreezview AS
         COALESCE(x.lhmfreezdt, s.acopendt) AS lastlhmfreezdt
     FROM acsub s LEFT JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0
     WHERE s.type = 3;
+
+-- Deposit account status, ledgers, instalment dues and liens (jobs J18, J29, J23, J24) -------
+-- What the voucher engine writes besides the lines: the bill's number, kind (VcTypeSubId, an AllMast
+-- row of VoucherBillType) and users; a line's remark, cheque leaf and contra account; the voucher's
+-- transaction type (VoTrTypeId '#DPDEPOSIT', '#ACCLOSE'...); a bill's narration.
+ALTER TABLE billmast ADD COLUMN IF NOT EXISTS billno varchar(50), ADD COLUMN IF NOT EXISTS vctypesubid varchar(50),
+    ADD COLUMN IF NOT EXISTS un varchar(100), ADD COLUMN IF NOT EXISTS uc varchar(50), ADD COLUMN IF NOT EXISTS mid varchar(50);
+ALTER TABLE voucher ADD COLUMN IF NOT EXISTS remark varchar(200), ADD COLUMN IF NOT EXISTS cqleafno varchar(50),
+    ADD COLUMN IF NOT EXISTS descacmastid varchar(50), ADD COLUMN IF NOT EXISTS descacsubid varchar(50);
+CREATE TABLE IF NOT EXISTS vomast (vomastid varchar(50) PRIMARY KEY, billmastid varchar(50), votrtypeid varchar(50),
+    r integer DEFAULT 0, t integer DEFAULT 0);
+CREATE TABLE IF NOT EXISTS narration (narrationid varchar(50) PRIMARY KEY, billmastid varchar(50), narration varchar(500), r integer DEFAULT 0);
+ALTER TABLE allmast ADD COLUMN IF NOT EXISTS pfix varchar(20);
+CREATE OR REPLACE VIEW voucherbilltype AS SELECT allmastid AS voucherbilltypeid, name, pfix FROM allmast WHERE r = 0;
+-- Ledger heads (not sub-accounts) with their name as Account
+CREATE OR REPLACE VIEW account AS SELECT acmastid, acparentid, name AS account, acactid, acsuperid FROM acmast WHERE r = 0 AND type <> 3;
+-- Interest lines carry the date interest is paid up to (TillDt) and the post-maturity interest in them
+ALTER TABLE vodepodet ADD COLUMN IF NOT EXISTS tilldt date, ADD COLUMN IF NOT EXISTS postmatintamt numeric DEFAULT 0;
+-- Live deposit lines with the bill date (VoDt) and transaction type; principal (#PRINCIPLE, interest
+-- credited to it has TrIntPrince 1) and interest (#INT-NORMAL, #INT-BONUS, #INT-PENAL) lines
+CREATE OR REPLACE VIEW vodepodetall AS
+    SELECT d.*, b.dt AS vodt, m.votrtypeid FROM vodepodet d JOIN billmast b ON b.billmastid = d.billmastid
+        LEFT JOIN vomast m ON m.vomastid = d.vomastid
+    WHERE d.r = 0 AND d.t = 0 AND b.r = 0 AND b.t IN (0, -1);
+CREATE OR REPLACE VIEW vodepodetpr AS SELECT * FROM vodepodetall WHERE elementid = '#PRINCIPLE';
+CREATE OR REPLACE VIEW vodepodetint AS SELECT * FROM vodepodetall WHERE elementid LIKE '#INT-%';
+-- Amendments of an account's terms (AmendTypeId '#DPINSTL': a new instalment from IntTran.WefDt, IntTran rows by IntAmendId)
+CREATE TABLE IF NOT EXISTS intamend (intamendid varchar(50) PRIMARY KEY, amendtypeid varchar(50), dt date, remark varchar(200),
+    r integer DEFAULT 0, t integer DEFAULT 0);
+-- Thrift-deposit references (a receipt and its maturity) that VoDepoDet lines point to
+CREATE TABLE IF NOT EXISTS vodeporef (vodeporefid varchar(50) PRIMARY KEY, acmastid varchar(50), acsubid varchar(50), dt date, matdt date,
+    r integer DEFAULT 0, t integer DEFAULT 0);
+-- A sub-account's ledger per day: its opening balance (on the day its books begin) and its lines (bal = Cr - Dr)
+CREATE OR REPLACE VIEW acsubsum AS
+    SELECT a.acparentid AS acmastid, a.acparentid AS acheadid, o.acmastid AS acsubid, COALESCE(o.bookbegindt, a.acopendt) AS dt,
+        o.opdr AS dr, o.opcr AS cr, o.opcr - o.opdr AS bal, o.t
+    FROM acop o JOIN acmast a ON a.acmastid = o.acmastid WHERE o.r = 0 AND (o.opcr <> 0 OR o.opdr <> 0)
+    UNION ALL
+    SELECT v.acmastid, v.acheadid, v.acsubid, b.dt, SUM(v.dr), SUM(v.cr), SUM(v.cr - v.dr), b.t
+    FROM voucher v JOIN billmast b ON b.billmastid = v.billmastid WHERE v.r = 0 AND b.r = 0
+    GROUP BY v.acmastid, v.acheadid, v.acsubid, b.dt, b.t;
+-- Balance with the collections on the agent's machine not yet posted (shadow)
+CREATE OR REPLACE FUNCTION dbo.subacclbalwithshadow(subacid varchar, headid varchar, asondt timestamp, yrstartdt varchar, plocid varchar, psecid varchar)
+RETURNS numeric AS $$
+    SELECT dbo.subacclbal(subacid, headid, asondt, yrstartdt, plocid, psecid)
+         + COALESCE((SELECT SUM(p.cr - p.dr) FROM pmcdet p WHERE p.acsubid = subacid AND p.r = 0
+            AND (p.billmastid IS NULL OR p.billmastid = '') AND p.dt <= asondt::date AND (plocid = '#ALL' OR p.locid = plocid)), 0);
+$$ LANGUAGE sql STABLE;
+-- Date of the last debit to a sub-account on or before a date (head first)
+CREATE OR REPLACE FUNCTION dbo.subaclastdrdt(headid varchar, subacid varchar, asondt timestamp, plocid varchar, psecid varchar)
+RETURNS date AS $$
+    SELECT MAX(b.dt) FROM voucher v JOIN billmast b ON b.billmastid = v.billmastid
+    WHERE v.acsubid = subacid AND v.acheadid = headid AND v.acmastid = headid AND v.dr <> 0 AND v.r = 0 AND b.r = 0
+      AND b.t IN (0, -1) AND b.dt <= asondt::date AND (plocid = '#ALL' OR b.locid = plocid) AND (psecid = '#ALL' OR b.secid = psecid);
+$$ LANGUAGE sql STABLE;
+-- Activity state (0 active, 1 inactive, 2 dormant) of an account on a date: its last activity entry
+-- (not an auto-renew stop or a recovery code) on or before it
+CREATE OR REPLACE FUNCTION dbo.getactivestate(subacid varchar, asondt timestamp) RETURNS integer AS $$
+    SELECT s.activetype FROM acactivestate s WHERE s.acsubid = subacid AND s.r = 0 AND s.t = 0 AND s.dt <= asondt::date
+      AND COALESCE(s.lnrecoverycode, '') = '' AND COALESCE(s.entityid, '') NOT IN ('#RNWSTOP', '#ACTRNWSTOP') AND s.activetype IN (0, 1, 2)
+    ORDER BY s.dt DESC, s.tno DESC LIMIT 1;
+$$ LANGUAGE sql STABLE;
+-- Terms of a loan account (loan module): the amount sanctioned
+CREATE TABLE IF NOT EXISTS loan (loanid varchar(50) PRIMARY KEY, acmastid varchar(50), sancamt numeric DEFAULT 0, sancdt date,
+    r integer DEFAULT 0, t integer DEFAULT 0);
+CREATE OR REPLACE VIEW pledgedpall AS
+    SELECT p.*, ln.acparentid AS lnacparentid, ln.locid AS lnlocid, ln.acopendt AS lnacopendt, ln.account AS lnaccount,
+        h.name AS lnacparentname, h.pfix AS lnacpfix,
+        (SELECT k.namek FROM acmastk k WHERE k.acmastid = ln.acparentid AND k.r = 0 LIMIT 1) AS lnacparentnamek,
+        (SELECT l.sancamt FROM loan l WHERE l.acmastid = p.acmastid AND l.r = 0 LIMIT 1) AS lnsancamt
+    FROM pledgedp p JOIN acmast ln ON ln.acmastid = p.acmastid LEFT JOIN acmast h ON h.acmastid = ln.acparentid
+    WHERE p.r = 0;
+-- Standing instructions: pay from (Dr) one account into (Cr) another until stopped
+CREATE TABLE IF NOT EXISTS stinstmast (stinstmastid varchar(50) PRIMARY KEY, stinstno varchar(50), dt date, dracheadid varchar(50),
+    dracsubid varchar(50), cracheadid varchar(50), cracsubid varchar(50), amount numeric DEFAULT 0, isstop integer DEFAULT 0,
+    r integer DEFAULT 0, t integer DEFAULT 0);
+CREATE OR REPLACE VIEW stinstall AS
+    SELECT s.*, dh.name AS dracparentname, dh.pfix AS dracpfix,
+        (SELECT k.namek FROM acmastk k WHERE k.acmastid = s.dracheadid AND k.r = 0 LIMIT 1) AS dracparentnamek, da.account AS draccount,
+        ch.name AS cracparentname, ca.account AS craccount
+    FROM stinstmast s LEFT JOIN acmast dh ON dh.acmastid = s.dracheadid LEFT JOIN acmast da ON da.acmastid = s.dracsubid
+        LEFT JOIN acmast ch ON ch.acmastid = s.cracheadid LEFT JOIN acmast ca ON ca.acmastid = s.cracsubid
+    WHERE s.r = 0 AND s.t = 0;
+-- Employers (organisation and branch) of customers
+ALTER TABLE partymast ADD COLUMN IF NOT EXISTS orgmastid varchar(50), ADD COLUMN IF NOT EXISTS orgbrmastid varchar(50);
+CREATE TABLE IF NOT EXISTS orgmast (orgmastid varchar(50) PRIMARY KEY, orgname varchar(200), r integer DEFAULT 0);
+CREATE TABLE IF NOT EXISTS orgbrmast (orgbrmastid varchar(50) PRIMARY KEY, orgmastid varchar(50), brname varchar(200), r integer DEFAULT 0);
+CREATE OR REPLACE VIEW orgbrmastall AS
+    SELECT b.orgbrmastid, b.orgmastid, b.brname, o.orgname FROM orgbrmast b LEFT JOIN orgmast o ON o.orgmastid = b.orgmastid WHERE b.r = 0;
+-- DepositViewAll also gives the member account linked (MemId), the customer's employer, and for a
+-- closed account the bill of its last debit (BillmastId)
+CREATE OR REPLACE VIEW depositviewall AS
+    SELECT s.*, d.depositid, d.dt, d.acopcqno, d.inttrachead, d.inttracno, d.riskcode, d.rnwacmastid, d.rnwacsubid, d.intfromdt,
+        d.intshdlstartdt, d.inttoprstartdt, d.matdt, d.acopmode, d.bonusaplcbl, d.dpunit, d.instprd, d.instprdtype, d.intcalprdtype,
+        d.intpaytype, d.introundoff, d.inttopr, d.inttrprdtype, d.inttype, d.intwlprd, d.intwlprdtype, d.itransprd, d.itransprdtype,
+        d.isautorenew, d.iscalcpint, d.iscqfacilty, d.isdisint, d.isinttr, d.isjointac, d.ispermntdp, d.isrnmulti, d.isshdleom,
+        d.iswithoutint, d.prdd, d.prdm, d.prdy, d.baseintrate, d.bonusintrate, d.discriintamt, d.discriintrate, d.dpamt, d.dpunitrate,
+        d.instamt, d.intrate, d.intrateu, d.intrateper, d.matamt, d.pintrate, d.pintrateper, d.slabintrate, d.discrreason, d.oldacno,
+        x.partymemid AS memid, p.orgmastid, p.orgbrmastid,
+        CASE WHEN s.isclosed = 1 THEN (SELECT v.billmastid FROM voucher v JOIN billmast b ON b.billmastid = v.billmastid
+            WHERE v.acsubid = s.acmastid AND v.acmastid = s.acparentid AND v.dr <> 0 AND v.r = 0 AND b.r = 0 ORDER BY b.dt DESC LIMIT 1) END AS billmastid
+    FROM acsuball s JOIN depositview d ON d.acmastid = s.acmastid LEFT JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0
+        LEFT JOIN partymast p ON p.partymastid = s.partymastid;

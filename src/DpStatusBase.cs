@@ -1028,6 +1028,12 @@ namespace Deposit
                     dcCrAmt = objdcrAmt1 == DBNull.Value ? 0 : decimal.Parse(objdcrAmt1.ToString());
                     dcIntPaid = dcDrAmt - dcCrAmt;
                 }
+                else
+                {
+                    object objPaid = intDetails.Tables[0].Compute("Sum(Dr)", "1=1");
+                    object objBack = intDetails.Tables[0].Compute("Sum(Cr)", "1=1");
+                    dcIntPaid = (objPaid == DBNull.Value ? 0 : decimal.Parse(objPaid.ToString())) - (objBack == DBNull.Value ? 0 : decimal.Parse(objBack.ToString()));
+                }
             }
             return dcIntPaid;
         }

@@ -377,6 +377,7 @@ namespace Deposit
                     //opening details 
                     openingBalCr = myMastRow.IsNull("OPCR") ? 0 : decimal.Parse(myMastRow["OPCR"].ToString());
                     openingBalAmt = myMastRow.IsNull("OPAMT") ? 0 : decimal.Parse(myMastRow["OPAMT"].ToString());
+                    chitAmt = decimal.Parse(myMastRow["InstAmt"].ToString());
                     // Total to spread over months is the opening credit plus the opening demand;
                     // nothing is generated when this is zero or less.
                     demand = openingBalCr + (myMastRow.IsNull("OPDMD") ? 0 : decimal.Parse(myMastRow["OPDMD"].ToString()));
@@ -387,7 +388,6 @@ namespace Deposit
                         // and the book begin date; the loop is inclusive, so it can emit one more
                         // row than this.
                         noOfInstl = Utility.monthDifference(openingDate, DateTime.Parse(Settings.locationInfo.bookBeginDT));
-                        chitAmt = decimal.Parse(myMastRow["InstAmt"].ToString());
                         for (int i = 0; i <= noOfInstl; i++)
                         {
                             DataRow instlRow = cfInstlList.Tables[0].NewRow();
@@ -680,9 +680,8 @@ namespace Deposit
             CFMast cfmast = new CFMast();
             foreach (DataRow perRow in myDs.Tables[0].Rows)
             {
-                // The bidding-date list is fetched once, from the first row's CfMastId, and every
-                // amount is set to that row's Instamt; all later rows reuse the same list.
-                if (isChitOnline == 1 && instlList == null)
+                // Each member gets its own bidding-date list, each amount set to its Instamt.
+                if (isChitOnline == 1)
                 {
                     //chit installment will be fixed amont in online rather than decending
                     //will not have instlist; need to calculate from total demand, and its again a matter of calulation to get instlist and fetch total chit demand

@@ -291,8 +291,6 @@ CREATE VIEW lhmfreezview AS
     FROM acsub s LEFT JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0
     WHERE s.type = 3;
 
--- Interest and instalment schedules; renewal and new deposits from old ones (jobs J3, J4) ----
--- A renewal copies the account's own fields from its DepositViewAll row (createNewDepositMaster)
 -- Locker cabinets, locker items and rent amendment (jobs J16, J17) ---------------------------
 -- Rent items: groups (type 1) and lockers (type 2), each locker a button of its cabinet's layout
 CREATE TABLE rentcabmast (rentcabmastid varchar(50) PRIMARY KEY, cabname varchar(100), parentid varchar(50), acactid varchar(50),
@@ -419,21 +417,34 @@ CREATE OR REPLACE VIEW depositviewall AS
         d.isautorenew, d.iscalcpint, d.iscqfacilty, d.isdisint, d.isinttr, d.isjointac, d.ispermntdp, d.isrnmulti, d.isshdleom,
         d.iswithoutint, d.prdd, d.prdm, d.prdy, d.baseintrate, d.bonusintrate, d.discriintamt, d.discriintrate, d.dpamt, d.dpunitrate,
         d.instamt, d.intrate, d.intrateu, d.intrateper, d.matamt, d.pintrate, d.pintrateper, d.slabintrate, d.discrreason, d.oldacno,
-        a.contactperson, a.uc, a.ucid, a.quickadd, x.partymemid, x.referpartyid, x.ignorepay, x.ignorepayd, x.isstndinstuyn
-    FROM acsuball s JOIN depositview d ON d.acmastid = s.acmastid JOIN acmast a ON a.acmastid = s.acmastid
-        LEFT JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0;
--- Loan sub-accounts (heads under the loans group) that deposits are pledged to; a renewal carries their pledges over
-CREATE OR REPLACE VIEW loanviewall AS SELECT * FROM acsuball WHERE acsuperid = '#ACMASLOANS';
--- Bills of the automatic runs (ReportID '#DPARNW' auto-renewal, '#TRMFD' matured transfer) with their numbers and users
-ALTER TABLE billmast ADD COLUMN IF NOT EXISTS billno varchar(50), ADD COLUMN IF NOT EXISTS pfix varchar(20) DEFAULT '',
-    ADD COLUMN IF NOT EXISTS vcno integer DEFAULT 0, ADD COLUMN IF NOT EXISTS sfix varchar(20) DEFAULT '',
-    ADD COLUMN IF NOT EXISTS totdr numeric DEFAULT 0, ADD COLUMN IF NOT EXISTS mid varchar(50), ADD COLUMN IF NOT EXISTS uc varchar(50),
-    ADD COLUMN IF NOT EXISTS ucid varchar(50), ADD COLUMN IF NOT EXISTS uid varchar(50), ADD COLUMN IF NOT EXISTS un varchar(100),
-    ADD COLUMN IF NOT EXISTS aid varchar(50), ADD COLUMN IF NOT EXISTS ap varchar(100);
-CREATE TABLE IF NOT EXISTS billextra (billextraid varchar(50) PRIMARY KEY, billmastid varchar(50), reportid varchar(50),
-    r integer DEFAULT 0, t integer DEFAULT 0);
         x.partymemid AS memid, p.orgmastid, p.orgbrmastid,
         CASE WHEN s.isclosed = 1 THEN (SELECT v.billmastid FROM voucher v JOIN billmast b ON b.billmastid = v.billmastid
             WHERE v.acsubid = s.acmastid AND v.acmastid = s.acparentid AND v.dr <> 0 AND v.r = 0 AND b.r = 0 ORDER BY b.dt DESC LIMIT 1) END AS billmastid
     FROM acsuball s JOIN depositview d ON d.acmastid = s.acmastid LEFT JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0
         LEFT JOIN partymast p ON p.partymastid = s.partymastid;
+
+-- Interest and instalment schedules; renewal and new deposits from old ones (jobs J3, J4) ----
+-- A renewal copies the account's own fields from its DepositViewAll row (createNewDepositMaster):
+-- the columns above, then contact, creator, QuickAdd, member, referrer and standing-instruction fields
+CREATE OR REPLACE VIEW depositviewall AS SELECT s.*, d.depositid, d.dt, d.acopcqno, d.inttrachead, d.inttracno, d.riskcode,
+    d.rnwacmastid, d.rnwacsubid, d.intfromdt, d.intshdlstartdt, d.inttoprstartdt, d.matdt, d.acopmode, d.bonusaplcbl, d.dpunit,
+    d.instprd, d.instprdtype, d.intcalprdtype, d.intpaytype, d.introundoff, d.inttopr, d.inttrprdtype, d.inttype, d.intwlprd,
+    d.intwlprdtype, d.itransprd, d.itransprdtype, d.isautorenew, d.iscalcpint, d.iscqfacilty, d.isdisint, d.isinttr, d.isjointac,
+    d.ispermntdp, d.isrnmulti, d.isshdleom, d.iswithoutint, d.prdd, d.prdm, d.prdy, d.baseintrate, d.bonusintrate, d.discriintamt,
+    d.discriintrate, d.dpamt, d.dpunitrate, d.instamt, d.intrate, d.intrateu, d.intrateper, d.matamt, d.pintrate, d.pintrateper,
+    d.slabintrate, d.discrreason, d.oldacno, x.partymemid AS memid, p.orgmastid, p.orgbrmastid, CASE WHEN s.isclosed = 1 THEN
+    (SELECT v.billmastid FROM voucher v JOIN billmast b ON b.billmastid = v.billmastid WHERE v.acsubid = s.acmastid
+    AND v.acmastid = s.acparentid AND v.dr <> 0 AND v.r = 0 AND b.r = 0 ORDER BY b.dt DESC LIMIT 1) END AS billmastid,
+    a.contactperson, a.uc, a.ucid, a.quickadd, x.partymemid, x.referpartyid, x.ignorepay, x.ignorepayd, x.isstndinstuyn
+    FROM acsuball s JOIN depositview d ON d.acmastid = s.acmastid JOIN acmast a ON a.acmastid = s.acmastid
+    LEFT JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0 LEFT JOIN partymast p ON p.partymastid = s.partymastid;
+-- Loan sub-accounts (heads under the loans group) that deposits are pledged to; a renewal carries their pledges over
+CREATE OR REPLACE VIEW loanviewall AS SELECT * FROM acsuball WHERE acsuperid = '#ACMASLOANS';
+-- Bills of the automatic runs (BillExtra.ReportID '#DPARNW' auto-renewal, '#TRMFD' matured transfer), numbered, with their users
+ALTER TABLE billmast ADD COLUMN IF NOT EXISTS billno varchar(50), ADD COLUMN IF NOT EXISTS mid varchar(50), ADD COLUMN IF NOT EXISTS uc varchar(50),
+    ADD COLUMN IF NOT EXISTS un varchar(100), ADD COLUMN IF NOT EXISTS pfix varchar(20) DEFAULT '', ADD COLUMN IF NOT EXISTS vcno integer DEFAULT 0,
+    ADD COLUMN IF NOT EXISTS sfix varchar(20) DEFAULT '', ADD COLUMN IF NOT EXISTS totdr numeric DEFAULT 0,
+    ADD COLUMN IF NOT EXISTS ucid varchar(50), ADD COLUMN IF NOT EXISTS uid varchar(50), ADD COLUMN IF NOT EXISTS aid varchar(50),
+    ADD COLUMN IF NOT EXISTS ap varchar(100);
+CREATE TABLE IF NOT EXISTS billextra (billextraid varchar(50) PRIMARY KEY, billmastid varchar(50), reportid varchar(50),
+    r integer DEFAULT 0, t integer DEFAULT 0);

@@ -69,13 +69,16 @@ namespace Deposit.Tests
             return ds.Tables["AcMast"].Rows[0]["AcmastId"].ToString();
         }
 
-        /// <summary>A ledger line on the account, as the voucher engine posts it (credit positive, debit negative).</summary>
+        /// <summary>A deposit (credit) or debit on the account as the voucher engine posts it: ledger line and principal line.</summary>
         private static void post(string head, string id, decimal amount, string dt)
         {
             string bill = TestDb.newId("B");
             TestDb.exec("INSERT INTO Billmast (BillmastId, Dt) VALUES ('" + bill + "', '" + dt + "');" +
-                "INSERT INTO Voucher (VoucherId, BillmastId, AcmastId, AcHeadId, AcSubId, Cr, Dr, Dt) VALUES ('" + TestDb.newId("V") + "', '" + bill +
-                "', '" + head + "', '" + head + "', '" + id + "', " + Math.Max(amount, 0) + ", " + Math.Max(-amount, 0) + ", '" + dt + "')");
+                "INSERT INTO Voucher (VoucherId, BillmastId, AcmastId, AcHeadId, AcSubId, Cr, Dr, Dt) VALUES ('" + bill + "', '" + bill + "', '" +
+                head + "', '" + head + "', '" + id + "', " + Math.Max(amount, 0) + ", " + Math.Max(-amount, 0) + ", '" + dt + "');" +
+                "INSERT INTO VoDepoDet (VoDepoDetId, VoucherId, BillmastId, AcmastId, AcHeadId, AcSubId, ElementId, EffectDt, Cr, Dr) VALUES ('" + bill +
+                "', '" + bill + "', '" + bill + "', '" + head + "', '" + head + "', '" + id + "', '#PRINCIPLE', '" + dt + "', " + Math.Max(amount, 0) + ", " +
+                Math.Max(-amount, 0) + ")");
         }
 
         private static decimal[] amounts(string id)
@@ -95,11 +98,8 @@ namespace Deposit.Tests
             string id = open(head, party, "#FD", new DateTime(2026, 4, 1), 6, 10000m, 7m);
             post(head, id, 10000m, yrStart);
             TestDb.exec("INSERT INTO Nominee (NomineeId, AcmastId, Name, PartymastId) VALUES ('" + TestDb.newId("N") + "', '" + id + "', 'Ravi Rao', 'P9')");
-            DataTable rows = new DepositMast().getDepositMastAllDetailWITHBAL("DepositViewAll.AcmastId = '" + id + "'", "#ALL", today, yrStart).Tables[0];
-            rows.Columns.Add("TotIntAmt", typeof(decimal));
+            DataTable rows = new DpStatus().getDepositRenewalMastListByCondi("DepositViewAll.AcmastId = '" + id + "'", today, null, "L1", "1", yrStart).Tables[0];
             rows.Columns.Add("Tdsamt", typeof(decimal));
-            rows.Columns.Add("NEWACNO", typeof(string));
-            rows.Rows[0]["TotIntAmt"] = 350m;
             rows.Rows[0]["Tdsamt"] = 35m;
             return rows.Rows[0];
         }
@@ -202,7 +202,6 @@ namespace Deposit.Tests
         {
             string head, party;
             DataRow src = maturedFD(out head, out party);
-            TestDb.exec("UPDATE Deposit SET IsWithoutInt = 1, RnwAcmastId = 'SBH', RnwAcSubId = 'SB9' WHERE AcmastId = '" + src["AcmastId"] + "'");
             src["IsWithoutInt"] = 1; src["RnwAcmastId"] = "SBH"; src["RnwAcSubId"] = "SB9";
             string id = null;
             Assert.True(new DepositMast().createNewDepositMaster(src, new ErrorData(), ref id, "L1", "1", yrStart, 0));
@@ -246,14 +245,27 @@ namespace Deposit.Tests
         }
 
         [Fact]
-        public void autoRenewalAndMaturedTransferBillsAreListedByTheirRun()
+        public void autoRunsListTheirCandidatesAndTheirBills()
         {
+            string head, party;
+            string id = maturedFD(out head, out party)["AcmastId"].ToString(), mine = "DepositViewAll.AcmastId = '" + id + "'";
+            TestDb.exec("UPDATE Deposit SET IsAutoRenew = 1 WHERE AcmastId = '" + id + "'");
+            DataRow auto = new DpStatus().getDepositAutoRenewalMastListByCondi(mine, "2026-10-01", today, null, "L1", "1", yrStart).Tables[0].Rows[0];
+            Assert.Equal(350m, (decimal)auto["TotIntAmt"]);
+            // matured 73 days ago: due for transfer after 30 days' grace, not after 90
+            Assert.Single(new DpStatus().getDepositAutoTrMFDListByCondi(mine, today, null, yrStart, 30, "L1", "1").Tables[0].Rows);
+            Assert.Empty(new DpStatus().getDepositAutoTrMFDListByCondi(mine, today, null, yrStart, 90, "L1", "1").Tables[0].Rows);
+            TestDb.exec("INSERT INTO AcActiveState (AcActiveStateId, AcHeadId, AcSubId, EntityId, AcIn) VALUES ('" + id + "', '" + head + "', '" + id + "', '#RNWSTOP', 1)");
+            Assert.Empty(new DpStatus().getDepositAutoRenewalMastListByCondi(mine, null, today, null, "L1", "1", yrStart).Tables[0].Rows);
+
             string renewBill = TestDb.newId("B"), transferBill = TestDb.newId("B");
-            TestDb.exec("INSERT INTO Billmast (BillmastId, Dt, BillNo, Un) VALUES ('" + renewBill + "', '2026-12-13', 'AR/1', 'sys'), ('" + transferBill + "', '2026-12-13', 'TR/1', 'sys');" +
-                "INSERT INTO BillExtra (BillExtraId, BillmastId, ReportID) VALUES ('" + renewBill + "', '" + renewBill + "', '#DPARNW'), ('" + transferBill + "', '" + transferBill + "', '#TRMFD')");
-            string mine = "Billmast.BillmastId IN ('" + renewBill + "', '" + transferBill + "')";
-            Assert.Equal("AR/1", new DepositMast().getDepositAutoRenewTranList(mine).Tables[0].Rows.Cast<DataRow>().Single()["BillNo"]);
-            DataRow transfer = new DepositMast().getDepositAutoTrMaturedAcTranList(mine).Tables[0].Rows.Cast<DataRow>().Single();
+            TestDb.exec("INSERT INTO Billmast (BillmastId, Dt, BillNo, Un) VALUES ('" + renewBill + "', '" + today + "', 'AR/1', 'sys'), ('" + transferBill +
+                "', '" + today + "', 'TR/1', 'sys');" +
+                "INSERT INTO BillExtra (BillExtraId, BillmastId, ReportID) VALUES ('" + renewBill + "', '" + renewBill + "', '#DPARNW'), ('" + transferBill + "', '" +
+                transferBill + "', '#TRMFD')");
+            string bills = "Billmast.BillmastId IN ('" + renewBill + "', '" + transferBill + "')";
+            Assert.Equal("AR/1", new DepositMast().getDepositAutoRenewTranList(bills).Tables[0].Rows.Cast<DataRow>().Single()["BillNo"]);
+            DataRow transfer = new DepositMast().getDepositAutoTrMaturedAcTranList(bills).Tables[0].Rows.Cast<DataRow>().Single();
             Assert.Equal(new object[] { "TR/1", "sys" }, new[] { transfer["BillNo"], transfer["UN"] });
         }
     }

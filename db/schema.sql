@@ -258,3 +258,16 @@ CREATE VIEW lhmfreezview AS
         COALESCE(x.lhmfreezdt, s.acopendt) AS lastlhmfreezdt
     FROM acsub s LEFT JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0
     WHERE s.type = 3;
+-- Locker cabinets, locker items and rent amendment (jobs J16, J17) ---------------------------
+-- Rent items: groups (type 1) and lockers (type 2), each locker a button of its cabinet's layout
+CREATE TABLE rentcabmast (rentcabmastid varchar(50) PRIMARY KEY, cabname varchar(100), parentid varchar(50), acactid varchar(50),
+    mid varchar(50), r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+CREATE TABLE rentitextra (rentitextraid varchar(50) PRIMARY KEY, rentcabmastid varchar(50), rentitmastid varchar(50), btntext varchar(50),
+    btntag varchar(50), rowno integer, colno integer, r integer DEFAULT 0);
+CREATE TABLE rentitmast (rentitmastid varchar(50) PRIMARY KEY, rentcabmastid varchar(50), parentid varchar(50), rentitcode varchar(100),
+    rentitname varchar(100), type integer DEFAULT 0, acactid varchar(50), mid varchar(50), slno integer, r integer DEFAULT 0,
+    t integer DEFAULT 0, edt timestamp);
+CREATE TABLE rentamend (rentamendid varchar(50) PRIMARY KEY, dt date, intwlprd integer, intwlprdtype integer, remark varchar(200),
+    un varchar(50), r integer DEFAULT 0, t integer DEFAULT 0, tno bigint, edt timestamp);
+CREATE TABLE rentamenddet (rentamenddetid varchar(50) PRIMARY KEY, rentamendid varchar(50), rentitmastid varchar(50), dt date,
+    rentamt numeric(15,2), r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);

@@ -303,3 +303,14 @@ CREATE TABLE rentamend (rentamendid varchar(50) PRIMARY KEY, dt date, intwlprd i
     un varchar(50), r integer DEFAULT 0, t integer DEFAULT 0, tno bigint, edt timestamp);
 CREATE TABLE rentamenddet (rentamenddetid varchar(50) PRIMARY KEY, rentamendid varchar(50), rentitmastid varchar(50), dt date,
     rentamt numeric(15,2), r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+-- Locker rent account and rent renewal (jobs J14, J15) -----------------------------------------
+-- The locker and key a locker-hire account holds, and the head (RentAcmastId) its rent is credited to
+CREATE TABLE acrent (acrentid varchar(50) PRIMARY KEY, acmastid varchar(50), rentitmastid varchar(50), rentkeyid varchar(50),
+    rentacmastid varchar(50), dt date, r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+-- Rent periods of a locker account: RentAmt due every IntwlPrd (type 1 months, 2 days, else years) from RentFromDt to MatDt
+CREATE TABLE rentmast (rentmastid varchar(50) PRIMARY KEY, acmastid varchar(50), acheadid varchar(50), dt date, rentfromdt date, matdt date,
+    rentamt numeric DEFAULT 0, intwlprd integer DEFAULT 0, intwlprdtype integer DEFAULT 0, secid varchar(50), mid varchar(50),
+    r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+-- Rent lines of vouchers: the rent head (AcmastId) credited for a locker account (AcSubId) against one of its rent periods
+CREATE TABLE vorentdet (vorentdetid varchar(50) PRIMARY KEY, acmastid varchar(50), acsubid varchar(50), rentmastid varchar(50), dt date,
+    dr numeric DEFAULT 0, cr numeric DEFAULT 0, r integer DEFAULT 0, t integer DEFAULT 0);

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.Data.SqlClient;
 
 using Common;
 using Common.Model;
@@ -245,6 +244,7 @@ namespace Deposit
         private bool validateRentItMastID(string paraAcMastId, string paraRentItMastID, ref string strOldAcNo)
         {
             bool rowValid = true;
+            if (paraRentItMastID.Trim() == string.Empty) return rowValid;
             string strCondiString = "AcSub.AcmastId <>'" + quoteSql(paraAcMastId) + "'";
             strCondiString = strCondiString + " AND AcSub.IsClosed = 0 AND AcRent.RentItMastId ='" + quoteSql(paraRentItMastID) + "'";
 
@@ -263,6 +263,7 @@ namespace Deposit
         private bool validateRentKeyId(string acmastID, string rentKeyId, ref string stroldAcno)
         {
             bool rowValid = true;
+            if (rentKeyId.Trim() == string.Empty) return rowValid;
             string condition = "AcSub.AcmastId <>'" + quoteSql(acmastID) + "'";
             condition = condition + " AND AcSub.IsClosed = 0 AND AcRent.RentKeyId ='" + quoteSql(rentKeyId) + "'";
 

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.Data.SqlClient;
 
 using Common;
 using Common.Model;
@@ -85,7 +84,7 @@ namespace Deposit
                 string linkAcHeadID = rentMast.getLinkAcmastID(acRentRenewDS.Tables["RentMast"].Rows[0]["AcmastId"].ToString());
                 DataSet rentStatusDS = rentMast.getRentStatus(linkAcHeadID, acRentRenewDS.Tables["RentMast"].Rows[0]["AcmastId"].ToString(),
                                                                    Utility.CleanDate(acRentRenewDS.Tables["RentMast"].Rows[0]["Dt"].ToString()));
-                if (decimal.Parse(rentStatusDS.Tables[0].Rows[0]["DmdOd"].ToString()) > 0)
+                if (rentStatusDS.Tables[0].Rows.Count > 0 && decimal.Parse(rentStatusDS.Tables[0].Rows[0]["DmdOd"].ToString()) > 0)
                 {
                     rowValid &= BusinessHelper.logerror(string.Empty, "This Account is already Due,Clear the Due And Renew this Account", errorData);
                 }

@@ -167,5 +167,17 @@ namespace Deposit.DS
         {
             return build("RentAmendDet", "RentAmendDetId RentAmendId RentItMastId Dt:d RentAmt:n R:i T:i Edt:d");
         }
+
+        /// <summary>The locker (RentItMast) and key a locker-hire account holds, and the head its rent is credited to.</summary>
+        public DataTable acRent()
+        {
+            return build("AcRent", "AcRentId AcmastId RentItMastId RentKeyId RentAcmastId Dt:d R:i T:i Edt:d");
+        }
+
+        /// <summary>A rent period of a locker account: RentAmt due every IntwlPrd (IntwlPrdtype 1 months, 2 days, else years) from RentFromDt to MatDt.</summary>
+        public DataTable rentMast()
+        {
+            return build("RentMast", "RentMastId AcmastId AcHeadId Dt:d RentFromDt:d MatDt:d RentAmt:n IntwlPrd:i IntwlPrdtype:i SecId Mid R:i T:i Edt:d");
+        }
     }
 }

@@ -290,3 +290,180 @@ CREATE VIEW lhmfreezview AS
         COALESCE(x.lhmfreezdt, s.acopendt) AS lastlhmfreezdt
     FROM acsub s LEFT JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0
     WHERE s.type = 3;
+
+-- Deposit registers, collection agents, cash reporting, standing instructions (jobs J21, J22, J25, J27) ----------
+-- Ledger detail the registers print: bill number and sub-type (AllMast, with its Pfix), who entered it; the line's
+-- branch, contra account, remark and cheque number; the bill's report type (BillExtra.ReportId '#VT25' = agent
+-- collection), narration, and the voucher type of its deposit lines (Vomast.VoTrTypeId '#DPDEPOSIT' = a deposit receipt)
+ALTER TABLE billmast ADD COLUMN IF NOT EXISTS billno varchar(50), ADD COLUMN IF NOT EXISTS vctypesubid varchar(50),
+    ADD COLUMN IF NOT EXISTS un varchar(100), ADD COLUMN IF NOT EXISTS uc varchar(50), ADD COLUMN IF NOT EXISTS mid varchar(50);
+ALTER TABLE voucher ADD COLUMN IF NOT EXISTS locid varchar(50), ADD COLUMN IF NOT EXISTS descacmastid varchar(50),
+    ADD COLUMN IF NOT EXISTS descacsubid varchar(50), ADD COLUMN IF NOT EXISTS remark varchar(200), ADD COLUMN IF NOT EXISTS cqleafno varchar(50);
+ALTER TABLE allmast ADD COLUMN IF NOT EXISTS pfix varchar(20);
+CREATE TABLE IF NOT EXISTS billextra (billextraid varchar(50) PRIMARY KEY, billmastid varchar(50), reportid varchar(50),
+    r integer DEFAULT 0, t integer DEFAULT 0);
+CREATE TABLE IF NOT EXISTS narration (narrationid varchar(50) PRIMARY KEY, billmastid varchar(50), narration varchar(500), r integer DEFAULT 0);
+CREATE TABLE IF NOT EXISTS vomast (vomastid varchar(50) PRIMARY KEY, billmastid varchar(50), votrtypeid varchar(50),
+    r integer DEFAULT 0, t integer DEFAULT 0);
+CREATE OR REPLACE VIEW voucherbilltype AS SELECT allmastid AS voucherbilltypeid, name, pfix FROM allmast;
+-- Ledger heads (Account.Account = the head's name)
+CREATE OR REPLACE VIEW account AS SELECT acmastid, acparentid, name AS account, acactid, acsuperid FROM acmast WHERE r = 0 AND type <> 3;
+-- Principal lines of deposit vouchers with the bill date and voucher type
+CREATE OR REPLACE VIEW vodepodetpr AS
+    SELECT d.*, b.dt AS vodt, m.votrtypeid FROM vodepodet d JOIN billmast b ON b.billmastid = d.billmastid
+        LEFT JOIN vomast m ON m.vomastid = d.vomastid
+    WHERE d.r = 0 AND b.r = 0 AND d.elementid = '#PRINCIPLE';
+-- Ledger lines of sub-accounts by date (Bal = Cr - Dr), opening balances dated at book begin (else the opening date)
+CREATE OR REPLACE VIEW acsubsum AS
+    SELECT v.acmastid, v.acheadid, v.acsubid, b.dt, b.locid, b.secid, b.t, v.dr, v.cr, v.cr - v.dr AS bal
+    FROM voucher v JOIN billmast b ON b.billmastid = v.billmastid WHERE v.r = 0 AND b.r = 0
+    UNION ALL
+    SELECT a.acparentid, a.acparentid, o.acmastid, COALESCE(o.bookbegindt, a.acopendt), a.locid, a.secid, 0, o.opdr, o.opcr, o.opcr - o.opdr
+    FROM acop o JOIN acmast a ON a.acmastid = o.acmastid WHERE o.r = 0;
+-- Balance with the agent's machine collections not yet posted (the "shadow" balance), and the date of the last debit
+CREATE OR REPLACE FUNCTION dbo.subacclbalwithshadow(subacid varchar, headid varchar, asondt timestamp, yrstartdt varchar, plocid varchar,
+    psecid varchar) RETURNS numeric AS $$
+    SELECT dbo.subacclbal(subacid, headid, asondt, yrstartdt, plocid, psecid)
+         + COALESCE((SELECT SUM(s.bal) FROM pmcdetsum s WHERE s.acsubid = subacid AND s.acmastid = headid AND s.dt <= asondt::date
+            AND (plocid = '#ALL' OR s.locid = plocid)), 0);
+$$ LANGUAGE sql STABLE;
+CREATE OR REPLACE FUNCTION dbo.subaclastdrdt(headid varchar, subacid varchar, asondt timestamp, plocid varchar, psecid varchar)
+RETURNS date AS $$
+    SELECT MAX(b.dt) FROM voucher v JOIN billmast b ON b.billmastid = v.billmastid
+    WHERE v.acsubid = subacid AND v.acheadid = headid AND v.acmastid = headid AND v.dr <> 0 AND v.r = 0 AND b.r = 0
+      AND b.dt <= asondt::date AND (plocid = '#ALL' OR b.locid = plocid) AND (psecid = '#ALL' OR b.secid = psecid);
+$$ LANGUAGE sql STABLE;
+-- The day the agent's machine took a collection (Dt is the day it is booked)
+ALTER TABLE pmcdet ADD COLUMN IF NOT EXISTS collectiondt date;
+
+-- Customer details the registers print: customer number parts, member (share) account, guardian, employer and its
+-- branch, education (AllMast), PF and reference numbers, communication address, admission resolution; the bill that
+-- closed an account; account number width; heads whose balance is a debit (DrCr 1, the bank's own investments)
+ALTER TABLE partymast ADD COLUMN IF NOT EXISTS pfix varchar(20), ADD COLUMN IF NOT EXISTS vcno integer, ADD COLUMN IF NOT EXISTS sfix varchar(20),
+    ADD COLUMN IF NOT EXISTS dt date, ADD COLUMN IF NOT EXISTS memid varchar(50), ADD COLUMN IF NOT EXISTS gnpartymastid varchar(50),
+    ADD COLUMN IF NOT EXISTS orgmastid varchar(50), ADD COLUMN IF NOT EXISTS orgbrmastid varchar(50), ADD COLUMN IF NOT EXISTS eduid varchar(50),
+    ADD COLUMN IF NOT EXISTS pfno varchar(50), ADD COLUMN IF NOT EXISTS partyrefno varchar(50), ADD COLUMN IF NOT EXISTS comaddressid varchar(50),
+    ADD COLUMN IF NOT EXISTS bmrno varchar(50), ADD COLUMN IF NOT EXISTS bmrdt date;
+ALTER TABLE partymastk ADD COLUMN IF NOT EXISTS areanamek varchar(100);
+ALTER TABLE acextra ADD COLUMN IF NOT EXISTS billmastid varchar(50);
+ALTER TABLE acmast ADD COLUMN IF NOT EXISTS pzero integer DEFAULT 0, ADD COLUMN IF NOT EXISTS drcr integer DEFAULT 0;
+ALTER TABLE village ADD COLUMN IF NOT EXISTS placenamek varchar(100), ADD COLUMN IF NOT EXISTS talukname varchar(100),
+    ADD COLUMN IF NOT EXISTS taluknamek varchar(100), ADD COLUMN IF NOT EXISTS districtname varchar(100), ADD COLUMN IF NOT EXISTS districtnamek varchar(100),
+    ADD COLUMN IF NOT EXISTS statename varchar(100), ADD COLUMN IF NOT EXISTS statenamek varchar(100), ADD COLUMN IF NOT EXISTS countryname varchar(100),
+    ADD COLUMN IF NOT EXISTS countrynamek varchar(100);
+CREATE TABLE orgmast (orgmastid varchar(50) PRIMARY KEY, orgname varchar(200), r integer DEFAULT 0);
+CREATE TABLE orgbrmast (orgbrmastid varchar(50) PRIMARY KEY, orgmastid varchar(50), brname varchar(200), r integer DEFAULT 0);
+CREATE VIEW orgbrmastall AS SELECT b.orgbrmastid, b.orgmastid, b.brname, o.orgname FROM orgbrmast b LEFT JOIN orgmast o ON o.orgmastid = b.orgmastid;
+-- Addresses of a customer by category ('#PA' permanent, '#CA' ...), their regional-language rows, members of a customer
+CREATE TABLE address (addressid varchar(50) PRIMARY KEY, partymastid varchar(50), addcategoryid varchar(50), salute varchar(20), name varchar(200),
+    pname varchar(200), prelation varchar(50), doorno varchar(50), add1 varchar(200), add2 varchar(200), add3 varchar(200), post varchar(100),
+    pincode varchar(20), orgsaluteid varchar(50), r integer DEFAULT 0);
+CREATE TABLE addressk (addressid varchar(50), lang varchar(10), salutek varchar(50), namek varchar(200), pnamek varchar(200), doornok varchar(50),
+    add1k varchar(200), add2k varchar(200), add3k varchar(200), postk varchar(100), r integer DEFAULT 0, PRIMARY KEY (addressid, lang));
+CREATE VIEW addressall AS
+    SELECT a.*, s.name AS orgsalutename, s.namek AS orgsalutenamek FROM address a LEFT JOIN allmast s ON s.allmastid = a.orgsaluteid WHERE a.r = 0;
+CREATE TABLE partymem (partymemid varchar(50) PRIMARY KEY, partymastid varchar(50), name varchar(200), r integer DEFAULT 0, t integer DEFAULT 0);
+-- Customers with their place names and member account number; names for joint holders; castes
+CREATE VIEW partyall AS
+    SELECT p.*, (SELECT k.areanamek FROM partymastk k WHERE k.partymastid = p.partymastid AND k.r = 0 LIMIT 1) AS areanamek,
+        v.placename AS villagename, v.placenamek, v.talukname, v.taluknamek, v.districtname, v.districtnamek, v.statename, v.statenamek,
+        v.countryname, v.countrynamek, m.pfix AS memnopfix, m.vcno AS memnovcno, m.sfix AS memnosfix, m.acpfix AS memhdpfix
+    FROM partymast p LEFT JOIN village v ON v.villageid = p.villageid LEFT JOIN acsub m ON m.acmastid = p.memid WHERE p.r = 0;
+CREATE VIEW partyadd AS SELECT partymastid, name, pname, prelation, doorno, add1, add2, add3, post, pincode FROM partymast WHERE r = 0;
+CREATE VIEW partyaddk AS SELECT partymastid, lang, namek, pnamek, add1k, add2k, add3k, postk FROM partymastk WHERE r = 0;
+CREATE VIEW caste AS SELECT allmastid AS casteid, name, namek FROM allmast WHERE r = 0;
+CREATE OR REPLACE VIEW partylist AS
+    SELECT partymastid, partyno, name, pname, prelation, sex, doorno, add1, add2, add3, post, pincode, panno, memberno, casteid, pfix, vcno, sfix
+    FROM partymast WHERE r = 0;
+-- Deposit receipts (certificates) issued for an account
+CREATE TABLE doctr (doctrid varchar(50) PRIMARY KEY, acsubid varchar(50), dt date, doctrno varchar(50), refno varchar(50),
+    r integer DEFAULT 0, t integer DEFAULT 0);
+
+-- DepositViewAll with those details (existing columns first; redefined before AcSubAll/AcSub gain columns);
+-- DepositViewCAPA is the same with the communication address key; AcSubAll gains the employer's branch, AcSub the
+-- member head's prefix; share accounts are the member accounts of customers (PartyMast.MemId)
+CREATE OR REPLACE VIEW depositviewall AS
+    SELECT s.*, d.depositid, d.dt, d.acopcqno, d.inttrachead, d.inttracno, d.riskcode, d.rnwacmastid, d.rnwacsubid, d.intfromdt,
+        d.intshdlstartdt, d.inttoprstartdt, d.matdt, d.acopmode, d.bonusaplcbl, d.dpunit, d.instprd, d.instprdtype, d.intcalprdtype,
+        d.intpaytype, d.introundoff, d.inttopr, d.inttrprdtype, d.inttype, d.intwlprd, d.intwlprdtype, d.itransprd, d.itransprdtype,
+        d.isautorenew, d.iscalcpint, d.iscqfacilty, d.isdisint, d.isinttr, d.isjointac, d.ispermntdp, d.isrnmulti, d.isshdleom,
+        d.iswithoutint, d.prdd, d.prdm, d.prdy, d.baseintrate, d.bonusintrate, d.discriintamt, d.discriintrate, d.dpamt, d.dpunitrate,
+        d.instamt, d.intrate, d.intrateu, d.intrateper, d.matamt, d.pintrate, d.pintrateper, d.slabintrate, d.discrreason, d.oldacno,
+        x.billmastid, x.referpartyid, a.pzero, h.drcr, p.vcno AS partynovcno, p.memid, m.acpfix AS memacpfix, m.shortac AS memshortac,
+        p.gnpartymastid, p.orgmastid, p.orgbrmastid, p.eduid, p.pfno, p.partyrefno, p.comaddressid, p.bmrno, p.bmrdt
+    FROM acsuball s JOIN depositview d ON d.acmastid = s.acmastid JOIN acmast a ON a.acmastid = s.acmastid JOIN acmast h ON h.acmastid = s.acparentid
+        LEFT JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0 LEFT JOIN partymast p ON p.partymastid = s.partymastid
+        LEFT JOIN acsub m ON m.acmastid = p.memid;
+CREATE VIEW depositviewcapa AS SELECT * FROM depositviewall;
+CREATE OR REPLACE VIEW acsuball AS
+    SELECT acsub.*, locsec.name AS brname, locsec.pfix AS brpfix, locsec.printorder, p.orgbrmastid
+    FROM acsub LEFT JOIN locsec ON locsec.locsecid = acsub.locid LEFT JOIN partymast p ON p.partymastid = acsub.partymastid;
+CREATE OR REPLACE VIEW acsub AS
+    SELECT a.acmastid, a.acparentid, h.acactid, h.acsuperid, h.name AS acparentname, h.pfix AS acpfix, a.account, a.name, a.pfix, a.vcno,
+        a.sfix, a.account AS shortac, a.eccno, a.locid, a.secid, a.phid, a.mid, a.acopendt, a.type, a.isclosed, a.balsheet, a.hassubac,
+        a.linksub, a.partymastid, a.r, a.t, a.tno, x.collectoracid, x.collectorsubid, x.operatepartyid, x.operatetype, x.operatenos,
+        x.activetype, x.freezetype, x.srcitizen, x.staff, x.director, x.iswidow, x.ishandicap, x.isexservice, x.isinstitute, x.cfmastid,
+        x.acsubbaseid, p.partyno, p.pname, p.prelation, p.salute, p.sex, p.birthdt, p.minor, p.doorno, p.add1, p.add2, p.add3, p.post,
+        p.pincode, p.panno, p.aadharidno, p.email, p.mobilecode, p.mobileno, p.resphonecode, p.resphoneno, p.officephonecode, p.officephoneno,
+        p.areaname, p.occupationname, p.designationname, p.categoryid, p.categoryname, p.casteid, p.memberno, p.pripartymastid,
+        p.villageid, p.intropartyid, ip.name AS introname,
+        (SELECT hk.namek FROM acmastk hk WHERE hk.acmastid = a.acparentid AND hk.r = 0 LIMIT 1) AS acparentnamek,
+        (SELECT mh.pfix FROM acmast ma JOIN acmast mh ON mh.acmastid = ma.acparentid WHERE ma.acmastid = p.memid) AS memhdpfix
+    FROM acmast a JOIN acmast h ON h.acmastid = a.acparentid LEFT JOIN acextra x ON x.acmastid = a.acmastid AND x.r = 0
+        LEFT JOIN partymast p ON p.partymastid = a.partymastid LEFT JOIN partymast ip ON ip.partymastid = p.intropartyid
+    WHERE a.r = 0;
+CREATE VIEW shareviewall AS SELECT s.* FROM acsuball s WHERE s.acmastid IN (SELECT memid FROM partymast WHERE r = 0);
+
+-- Standing instructions: a transfer from one account (Dr) to another (Cr) until stopped (IsStop 1). StInstRef holds
+-- what an instruction is to transfer (StiIn) and what it has transferred (StiOut); a balance left means it is running.
+CREATE TABLE stinstmast (stinstmastid varchar(50) PRIMARY KEY, stinstno varchar(50), dt date, dracheadid varchar(50), dracsubid varchar(50),
+    cracheadid varchar(50), cracsubid varchar(50), amount numeric DEFAULT 0, isstop integer DEFAULT 0, locid varchar(50),
+    r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+CREATE TABLE stinstref (stinstrefid varchar(50) PRIMARY KEY, stinstmastid varchar(50), dt date, stiin numeric DEFAULT 0, stiout numeric DEFAULT 0,
+    r integer DEFAULT 0, t integer DEFAULT 0);
+CREATE VIEW stinstall AS
+    SELECT m.*, dr.acparentname AS dracparentname, dr.acpfix AS dracpfix, dr.acparentnamek AS dracparentnamek, dr.account AS draccount,
+        cr.acparentname AS cracparentname, cr.acpfix AS cracpfix, cr.account AS craccount
+    FROM stinstmast m LEFT JOIN acsub dr ON dr.acmastid = m.dracsubid LEFT JOIN acsub cr ON cr.acmastid = m.cracsubid WHERE m.r = 0 AND m.t = 0;
+CREATE VIEW stinstrefsum AS SELECT stinstmastid, t, SUM(stiin) AS stiin, SUM(stiout) AS stiout FROM stinstref WHERE r = 0 GROUP BY stinstmastid, t;
+
+-- Cash transaction report (CTR): cash bills (Billmast.VctypeId = vctypeid; '#1' receipts count their credits, others
+-- their debits) from fdt to tdt on deposit accounts meeting wheremastcondi (on DEPOSITVIEWALL), the bills meeting
+-- wheretrancondi (on Billmast/Voucher); one line per account and bill with Amt the counted amount.
+CREATE TYPE ctrrow AS (acparentid varchar, acparentname varchar, acmastid varchar, account varchar, partymastid varchar, partyno varchar,
+    name varchar, pname varchar, prelation varchar, doorno varchar, add1 varchar, add2 varchar, add3 varchar, post varchar, pincode varchar,
+    panno varchar, locid varchar, brpfix varchar, billmastid varchar, dt date, amt numeric, cr numeric, dr numeric, bal numeric);
+CREATE FUNCTION ctrlines(wheremastcondi text, wheretrancondi text, fdt timestamp, tdt timestamp, vctypeid text)
+RETURNS TABLE (acsubid varchar, billmastid varchar, dt date, amt numeric, cr numeric, dr numeric) AS $$
+BEGIN
+    RETURN QUERY EXECUTE format('SELECT voucher.acsubid, billmast.billmastid, billmast.dt, SUM(CASE WHEN $1 = ''#1'' THEN voucher.cr ELSE voucher.dr END),'
+        || ' SUM(voucher.cr), SUM(voucher.dr) FROM billmast JOIN voucher ON voucher.billmastid = billmast.billmastid'
+        || ' WHERE billmast.r = 0 AND billmast.t = 0 AND voucher.r = 0 AND voucher.t = 0 AND voucher.acmastid = voucher.acheadid'
+        || ' AND billmast.vctypeid = $1 AND billmast.dt >= $2::date AND billmast.dt <= $3::date AND (%s)'
+        || ' AND voucher.acsubid IN (SELECT depositviewall.acmastid FROM depositviewall WHERE %s)'
+        || ' GROUP BY voucher.acsubid, billmast.billmastid, billmast.dt', wheretrancondi, wheremastcondi) USING vctypeid, fdt, tdt;
+END $$ LANGUAGE plpgsql STABLE;
+-- Accounts whose cash total reaches ctrlimitamount (isallac 1: their customer's total over all accounts), one row per
+-- account with its totals (issummerised 1) or per bill (0), with the balance on tdt
+CREATE FUNCTION getctrlist(wheremastcondi text, wheretrancondi text, fdt timestamp, tdt timestamp, vctypeid text, isallac smallint,
+    ctrlimitamount numeric, issummerised smallint, yrstartdt timestamp) RETURNS SETOF ctrrow AS $$
+    WITH l AS (SELECT * FROM ctrlines(wheremastcondi, wheretrancondi, fdt, tdt, vctypeid)),
+    a AS (SELECT d.*, s.amt, s.cr, s.dr, SUM(s.amt) OVER (PARTITION BY CASE WHEN isallac = 1 THEN COALESCE(d.partymastid, d.acmastid) ELSE d.acmastid END) AS tot
+        FROM (SELECT acsubid, SUM(amt) AS amt, SUM(cr) AS cr, SUM(dr) AS dr FROM l GROUP BY acsubid) s JOIN depositviewall d ON d.acmastid = s.acsubid)
+    SELECT a.acparentid, a.acparentname, a.acmastid, a.account, a.partymastid, a.partyno, a.name, a.pname, a.prelation, a.doorno, a.add1,
+        a.add2, a.add3, a.post, a.pincode, a.panno, a.locid, a.brpfix, l.billmastid, l.dt, COALESCE(l.amt, a.amt), COALESCE(l.cr, a.cr),
+        COALESCE(l.dr, a.dr), dbo.subacclbal(a.acmastid, a.acparentid, tdt, to_char(yrstartdt, 'YYYY-MM-DD'), '#ALL', '#ALL')
+    FROM a LEFT JOIN l ON issummerised = 0 AND l.acsubid = a.acmastid
+    WHERE a.tot >= ctrlimitamount
+    ORDER BY a.brpfix, a.acparentname, a.pfix, a.vcno, a.sfix, l.dt;
+$$ LANGUAGE sql STABLE;
+-- The single cash bills of an account reaching ctrlimitamount, with the balance on the bill's day
+CREATE FUNCTION getctrtranlist(wheremastcondi text, wheretrancondi text, fdt timestamp, tdt timestamp, vctypeid text, ctrlimitamount numeric)
+RETURNS SETOF ctrrow AS $$
+    SELECT d.acparentid, d.acparentname, d.acmastid, d.account, d.partymastid, d.partyno, d.name, d.pname, d.prelation, d.doorno, d.add1,
+        d.add2, d.add3, d.post, d.pincode, d.panno, d.locid, d.brpfix, l.billmastid, l.dt, l.amt, l.cr, l.dr,
+        dbo.subacclbal(d.acmastid, d.acparentid, l.dt, '', '#ALL', '#ALL')
+    FROM ctrlines(wheremastcondi, wheretrancondi, fdt, tdt, vctypeid) l JOIN depositviewall d ON d.acmastid = l.acsubid
+    WHERE l.amt >= ctrlimitamount
+    ORDER BY l.dt, d.brpfix, d.acparentname, d.pfix, d.vcno, d.sfix;
+$$ LANGUAGE sql STABLE;

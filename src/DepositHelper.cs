@@ -792,14 +792,13 @@ namespace Deposit
             criCount += " AND StInstAll.IsStop = 0";
             DataSet getsStInsDS = dpMast.getStInstMastQueryByCondi(criCount);
             DataSet balanceDS;
-            int cnt;
+            decimal bal;
             foreach (DataRow stInstdr in getsStInsDS.Tables[0].Rows)
             {
                 balanceDS = dpMast.getSInstruBal(stInstdr["StInstMastID"].ToString());
-                // Bal is read as an int, so a fractional value fails to parse. Any non-zero value
-                // marks the instruction as still active.
-                cnt = int.Parse(balanceDS.Tables[0].Rows[0]["Bal"].ToString());
-                if (cnt != 0)
+                // Any non-zero balance marks the instruction as still active; no references, no balance.
+                bal = balanceDS.Tables[0].Rows.Count == 0 ? 0 : decimal.Parse(balanceDS.Tables[0].Rows[0]["Bal"].ToString());
+                if (bal != 0)
                 {
                     dr = rufundDepositDS.Tables[0].NewRow();
                     dr["Remark"] = "Standing Instruction found,Instruction No: " + stInstdr["STINSTNO"]

@@ -1678,6 +1678,7 @@ namespace Deposit
                 decimal decIntRate = 0;
                 foreach (DataRow dr in configDs.Tables[0].Rows)
                 {
+                    selectrows = null;
                     switch (dr["ConfigKindFieldName"].ToString().ToUpper())
                     {
                         case "ACMASTID":
@@ -1687,7 +1688,7 @@ namespace Deposit
                             selectrows = outputDs.Tables[0].Select("AcActId ='" + dr["AcActId"] + "' AND ACACTID IN('#SB','#CA')");
                             break;
                     }
-                    if (selectrows.Length > 0)
+                    if (selectrows != null && selectrows.Length > 0)
                     {
                         decIntRate = decimal.Parse(dr["NumValue"].ToString());
                         foreach (DataRow drow in selectrows)

@@ -33,11 +33,11 @@ namespace BusinessRules
                 (string.IsNullOrEmpty(condition) ? "" : " AND " + condition) + " ORDER BY LocSecId");
         }
 
-        /// <summary>The branches (ViewLocId) the user may view.</summary>
+        /// <summary>The branches (ViewLocId, with their Name) the user may view.</summary>
         public DataSet getViewLocationsByUserID(string userID)
         {
-            return DbQuery.dataSet("SELECT ViewLocId FROM UserLoc " + Settings.dbNoLockString + " WHERE UserId = @id AND R = 0 ORDER BY ViewLocId",
-                "@id", userID);
+            return DbQuery.dataSet("SELECT UserLoc.ViewLocId, LocSec.Name FROM UserLoc " + Settings.dbNoLockString + " LEFT JOIN LocSec " + Settings.dbNoLockString +
+                " ON LocSec.LocSecId = UserLoc.ViewLocId WHERE UserLoc.UserId = @id AND UserLoc.R = 0 ORDER BY UserLoc.ViewLocId", "@id", userID);
         }
     }
 }

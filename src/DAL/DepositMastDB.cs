@@ -645,7 +645,7 @@ namespace Deposit.DAL
 
                     Dr1[strMemFourthName] = row["name"];
                     Dr1[strMemFourthNameK] = row["namek"];
-                    if (rowCount > 3)
+                    if (rowCount > 4)
                     {
                         break;
                     }

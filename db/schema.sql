@@ -320,3 +320,27 @@ ALTER TABLE acextra ADD COLUMN refbillmastid varchar(50);
 -- Chit member accounts (sub-accounts carrying their series) with customer and branch
 CREATE VIEW cfviewall AS
     SELECT s.*, x.refbillmastid FROM acsuball s JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0 WHERE s.cfmastid IS NOT NULL;
+
+-- Deposit voucher checks and the bank's own investment deposits (jobs J26, J28) -------------
+-- The same objects as the deposit-status section (identical text, so either section may come first):
+-- the voucher's transaction type (VoTrTypeId '#DPDEPOSIT', '#ACCLOSE'...), interest lines' TillDt and
+-- post-maturity interest, live deposit lines with the bill date and type, principal lines (interest
+-- credited to principal has TrIntPrince 1), thrift-deposit references, and a sub-account's ledger per day.
+CREATE TABLE IF NOT EXISTS vomast (vomastid varchar(50) PRIMARY KEY, billmastid varchar(50), votrtypeid varchar(50),
+    r integer DEFAULT 0, t integer DEFAULT 0);
+ALTER TABLE vodepodet ADD COLUMN IF NOT EXISTS tilldt date, ADD COLUMN IF NOT EXISTS postmatintamt numeric DEFAULT 0;
+CREATE OR REPLACE VIEW vodepodetall AS
+    SELECT d.*, b.dt AS vodt, m.votrtypeid FROM vodepodet d JOIN billmast b ON b.billmastid = d.billmastid
+        LEFT JOIN vomast m ON m.vomastid = d.vomastid
+    WHERE d.r = 0 AND d.t = 0 AND b.r = 0 AND b.t IN (0, -1);
+CREATE OR REPLACE VIEW vodepodetpr AS SELECT * FROM vodepodetall WHERE elementid = '#PRINCIPLE';
+CREATE TABLE IF NOT EXISTS vodeporef (vodeporefid varchar(50) PRIMARY KEY, acmastid varchar(50), acsubid varchar(50), dt date, matdt date,
+    r integer DEFAULT 0, t integer DEFAULT 0);
+CREATE OR REPLACE VIEW acsubsum AS
+    SELECT a.acparentid AS acmastid, a.acparentid AS acheadid, o.acmastid AS acsubid, COALESCE(o.bookbegindt, a.acopendt) AS dt,
+        o.opdr AS dr, o.opcr AS cr, o.opcr - o.opdr AS bal, o.t
+    FROM acop o JOIN acmast a ON a.acmastid = o.acmastid WHERE o.r = 0 AND (o.opcr <> 0 OR o.opdr <> 0)
+    UNION ALL
+    SELECT v.acmastid, v.acheadid, v.acsubid, b.dt, SUM(v.dr), SUM(v.cr), SUM(v.cr - v.dr), b.t
+    FROM voucher v JOIN billmast b ON b.billmastid = v.billmastid WHERE v.r = 0 AND b.r = 0
+    GROUP BY v.acmastid, v.acheadid, v.acsubid, b.dt, b.t;

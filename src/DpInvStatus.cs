@@ -1,17 +1,10 @@
 using System;
 using System.Data;
-using BaseFunction;
 using BusinessRules;
-using Deposit.Base;
-using System.Data.SqlClient;
 using Deposit.DAL;
 using Common;
 using Deposit.Model;
-using CQC_Mov_Main.Model;
-using Accounting.Model;
 using Common.Model;
-using Deposit.Exceptions;
-using Microsoft.Win32;
 
 
 

@@ -333,11 +333,8 @@ namespace Deposit
                                 //INVEST
                                 if (decCr > 0)
                                 {
-                                    // minimumDpBal is kept on a single voucherDepositConfig for
-                                    // the whole loop. Once a value is set by an earlier row, it is
-                                    // reused and not looked up again for this account's own
-                                    // acmastid.
-                                    if (voucherDepositConfig.minimumDpBal == 0)
+                                    // The minimum is looked up for each row's own account, as for
+                                    // deposit liabilities above.
                                     {
                                         // IsCqFacilty picks the config id: #CM168 when it is 1,
                                         // #CM164 otherwise. The same choice is made for deposit
@@ -799,15 +796,15 @@ namespace Deposit
                                                 {
                                                     boolIsValidTran &= BusinessHelper.logerror("#CM378", errorData, true, "Deposit A/c No."
                                                                                                                 + strSubAcNo + " Loan A/c :"
-                                                                                                                + dsLnAcInfo.Tables[0].Rows[0]["LnAcParentName"].ToString() + " "
-                                                                                                                + dsLnAcInfo.Tables[0].Rows[0]["LnAccount"].ToString(), connection);
+                                                                                                                + drow["LnAcParentName"].ToString() + " "
+                                                                                                                + drow["LnAccount"].ToString(), connection);
                                                 }
                                                 else
                                                 {
                                                     boolIsValidTran &= BusinessHelper.logerror("#CM378", errorData, true, "Deposit A/c No."
                                                                                                                 + strSubAcNo + " Loan A/c :"
-                                                                                                                + dsLnAcInfo.Tables[0].Rows[0]["LnAcParentName"].ToString() + " "
-                                                                                                                + dsLnAcInfo.Tables[0].Rows[0]["LnAccount"].ToString(), tran);
+                                                                                                                + drow["LnAcParentName"].ToString() + " "
+                                                                                                                + drow["LnAccount"].ToString(), tran);
                                                 }
 
                                                 break;

@@ -3,7 +3,6 @@ using DataAccess;
 using BusinessRules;
 using Loan;
 using Share;
-using Mivilin.Utils;
 
 namespace Deposit
 {

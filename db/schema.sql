@@ -321,6 +321,18 @@ ALTER TABLE acextra ADD COLUMN refbillmastid varchar(50);
 CREATE VIEW cfviewall AS
     SELECT s.*, x.refbillmastid FROM acsuball s JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0 WHERE s.cfmastid IS NOT NULL;
 
+-- Locker rent account and rent renewal (jobs J14, J15) -----------------------------------------
+-- The locker and key a locker-hire account holds, and the head (RentAcmastId) its rent is credited to
+CREATE TABLE acrent (acrentid varchar(50) PRIMARY KEY, acmastid varchar(50), rentitmastid varchar(50), rentkeyid varchar(50),
+    rentacmastid varchar(50), dt date, r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+-- Rent periods of a locker account: RentAmt due every IntwlPrd (type 1 months, 2 days, else years) from RentFromDt to MatDt
+CREATE TABLE rentmast (rentmastid varchar(50) PRIMARY KEY, acmastid varchar(50), acheadid varchar(50), dt date, rentfromdt date, matdt date,
+    rentamt numeric DEFAULT 0, intwlprd integer DEFAULT 0, intwlprdtype integer DEFAULT 0, secid varchar(50), mid varchar(50),
+    r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+-- Rent lines of vouchers: the rent head (AcmastId) credited for a locker account (AcSubId) against one of its rent periods
+CREATE TABLE vorentdet (vorentdetid varchar(50) PRIMARY KEY, acmastid varchar(50), acsubid varchar(50), rentmastid varchar(50), dt date,
+    dr numeric DEFAULT 0, cr numeric DEFAULT 0, r integer DEFAULT 0, t integer DEFAULT 0);
+
 -- Deposit voucher checks and the bank's own investment deposits (jobs J26, J28) -------------
 -- The same objects as the deposit-status section (identical text, so either section may come first):
 -- the voucher's transaction type (VoTrTypeId '#DPDEPOSIT', '#ACCLOSE'...), interest lines' TillDt and

@@ -320,27 +320,6 @@ ALTER TABLE acextra ADD COLUMN refbillmastid varchar(50);
 -- Chit member accounts (sub-accounts carrying their series) with customer and branch
 CREATE VIEW cfviewall AS
     SELECT s.*, x.refbillmastid FROM acsuball s JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0 WHERE s.cfmastid IS NOT NULL;
-
--- Locker rent account and rent renewal (jobs J14, J15) -----------------------------------------
--- The locker and key a locker-hire account holds, and the head (RentAcmastId) its rent is credited to
-CREATE TABLE acrent (acrentid varchar(50) PRIMARY KEY, acmastid varchar(50), rentitmastid varchar(50), rentkeyid varchar(50),
-    rentacmastid varchar(50), dt date, r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
--- Rent periods of a locker account: RentAmt due every IntwlPrd (type 1 months, 2 days, else years) from RentFromDt to MatDt
-CREATE TABLE rentmast (rentmastid varchar(50) PRIMARY KEY, acmastid varchar(50), acheadid varchar(50), dt date, rentfromdt date, matdt date,
-    rentamt numeric DEFAULT 0, intwlprd integer DEFAULT 0, intwlprdtype integer DEFAULT 0, secid varchar(50), mid varchar(50),
-    r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
--- Rent lines of vouchers: the rent head (AcmastId) credited for a locker account (AcSubId) against one of its rent periods
-CREATE TABLE vorentdet (vorentdetid varchar(50) PRIMARY KEY, acmastid varchar(50), acsubid varchar(50), rentmastid varchar(50), dt date,
-    dr numeric DEFAULT 0, cr numeric DEFAULT 0, r integer DEFAULT 0, t integer DEFAULT 0);
-
--- Deposit voucher checks and the bank's own investment deposits (jobs J26, J28) -------------
--- The same objects as the deposit-status section (identical text, so either section may come first):
--- the voucher's transaction type (VoTrTypeId '#DPDEPOSIT', '#ACCLOSE'...), interest lines' TillDt and
--- post-maturity interest, live deposit lines with the bill date and type, principal lines (interest
--- credited to principal has TrIntPrince 1), thrift-deposit references, and a sub-account's ledger per day.
-CREATE TABLE IF NOT EXISTS vomast (vomastid varchar(50) PRIMARY KEY, billmastid varchar(50), votrtypeid varchar(50),
-    r integer DEFAULT 0, t integer DEFAULT 0);
-ALTER TABLE vodepodet ADD COLUMN IF NOT EXISTS tilldt date, ADD COLUMN IF NOT EXISTS postmatintamt numeric DEFAULT 0;
 -- Deposit account status, ledgers, instalment dues and liens (jobs J18, J29, J23, J24) -------
 -- What the voucher engine writes besides the lines: the bill's number, kind (VcTypeSubId, an AllMast
 -- row of VoucherBillType) and users; a line's remark, cheque leaf and contra account; the voucher's
@@ -365,8 +344,6 @@ CREATE OR REPLACE VIEW vodepodetall AS
         LEFT JOIN vomast m ON m.vomastid = d.vomastid
     WHERE d.r = 0 AND d.t = 0 AND b.r = 0 AND b.t IN (0, -1);
 CREATE OR REPLACE VIEW vodepodetpr AS SELECT * FROM vodepodetall WHERE elementid = '#PRINCIPLE';
-CREATE TABLE IF NOT EXISTS vodeporef (vodeporefid varchar(50) PRIMARY KEY, acmastid varchar(50), acsubid varchar(50), dt date, matdt date,
-    r integer DEFAULT 0, t integer DEFAULT 0);
 CREATE OR REPLACE VIEW vodepodetint AS SELECT * FROM vodepodetall WHERE elementid LIKE '#INT-%';
 -- Amendments of an account's terms (AmendTypeId '#DPINSTL': a new instalment from IntTran.WefDt, IntTran rows by IntAmendId)
 CREATE TABLE IF NOT EXISTS intamend (intamendid varchar(50) PRIMARY KEY, amendtypeid varchar(50), dt date, remark varchar(200),
@@ -445,3 +422,14 @@ CREATE OR REPLACE VIEW depositviewall AS
             WHERE v.acsubid = s.acmastid AND v.acmastid = s.acparentid AND v.dr <> 0 AND v.r = 0 AND b.r = 0 ORDER BY b.dt DESC LIMIT 1) END AS billmastid
     FROM acsuball s JOIN depositview d ON d.acmastid = s.acmastid LEFT JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0
         LEFT JOIN partymast p ON p.partymastid = s.partymastid;
+-- Locker rent account and rent renewal (jobs J14, J15) -----------------------------------------
+-- The locker and key a locker-hire account holds, and the head (RentAcmastId) its rent is credited to
+CREATE TABLE acrent (acrentid varchar(50) PRIMARY KEY, acmastid varchar(50), rentitmastid varchar(50), rentkeyid varchar(50),
+    rentacmastid varchar(50), dt date, r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+-- Rent periods of a locker account: RentAmt due every IntwlPrd (type 1 months, 2 days, else years) from RentFromDt to MatDt
+CREATE TABLE rentmast (rentmastid varchar(50) PRIMARY KEY, acmastid varchar(50), acheadid varchar(50), dt date, rentfromdt date, matdt date,
+    rentamt numeric DEFAULT 0, intwlprd integer DEFAULT 0, intwlprdtype integer DEFAULT 0, secid varchar(50), mid varchar(50),
+    r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
+-- Rent lines of vouchers: the rent head (AcmastId) credited for a locker account (AcSubId) against one of its rent periods
+CREATE TABLE vorentdet (vorentdetid varchar(50) PRIMARY KEY, acmastid varchar(50), acsubid varchar(50), rentmastid varchar(50), dt date,
+    dr numeric DEFAULT 0, cr numeric DEFAULT 0, r integer DEFAULT 0, t integer DEFAULT 0);

@@ -124,7 +124,7 @@ namespace Deposit.Tests
         }
 
         [Fact]
-        public void liened_depositPaysOnlyWithItsLoansRepaid()
+        public void lienedDepositPaysOnlyWithItsLoansRepaidAndNoLocker()
         {
             string head = newHead("SB", "#SB", SB);
             string sub = newAccount(head, 20000m);
@@ -148,6 +148,11 @@ namespace Deposit.Tests
             Assert.Single(part);
             Assert.EndsWith(" Loan A/c :Head LN " + loanB, part[0]);
             Assert.Empty(check(new VoucherDeposit(), withdrawal(3000m, 2000m)));
+            // a deposit pledged to a locker account stays refused
+            string locker = newAccount(newHead("LK", "#LOCKER", "#ACMASLOCKER"), 0);
+            TestDb.exec("INSERT INTO AcRent (AcRentId, AcmastId) VALUES ('" + locker + "', '" + locker + "');" +
+                "INSERT INTO PledgeDP (PledgeDPId, AcmastId, DpAcHeadId, DpAcSubId) VALUES ('" + locker + "', '" + locker + "', '" + head + "', '" + sub + "')");
+            Assert.Equal(new[] { "|Deposit A/c " + sub + " Is leaned to Locker A/c No: " + locker }, check(new VoucherDeposit(), withdrawal(3000m, 2000m)));
         }
 
         [Fact]

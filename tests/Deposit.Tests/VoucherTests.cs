@@ -73,10 +73,10 @@ namespace Deposit.Tests
         }
 
         /// <summary>Runs the check; returns the logged messages (none when valid).</summary>
-        private static string[] check(VoucherDepoBase validator, DataSet ds, EntryEnum entry = EntryEnum.New)
+        private static string[] check(VoucherDepoBase validator, DataSet ds)
         {
             ErrorData errors = new ErrorData();
-            bool valid = validator.voucherdepoInvTranValidate(ds, null, entry, errors, "2026-04-01", "2027-03-31", null);
+            bool valid = validator.voucherdepoInvTranValidate(ds, null, EntryEnum.New, errors, "2026-04-01", "2027-03-31", null);
             string[] messages = errors.Rows.Cast<DataRow>().Select(r => r[ErrorData.FIELD_FLD] + "|" + r[ErrorData.MESSAGE_FLD]).ToArray();
             Assert.Equal(valid, messages.Length == 0);
             return messages;

@@ -255,7 +255,7 @@ namespace Deposit.Tests
             // matured 73 days ago: due for transfer after 30 days' grace, not after 90
             Assert.Single(new DpStatus().getDepositAutoTrMFDListByCondi(mine, today, null, yrStart, 30, "L1", "1").Tables[0].Rows);
             Assert.Empty(new DpStatus().getDepositAutoTrMFDListByCondi(mine, today, null, yrStart, 90, "L1", "1").Tables[0].Rows);
-            TestDb.exec("INSERT INTO AcActiveState (AcActiveStateId, AcHeadId, AcSubId, EntityId, AcIn) VALUES ('" + id + "', '" + head + "', '" + id + "', '#RNWSTOP', 1)");
+            TestDb.exec("INSERT INTO AcActiveState (AcActiveStateId, AcHeadId, AcSubId, EntityId, AcIn) VALUES ('" + TestDb.newId("AS") + "', '" + head + "', '" + id + "', '#RNWSTOP', 1)");
             Assert.Empty(new DpStatus().getDepositAutoRenewalMastListByCondi(mine, null, today, null, "L1", "1", yrStart).Tables[0].Rows);
 
             string renewBill = TestDb.newId("B"), transferBill = TestDb.newId("B");

@@ -311,7 +311,7 @@ namespace Deposit
             foreach(DataRow dr in outputds.Tables[0].Rows)
             {
                 dpStatusDs = dpSt.getDpStatusByID(dr["AcParentId"].ToString(), dr["AcmastId"].ToString(), dr["LocID"].ToString(),
-                    yearEndDt, yearEndDt, 1, false, dr["LocID"].ToString(), Settings.companyInfo.aiscustomerID , Settings.locationInfo.yearStartDt);
+                    yearEndDt, yearEndDt, 1, false, locid ?? "#ALL", Settings.companyInfo.aiscustomerID , Settings.locationInfo.yearStartDt);
                 if(dpStatusDs != null && dpStatusDs.Tables[0].Rows.Count > 0)
                 {
                     dr["BALINT"] = Math.Round(Decimal.Parse(dpStatusDs.Tables[0].Rows[0]["_BALINT"].ToString()) + 

@@ -209,9 +209,8 @@ namespace Deposit
                 else
                 {
                     myRow["_BALINT"] = 0;
-                    // Any overpayment is kept as a zero-or-negative excess, while the balance due
-                    // never goes below 0.
-                    myRow["_TotExcessPaidInt"] = BALINT;
+                    // Any overpayment is kept as a positive excess, as the status engine keeps it.
+                    myRow["_TotExcessPaidInt"] = Math.Abs(BALINT);
                 }
             }
             return myDataSet;

@@ -321,10 +321,6 @@ ALTER TABLE acextra ADD COLUMN refbillmastid varchar(50);
 CREATE VIEW cfviewall AS
     SELECT s.*, x.refbillmastid FROM acsuball s JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0 WHERE s.cfmastid IS NOT NULL;
 
--- Interest due list and interest-paid register (jobs J19, J20) ----------------------------
--- The serial part of a customer's number, as Vcno is of an account number, and a minor customer's guardian
-ALTER TABLE partymast ADD COLUMN IF NOT EXISTS vcno integer;
-ALTER TABLE partymast ADD COLUMN IF NOT EXISTS gnpartymastid varchar(50);
 -- Deposit account status, ledgers, instalment dues and liens (jobs J18, J29, J23, J24) -------
 -- What the voucher engine writes besides the lines: the bill's number, kind (VcTypeSubId, an AllMast
 -- row of VoucherBillType) and users; a line's remark, cheque leaf and contra account; the voucher's
@@ -422,8 +418,29 @@ CREATE OR REPLACE VIEW depositviewall AS
         d.isautorenew, d.iscalcpint, d.iscqfacilty, d.isdisint, d.isinttr, d.isjointac, d.ispermntdp, d.isrnmulti, d.isshdleom,
         d.iswithoutint, d.prdd, d.prdm, d.prdy, d.baseintrate, d.bonusintrate, d.discriintamt, d.discriintrate, d.dpamt, d.dpunitrate,
         d.instamt, d.intrate, d.intrateu, d.intrateper, d.matamt, d.pintrate, d.pintrateper, d.slabintrate, d.discrreason, d.oldacno,
-        g.gnpartymastid
-    FROM acsuball s JOIN depositview d ON d.acmastid = s.acmastid LEFT JOIN partymast g ON g.partymastid = s.partymastid;
+        x.partymemid AS memid, p.orgmastid, p.orgbrmastid,
+        CASE WHEN s.isclosed = 1 THEN (SELECT v.billmastid FROM voucher v JOIN billmast b ON b.billmastid = v.billmastid
+            WHERE v.acsubid = s.acmastid AND v.acmastid = s.acparentid AND v.dr <> 0 AND v.r = 0 AND b.r = 0 ORDER BY b.dt DESC LIMIT 1) END AS billmastid
+    FROM acsuball s JOIN depositview d ON d.acmastid = s.acmastid LEFT JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0
+        LEFT JOIN partymast p ON p.partymastid = s.partymastid;
+
+-- Interest due list and interest-paid register (jobs J19, J20) ----------------------------
+-- The serial part of a customer's number, as Vcno is of an account number, and a minor customer's guardian
+ALTER TABLE partymast ADD COLUMN IF NOT EXISTS vcno integer;
+ALTER TABLE partymast ADD COLUMN IF NOT EXISTS gnpartymastid varchar(50);
+CREATE OR REPLACE VIEW depositviewall AS
+    SELECT s.*, d.depositid, d.dt, d.acopcqno, d.inttrachead, d.inttracno, d.riskcode, d.rnwacmastid, d.rnwacsubid, d.intfromdt,
+        d.intshdlstartdt, d.inttoprstartdt, d.matdt, d.acopmode, d.bonusaplcbl, d.dpunit, d.instprd, d.instprdtype, d.intcalprdtype,
+        d.intpaytype, d.introundoff, d.inttopr, d.inttrprdtype, d.inttype, d.intwlprd, d.intwlprdtype, d.itransprd, d.itransprdtype,
+        d.isautorenew, d.iscalcpint, d.iscqfacilty, d.isdisint, d.isinttr, d.isjointac, d.ispermntdp, d.isrnmulti, d.isshdleom,
+        d.iswithoutint, d.prdd, d.prdm, d.prdy, d.baseintrate, d.bonusintrate, d.discriintamt, d.discriintrate, d.dpamt, d.dpunitrate,
+        d.instamt, d.intrate, d.intrateu, d.intrateper, d.matamt, d.pintrate, d.pintrateper, d.slabintrate, d.discrreason, d.oldacno,
+        x.partymemid AS memid, p.orgmastid, p.orgbrmastid,
+        CASE WHEN s.isclosed = 1 THEN (SELECT v.billmastid FROM voucher v JOIN billmast b ON b.billmastid = v.billmastid
+            WHERE v.acsubid = s.acmastid AND v.acmastid = s.acparentid AND v.dr <> 0 AND v.r = 0 AND b.r = 0 ORDER BY b.dt DESC LIMIT 1) END AS billmastid,
+        p.gnpartymastid
+    FROM acsuball s JOIN depositview d ON d.acmastid = s.acmastid LEFT JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0
+        LEFT JOIN partymast p ON p.partymastid = s.partymastid;
 -- Row types of the two procedures: deposit accounts (DepositViewAll) with the figures they add.
 -- The procedures fill them by column name, so columns added to DepositViewAll later do no harm.
 CREATE VIEW sbintrow AS SELECT d.*, 0::numeric AS bal, NULL::date AS _intfromdt, 0::numeric AS amount FROM depositviewall d WHERE false;
@@ -521,8 +538,3 @@ BEGIN
     END IF;
 END
 $$ LANGUAGE plpgsql STABLE;
-        x.partymemid AS memid, p.orgmastid, p.orgbrmastid,
-        CASE WHEN s.isclosed = 1 THEN (SELECT v.billmastid FROM voucher v JOIN billmast b ON b.billmastid = v.billmastid
-            WHERE v.acsubid = s.acmastid AND v.acmastid = s.acparentid AND v.dr <> 0 AND v.r = 0 AND b.r = 0 ORDER BY b.dt DESC LIMIT 1) END AS billmastid
-    FROM acsuball s JOIN depositview d ON d.acmastid = s.acmastid LEFT JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0
-        LEFT JOIN partymast p ON p.partymastid = s.partymastid;

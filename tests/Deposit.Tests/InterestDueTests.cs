@@ -71,8 +71,8 @@ namespace Deposit.Tests
         }
 
         /// <summary>
-        /// Posts a dated bill with the account's deposit line (element, amounts, interest-to-principal flag); a principal line
-        /// is also the account's ledger line, an interest line goes to the interest head.
+        /// Posts a dated bill with the account's deposit line (element, amounts, interest-to-principal flag, interest paid up to
+        /// the date); a principal line is also the account's ledger line, an interest line goes to the interest head.
         /// </summary>
         private static void post(string head, string ac, string loc, string dt, string element, decimal cr, decimal dr, int trIntPrince = 0)
         {
@@ -81,9 +81,9 @@ namespace Deposit.Tests
             TestDb.exec("INSERT INTO Billmast (BillmastId, Dt, VcTypeId, LocId, SecId) VALUES ('" + bill + "', '" + dt + "', '#7', '" + loc + "', 'S1');" +
                 "INSERT INTO Voucher (VoucherId, BillmastId, AcmastId, AcHeadId, AcSubId, Dr, Cr, Dt) VALUES ('" + bill + "', '" + bill + "', '" + ledger +
                 "', '" + head + "', '" + ac + "', " + dr + ", " + cr + ", '" + dt + "');" +
-                "INSERT INTO VoDepoDet (VoDepoDetId, VoucherId, BillmastId, AcmastId, AcHeadId, AcSubId, ElementId, EffectDt, Cr, Dr, TrIntPrince, LocId) VALUES ('" +
-                bill + "', '" + bill + "', '" + bill + "', '" + ledger + "', '" + head + "', '" + ac + "', '" + element + "', '" + dt + "', " + cr + ", " + dr +
-                ", " + trIntPrince + ", '" + loc + "')");
+                "INSERT INTO VoDepoDet (VoDepoDetId, VoucherId, BillmastId, AcmastId, AcHeadId, AcSubId, ElementId, EffectDt, TillDt, Cr, Dr, TrIntPrince, LocId) VALUES ('" +
+                bill + "', '" + bill + "', '" + bill + "', '" + ledger + "', '" + head + "', '" + ac + "', '" + element + "', '" + dt + "', '" + dt + "', " + cr + ", " +
+                dr + ", " + trIntPrince + ", '" + loc + "')");
         }
 
         /// <summary>10000 in on 2026-04-01, 4000 out on 2026-06-20, 2000 in on 2026-08-05.</summary>

@@ -447,7 +447,8 @@ CREATE VIEW sbintrow AS SELECT d.*, 0::numeric AS bal, NULL::date AS _intfromdt,
 CREATE VIEW dpintpaidrow AS SELECT d.*, 0 AS partynovcno, 0::numeric AS drint, 0::numeric AS dropint, 0::numeric AS crint,
     0::numeric AS totpaidint FROM depositviewall d WHERE false;
 -- Savings interest (AMOUNT) of the accounts meeting wherecondi (on DepositViewAll) from fdt (null: the day after the
--- interest last paid, else the opening) to tdt, never before the branch's book-begin date, on day-end balances.
+-- interest last paid, else the opening) to tdt, never before the branch's book-begin date, on day-end balances, at
+-- intrate (0: the account's rate).
 -- intcalctype 0: the sum of the months' minimum balances at rate/1200; 1: each month's minimum for its days at rate/36500;
 -- 2: each day's balance at rate/36500. A month's minimum runs from its day fdays to its day tdays (0: its last).
 -- Balances below #CM309 (#CM310 with a cheque facility) earn nothing; a period starting at book-begin adds the
@@ -462,7 +463,7 @@ BEGIN
     RETURN QUERY EXECUTE format($q$
     WITH ac AS (
         SELECT depositviewall.*, l.bookbegindt AS bb, COALESCE(o.opproduct, 0) AS opproduct, COALESCE(o.opint, 0) AS opint,
-            CASE WHEN depositviewall.iscqfacilty = 1 THEN $5 ELSE $6 END AS lmt,
+            CASE WHEN depositviewall.iscqfacilty = 1 THEN $5 ELSE $6 END AS lmt, COALESCE(NULLIF($10, 0), depositviewall.intrate) AS rate,
             GREATEST(COALESCE($1::date, (SELECT MAX(i.tilldt) + 1 FROM vodepodetall i WHERE i.acsubid = depositviewall.acmastid
                 AND (i.elementid = '#INT-NORMAL' OR i.trintprince = 1) AND i.tilldt <= $2), depositviewall.acopendt), l.bookbegindt) AS f
         FROM depositviewall JOIN locsec l ON l.locsecid = depositviewall.locid
@@ -481,10 +482,10 @@ BEGIN
         FROM day GROUP BY acmastid, date_trunc('month', dt)),
     intr AS (
         SELECT ac.acmastid, round(CASE $9
-            WHEN 2 THEN (SELECT COALESCE(SUM(d.bal), 0) FROM day d WHERE d.acmastid = ac.acmastid AND d.bal >= ac.lmt) * $10 / 36500
-            WHEN 1 THEN (SELECT COALESCE(SUM(m.minbal * m.days), 0) FROM mon m WHERE m.acmastid = ac.acmastid AND m.minbal >= ac.lmt) * $10 / 36500
+            WHEN 2 THEN (SELECT COALESCE(SUM(d.bal), 0) FROM day d WHERE d.acmastid = ac.acmastid AND d.bal >= ac.lmt) * ac.rate / 36500
+            WHEN 1 THEN (SELECT COALESCE(SUM(m.minbal * m.days), 0) FROM mon m WHERE m.acmastid = ac.acmastid AND m.minbal >= ac.lmt) * ac.rate / 36500
             ELSE ((SELECT COALESCE(SUM(m.minbal), 0) FROM mon m WHERE m.acmastid = ac.acmastid AND m.minbal >= ac.lmt)
-                + CASE WHEN ac.f = ac.bb THEN ac.opproduct ELSE 0 END) * $10 / 1200 END
+                + CASE WHEN ac.f = ac.bb THEN ac.opproduct ELSE 0 END) * ac.rate / 1200 END
             + CASE WHEN ac.f = ac.bb THEN ac.opint ELSE 0 END) AS interest
         FROM ac)
     SELECT (jsonb_populate_record(NULL::sbintrow, to_jsonb(ac) || jsonb_build_object('_intfromdt', ac.f,

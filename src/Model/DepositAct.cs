@@ -1,31 +1,10 @@
 namespace Deposit.Model
 {
-    /// <summary>Field defaults and switches of a deposit product for the opening form (1 = field shown/enabled).</summary>
-    public class DepositAct
+    /// <summary>Field defaults and switches of a deposit product for the opening form: those of an investment product and more.</summary>
+    public class DepositAct : InvestAct
     {
         public string dpAcActID { get; set; }
         public string paySalDmdMastID { get; set; }
-        public int collector { get; set; }
-        public int dpAmt { get; set; }
-        public int instAmt { get; set; }
-        public int instPeriod { get; set; }
-        public int instPeriodType { get; set; }
-        public int intFromDt { get; set; }
-        public int intRate { get; set; }
-        public int intrateper { get; set; }
-        public int intShedule { get; set; }
-        public int isCqFacilty { get; set; }
-        public int isPermntDp { get; set; }
-        public int matAmt { get; set; }
-        public int matDt { get; set; }
-        public int opActualInt { get; set; }
-        public int opInt { get; set; }
-        public int opIntDiff { get; set; }
-        public int opIntDt { get; set; }
-        public int opPaidInt { get; set; }
-        public int opProduct { get; set; }
-        public int pintRate { get; set; }
-        public int pintRateper { get; set; }
         public int allowZeroIntRate { get; set; }
         public int defoDpPeriodD { get; set; }
         public int defoDpPeriodM { get; set; }
@@ -51,6 +30,5 @@ namespace Deposit.Model
         public decimal defoRateOfPenalInterest { get; set; }
 
         /// <summary>Schedule switches, created with the object.</summary>
-        public IntSheduleConfig intSheduleConfig { get; } = new IntSheduleConfig();
     }
 }

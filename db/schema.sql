@@ -320,7 +320,6 @@ ALTER TABLE acextra ADD COLUMN refbillmastid varchar(50);
 -- Chit member accounts (sub-accounts carrying their series) with customer and branch
 CREATE VIEW cfviewall AS
     SELECT s.*, x.refbillmastid FROM acsuball s JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0 WHERE s.cfmastid IS NOT NULL;
-
 -- Deposit account status, ledgers, instalment dues and liens (jobs J18, J29, J23, J24) -------
 -- What the voucher engine writes besides the lines: the bill's number, kind (VcTypeSubId, an AllMast
 -- row of VoucherBillType) and users; a line's remark, cheque leaf and contra account; the voucher's
@@ -423,11 +422,6 @@ CREATE OR REPLACE VIEW depositviewall AS
             WHERE v.acsubid = s.acmastid AND v.acmastid = s.acparentid AND v.dr <> 0 AND v.r = 0 AND b.r = 0 ORDER BY b.dt DESC LIMIT 1) END AS billmastid
     FROM acsuball s JOIN depositview d ON d.acmastid = s.acmastid LEFT JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0
         LEFT JOIN partymast p ON p.partymastid = s.partymastid;
-
--- Interest due list and interest-paid register (jobs J19, J20) ----------------------------
--- The serial part of a customer's number, as Vcno is of an account number, and a minor customer's guardian
-ALTER TABLE partymast ADD COLUMN IF NOT EXISTS vcno integer;
-ALTER TABLE partymast ADD COLUMN IF NOT EXISTS gnpartymastid varchar(50);
 -- Locker rent account and rent renewal (jobs J14, J15) -----------------------------------------
 -- The locker and key a locker-hire account holds, and the head (RentAcmastId) its rent is credited to
 CREATE TABLE acrent (acrentid varchar(50) PRIMARY KEY, acmastid varchar(50), rentitmastid varchar(50), rentkeyid varchar(50),
@@ -504,110 +498,6 @@ CREATE OR REPLACE VIEW depositviewall AS
         d.isautorenew, d.iscalcpint, d.iscqfacilty, d.isdisint, d.isinttr, d.isjointac, d.ispermntdp, d.isrnmulti, d.isshdleom,
         d.iswithoutint, d.prdd, d.prdm, d.prdy, d.baseintrate, d.bonusintrate, d.discriintamt, d.discriintrate, d.dpamt, d.dpunitrate,
         d.instamt, d.intrate, d.intrateu, d.intrateper, d.matamt, d.pintrate, d.pintrateper, d.slabintrate, d.discrreason, d.oldacno,
-        x.partymemid AS memid, p.orgmastid, p.orgbrmastid,
-        CASE WHEN s.isclosed = 1 THEN (SELECT v.billmastid FROM voucher v JOIN billmast b ON b.billmastid = v.billmastid
-            WHERE v.acsubid = s.acmastid AND v.acmastid = s.acparentid AND v.dr <> 0 AND v.r = 0 AND b.r = 0 ORDER BY b.dt DESC LIMIT 1) END AS billmastid,
-        p.gnpartymastid
-    FROM acsuball s JOIN depositview d ON d.acmastid = s.acmastid LEFT JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0
-        LEFT JOIN partymast p ON p.partymastid = s.partymastid;
--- Row types of the two procedures: deposit accounts (DepositViewAll) with the figures they add.
--- The procedures fill them by column name, so columns added to DepositViewAll later do no harm.
-CREATE VIEW sbintrow AS SELECT d.*, 0::numeric AS bal, NULL::date AS _intfromdt, 0::numeric AS amount FROM depositviewall d WHERE false;
-CREATE VIEW dpintpaidrow AS SELECT d.*, 0 AS partynovcno, 0::numeric AS drint, 0::numeric AS dropint, 0::numeric AS crint,
-    0::numeric AS totpaidint FROM depositviewall d WHERE false;
--- Savings interest (AMOUNT) of the accounts meeting wherecondi (on DepositViewAll) from fdt (null: the day after the
--- interest last paid, else the opening) to tdt, never before the branch's book-begin date, on day-end balances, at
--- intrate (0: the account's rate).
--- intcalctype 0: the sum of the months' minimum balances at rate/1200; 1: each month's minimum for its days at rate/36500;
--- 2: each day's balance at rate/36500. A month's minimum runs from its day fdays to its day tdays (0: its last).
--- Balances below #CM309 (#CM310 with a cheque facility) earn nothing; a period starting at book-begin adds the
--- opening product and interest (AcOp). Rounded to the rupee; AMOUNT is 0 below #CM308.
-CREATE FUNCTION getsbint(acparentid text, wherecondi text, fdt timestamp, tdt timestamp, intcalctype smallint, fdays smallint,
-    intrate numeric, yrstartdt timestamp, tdays smallint) RETURNS SETOF sbintrow AS $$
-DECLARE
-    lmtsb numeric := COALESCE((SELECT numvalue FROM configmast WHERE configmastid = '#CM309'), 0);
-    lmtcq numeric := COALESCE((SELECT numvalue FROM configmast WHERE configmastid = '#CM310'), 0);
-    intlmt numeric := COALESCE((SELECT numvalue FROM configmast WHERE configmastid = '#CM308'), 0);
-BEGIN
-    RETURN QUERY EXECUTE format($q$
-    WITH ac AS (
-        SELECT depositviewall.*, l.bookbegindt AS bb, COALESCE(o.opproduct, 0) AS opproduct, COALESCE(o.opint, 0) AS opint,
-            CASE WHEN depositviewall.iscqfacilty = 1 THEN $5 ELSE $6 END AS lmt, COALESCE(NULLIF($10, 0), depositviewall.intrate) AS rate,
-            GREATEST(COALESCE($1::date, (SELECT MAX(i.tilldt) + 1 FROM vodepodetall i WHERE i.acsubid = depositviewall.acmastid
-                AND (i.elementid = '#INT-NORMAL' OR i.trintprince = 1) AND i.tilldt <= $2), depositviewall.acopendt), l.bookbegindt) AS f
-        FROM depositviewall JOIN locsec l ON l.locsecid = depositviewall.locid
-            LEFT JOIN acop o ON o.acmastid = depositviewall.acmastid AND o.r = 0
-        WHERE %s),
-    day AS (
-        SELECT ac.acmastid, g::date AS dt, dbo.subacopbal(ac.acmastid, ac.acparentid, ac.f, $3, '#ALL', '#ALL')
-            + SUM(COALESCE(t.net, 0)) OVER (PARTITION BY ac.acmastid ORDER BY g) AS bal
-        FROM ac CROSS JOIN generate_series(ac.f, $2, interval '1 day') g
-        LEFT JOIN (SELECT v.acsubid, b.dt, SUM(v.cr - v.dr) AS net FROM voucher v JOIN billmast b ON b.billmastid = v.billmastid
-            WHERE v.acmastid = $4 AND v.acheadid = $4 AND v.r = 0 AND b.r = 0 AND b.t IN (0, -1) GROUP BY v.acsubid, b.dt) t
-            ON t.acsubid = ac.acmastid AND t.dt = g::date),
-    mon AS (
-        SELECT acmastid, COUNT(*) AS days,
-            MIN(bal) FILTER (WHERE EXTRACT(DAY FROM dt) >= $7 AND ($8 = 0 OR EXTRACT(DAY FROM dt) <= $8)) AS minbal
-        FROM day GROUP BY acmastid, date_trunc('month', dt)),
-    intr AS (
-        SELECT ac.acmastid, round(CASE $9
-            WHEN 2 THEN (SELECT COALESCE(SUM(d.bal), 0) FROM day d WHERE d.acmastid = ac.acmastid AND d.bal >= ac.lmt) * ac.rate / 36500
-            WHEN 1 THEN (SELECT COALESCE(SUM(m.minbal * m.days), 0) FROM mon m WHERE m.acmastid = ac.acmastid AND m.minbal >= ac.lmt) * ac.rate / 36500
-            ELSE ((SELECT COALESCE(SUM(m.minbal), 0) FROM mon m WHERE m.acmastid = ac.acmastid AND m.minbal >= ac.lmt)
-                + CASE WHEN ac.f = ac.bb THEN ac.opproduct ELSE 0 END) * ac.rate / 1200 END
-            + CASE WHEN ac.f = ac.bb THEN ac.opint ELSE 0 END) AS interest
-        FROM ac)
-    SELECT (jsonb_populate_record(NULL::sbintrow, to_jsonb(ac) || jsonb_build_object('_intfromdt', ac.f,
-        'bal', dbo.subacclbal(ac.acmastid, ac.acparentid, $2, $3, '#ALL', '#ALL'),
-        'amount', CASE WHEN i.interest >= $11 THEN i.interest ELSE 0 END))).*
-    FROM ac JOIN intr i ON i.acmastid = ac.acmastid ORDER BY ac.brpfix, ac.pfix, ac.vcno, ac.sfix
-    $q$, wherecondi) USING fdt, tdt, yrstartdt::date::text, acparentid, lmtcq, lmtsb, fdays, tdays, intcalctype, intrate, intlmt;
-END
-$$ LANGUAGE plpgsql STABLE;
--- Interest paid to the accounts meeting wheremastcondi (on DepositViewAll) by the bills dated fdt to tdt: DRINT paid
--- (a bill that pays no interest but credits it to the principal counts that), CRINT taken back, DROPINT paid before the
--- books began (AcOp.OpPaidInt) to the accounts meeting whereopcondi; TOTPAIDINT = DRINT + DROPINT - CRINT. Customers
--- whose total is below intlimitaamount are left out; issummerised 1 gives one row per customer.
-CREATE FUNCTION getdpintpaidlist(wheremastcondi text, whereopcondi text, fdt timestamp, tdt timestamp, intlimitaamount numeric,
-    issummerised smallint) RETURNS SETOF dpintpaidrow AS $$
-DECLARE
-    paid text := format($q$
-    WITH bill AS (
-        SELECT i.acsubid, SUM(CASE WHEN i.elementid IN ('#INT-NORMAL', '#INT-BONUS') THEN i.dr ELSE 0 END) AS dr,
-            SUM(CASE WHEN i.elementid IN ('#INT-NORMAL', '#INT-BONUS') THEN i.cr ELSE 0 END) AS cr,
-            SUM(CASE WHEN i.elementid = '#PRINCIPLE' AND i.trintprince = 1 THEN i.cr - i.dr ELSE 0 END) AS topr
-        FROM vodepodetall i WHERE i.vodt >= $1 AND i.vodt <= $2 GROUP BY i.acsubid, i.billmastid),
-    ac AS (
-        SELECT depositviewall.*, p.vcno AS partynovcno, COALESCE(b.drint, 0) AS drint, COALESCE(b.crint, 0) AS crint,
-            CASE WHEN (%s) THEN COALESCE(o.oppaidint, 0) ELSE 0 END AS dropint
-        FROM depositviewall LEFT JOIN partymast p ON p.partymastid = depositviewall.partymastid
-            LEFT JOIN acop o ON o.acmastid = depositviewall.acmastid AND o.r = 0
-            LEFT JOIN (SELECT acsubid, SUM(dr + CASE WHEN dr = cr THEN topr ELSE 0 END) AS drint, SUM(cr) AS crint
-                FROM bill GROUP BY acsubid) b ON b.acsubid = depositviewall.acmastid
-        WHERE %s),
-    paid AS (
-        SELECT ac.*, ac.drint + ac.dropint - ac.crint AS totpaidint,
-            SUM(ac.drint + ac.dropint - ac.crint) OVER (PARTITION BY ac.partymastid) AS partyint
-        FROM ac WHERE ac.drint <> 0 OR ac.crint <> 0 OR ac.dropint <> 0)
-    $q$, whereopcondi, wheremastcondi);
-BEGIN
-    IF issummerised = 1 THEN
-        RETURN QUERY EXECUTE paid || $q$
-        SELECT (jsonb_populate_record(NULL::dpintpaidrow, to_jsonb(p) || jsonb_build_object('partynovcno', p.vcno, 'dpamt', s.dpamt,
-            'drint', s.drint, 'dropint', s.dropint, 'crint', s.crint, 'totpaidint', s.totpaidint))).*
-        FROM (SELECT partymastid, SUM(dpamt) AS dpamt, SUM(drint) AS drint, SUM(dropint) AS dropint, SUM(crint) AS crint,
-                SUM(totpaidint) AS totpaidint FROM paid GROUP BY partymastid) s
-            JOIN partymast p ON p.partymastid = s.partymastid
-        WHERE s.totpaidint >= $3 ORDER BY p.name, p.partymastid
-        $q$ USING fdt, tdt, intlimitaamount;
-    ELSE
-        RETURN QUERY EXECUTE paid || $q$
-        SELECT (jsonb_populate_record(NULL::dpintpaidrow, to_jsonb(paid))).* FROM paid WHERE paid.partyint >= $3
-        ORDER BY paid.name, paid.partymastid, paid.acparentname, paid.pfix, paid.vcno, paid.sfix
-        $q$ USING fdt, tdt, intlimitaamount;
-    END IF;
-END
-$$ LANGUAGE plpgsql STABLE;
         COALESCE(p.memid, x.partymemid) AS memid, p.orgmastid, p.orgbrmastid,
         COALESCE(x.billmastid, CASE WHEN s.isclosed = 1 THEN (SELECT v.billmastid FROM voucher v JOIN billmast b ON b.billmastid = v.billmastid
             WHERE v.acsubid = s.acmastid AND v.acmastid = s.acparentid AND v.dr <> 0 AND v.r = 0 AND b.r = 0 ORDER BY b.dt DESC LIMIT 1) END) AS billmastid,
@@ -688,3 +578,102 @@ RETURNS SETOF ctrrow AS $$
     WHERE l.amt >= ctrlimitamount
     ORDER BY l.dt, d.brpfix, d.acparentname, d.pfix, d.vcno, d.sfix;
 $$ LANGUAGE sql STABLE;
+
+-- Interest due list and interest-paid register (jobs J19, J20) ----------------------------
+-- Row types of the two procedures: deposit accounts (DepositViewAll) with the figures they add.
+-- The procedures fill them by column name, so columns added to DepositViewAll later do no harm.
+CREATE VIEW sbintrow AS SELECT d.*, 0::numeric AS bal, NULL::date AS _intfromdt, 0::numeric AS amount FROM depositviewall d WHERE false;
+CREATE VIEW dpintpaidrow AS SELECT d.*, 0::numeric AS drint, 0::numeric AS dropint, 0::numeric AS crint, 0::numeric AS totpaidint
+    FROM depositviewall d WHERE false;
+-- Savings interest (AMOUNT) of the accounts meeting wherecondi (on DepositViewAll) from fdt (null: the day after the
+-- interest last paid, else the opening) to tdt, never before the branch's book-begin date, on day-end balances, at
+-- intrate (0: the account's rate).
+-- intcalctype 0: the sum of the months' minimum balances at rate/1200; 1: each month's minimum for its days at rate/36500;
+-- 2: each day's balance at rate/36500. A month's minimum runs from its day fdays to its day tdays (0: its last).
+-- Balances below #CM309 (#CM310 with a cheque facility) earn nothing; a period starting at book-begin adds the
+-- opening product and interest (AcOp). Rounded to the rupee; AMOUNT is 0 below #CM308.
+CREATE FUNCTION getsbint(acparentid text, wherecondi text, fdt timestamp, tdt timestamp, intcalctype smallint, fdays smallint,
+    intrate numeric, yrstartdt timestamp, tdays smallint) RETURNS SETOF sbintrow AS $$
+DECLARE
+    lmtsb numeric := COALESCE((SELECT numvalue FROM configmast WHERE configmastid = '#CM309'), 0);
+    lmtcq numeric := COALESCE((SELECT numvalue FROM configmast WHERE configmastid = '#CM310'), 0);
+    intlmt numeric := COALESCE((SELECT numvalue FROM configmast WHERE configmastid = '#CM308'), 0);
+BEGIN
+    RETURN QUERY EXECUTE format($q$
+    WITH ac AS (
+        SELECT depositviewall.*, l.bookbegindt AS bb, COALESCE(o.opproduct, 0) AS opproduct, COALESCE(o.opint, 0) AS opint,
+            CASE WHEN depositviewall.iscqfacilty = 1 THEN $5 ELSE $6 END AS lmt, COALESCE(NULLIF($10, 0), depositviewall.intrate) AS rate,
+            GREATEST(COALESCE($1::date, (SELECT MAX(i.tilldt) + 1 FROM vodepodetall i WHERE i.acsubid = depositviewall.acmastid
+                AND (i.elementid = '#INT-NORMAL' OR i.trintprince = 1) AND i.tilldt <= $2), depositviewall.acopendt), l.bookbegindt) AS f
+        FROM depositviewall JOIN locsec l ON l.locsecid = depositviewall.locid
+            LEFT JOIN acop o ON o.acmastid = depositviewall.acmastid AND o.r = 0
+        WHERE %s),
+    day AS (
+        SELECT ac.acmastid, g::date AS dt, dbo.subacopbal(ac.acmastid, ac.acparentid, ac.f, $3, '#ALL', '#ALL')
+            + SUM(COALESCE(t.net, 0)) OVER (PARTITION BY ac.acmastid ORDER BY g) AS bal
+        FROM ac CROSS JOIN generate_series(ac.f, $2, interval '1 day') g
+        LEFT JOIN (SELECT v.acsubid, b.dt, SUM(v.cr - v.dr) AS net FROM voucher v JOIN billmast b ON b.billmastid = v.billmastid
+            WHERE v.acmastid = $4 AND v.acheadid = $4 AND v.r = 0 AND b.r = 0 AND b.t IN (0, -1) GROUP BY v.acsubid, b.dt) t
+            ON t.acsubid = ac.acmastid AND t.dt = g::date),
+    mon AS (
+        SELECT acmastid, COUNT(*) AS days,
+            MIN(bal) FILTER (WHERE EXTRACT(DAY FROM dt) >= $7 AND ($8 = 0 OR EXTRACT(DAY FROM dt) <= $8)) AS minbal
+        FROM day GROUP BY acmastid, date_trunc('month', dt)),
+    intr AS (
+        SELECT ac.acmastid, round(CASE $9
+            WHEN 2 THEN (SELECT COALESCE(SUM(d.bal), 0) FROM day d WHERE d.acmastid = ac.acmastid AND d.bal >= ac.lmt) * ac.rate / 36500
+            WHEN 1 THEN (SELECT COALESCE(SUM(m.minbal * m.days), 0) FROM mon m WHERE m.acmastid = ac.acmastid AND m.minbal >= ac.lmt) * ac.rate / 36500
+            ELSE ((SELECT COALESCE(SUM(m.minbal), 0) FROM mon m WHERE m.acmastid = ac.acmastid AND m.minbal >= ac.lmt)
+                + CASE WHEN ac.f = ac.bb THEN ac.opproduct ELSE 0 END) * ac.rate / 1200 END
+            + CASE WHEN ac.f = ac.bb THEN ac.opint ELSE 0 END) AS interest
+        FROM ac)
+    SELECT (jsonb_populate_record(NULL::sbintrow, to_jsonb(ac) || jsonb_build_object('_intfromdt', ac.f,
+        'bal', dbo.subacclbal(ac.acmastid, ac.acparentid, $2, $3, '#ALL', '#ALL'),
+        'amount', CASE WHEN i.interest >= $11 THEN i.interest ELSE 0 END))).*
+    FROM ac JOIN intr i ON i.acmastid = ac.acmastid ORDER BY ac.brpfix, ac.pfix, ac.vcno, ac.sfix
+    $q$, wherecondi) USING fdt, tdt, yrstartdt::date::text, acparentid, lmtcq, lmtsb, fdays, tdays, intcalctype, intrate, intlmt;
+END
+$$ LANGUAGE plpgsql STABLE;
+-- Interest paid to the accounts meeting wheremastcondi (on DepositViewAll) by the bills dated fdt to tdt: DRINT paid
+-- (a bill that pays no interest but credits it to the principal counts that), CRINT taken back, DROPINT paid before the
+-- books began (AcOp.OpPaidInt) to the accounts meeting whereopcondi; TOTPAIDINT = DRINT + DROPINT - CRINT. Customers
+-- whose total is below intlimitaamount are left out; issummerised 1 gives one row per customer.
+CREATE FUNCTION getdpintpaidlist(wheremastcondi text, whereopcondi text, fdt timestamp, tdt timestamp, intlimitaamount numeric,
+    issummerised smallint) RETURNS SETOF dpintpaidrow AS $$
+DECLARE
+    paid text := format($q$
+    WITH bill AS (
+        SELECT i.acsubid, SUM(CASE WHEN i.elementid IN ('#INT-NORMAL', '#INT-BONUS') THEN i.dr ELSE 0 END) AS dr,
+            SUM(CASE WHEN i.elementid IN ('#INT-NORMAL', '#INT-BONUS') THEN i.cr ELSE 0 END) AS cr,
+            SUM(CASE WHEN i.elementid = '#PRINCIPLE' AND i.trintprince = 1 THEN i.cr - i.dr ELSE 0 END) AS topr
+        FROM vodepodetall i WHERE i.vodt >= $1 AND i.vodt <= $2 GROUP BY i.acsubid, i.billmastid),
+    ac AS (
+        SELECT depositviewall.*, COALESCE(b.drint, 0) AS drint, COALESCE(b.crint, 0) AS crint,
+            CASE WHEN (%s) THEN COALESCE(o.oppaidint, 0) ELSE 0 END AS dropint
+        FROM depositviewall LEFT JOIN acop o ON o.acmastid = depositviewall.acmastid AND o.r = 0
+            LEFT JOIN (SELECT acsubid, SUM(dr + CASE WHEN dr = cr THEN topr ELSE 0 END) AS drint, SUM(cr) AS crint
+                FROM bill GROUP BY acsubid) b ON b.acsubid = depositviewall.acmastid
+        WHERE %s),
+    paid AS (
+        SELECT ac.*, ac.drint + ac.dropint - ac.crint AS totpaidint,
+            SUM(ac.drint + ac.dropint - ac.crint) OVER (PARTITION BY ac.partymastid) AS partyint
+        FROM ac WHERE ac.drint <> 0 OR ac.crint <> 0 OR ac.dropint <> 0)
+    $q$, whereopcondi, wheremastcondi);
+BEGIN
+    IF issummerised = 1 THEN
+        RETURN QUERY EXECUTE paid || $q$
+        SELECT (jsonb_populate_record(NULL::dpintpaidrow, to_jsonb(p) || jsonb_build_object('partynovcno', p.vcno, 'dpamt', s.dpamt,
+            'drint', s.drint, 'dropint', s.dropint, 'crint', s.crint, 'totpaidint', s.totpaidint))).*
+        FROM (SELECT partymastid, SUM(dpamt) AS dpamt, SUM(drint) AS drint, SUM(dropint) AS dropint, SUM(crint) AS crint,
+                SUM(totpaidint) AS totpaidint FROM paid GROUP BY partymastid) s
+            JOIN partymast p ON p.partymastid = s.partymastid
+        WHERE s.totpaidint >= $3 ORDER BY p.name, p.partymastid
+        $q$ USING fdt, tdt, intlimitaamount;
+    ELSE
+        RETURN QUERY EXECUTE paid || $q$
+        SELECT (jsonb_populate_record(NULL::dpintpaidrow, to_jsonb(paid))).* FROM paid WHERE paid.partyint >= $3
+        ORDER BY paid.name, paid.partymastid, paid.acparentname, paid.pfix, paid.vcno, paid.sfix
+        $q$ USING fdt, tdt, intlimitaamount;
+    END IF;
+END
+$$ LANGUAGE plpgsql STABLE;

@@ -579,41 +579,6 @@ RETURNS SETOF ctrrow AS $$
     ORDER BY l.dt, d.brpfix, d.acparentname, d.pfix, d.vcno, d.sfix;
 $$ LANGUAGE sql STABLE;
 
--- Interest and instalment schedules; renewal and new deposits from old ones (jobs J3, J4) ----
--- A renewal copies the account's own fields from its DepositViewAll row (createNewDepositMaster): the columns
--- above (AcSubAll's as they were then), then contact, creator, QuickAdd, member and standing-instruction fields
-CREATE OR REPLACE VIEW depositviewall AS SELECT s.acmastid, s.acparentid, s.acactid, s.acsuperid, s.acparentname, s.acpfix, s.account,
-    s.name, s.pfix, s.vcno, s.sfix, s.shortac, s.eccno, s.locid, s.secid, s.phid, s.mid, s.acopendt, s.type, s.isclosed, s.balsheet,
-    s.hassubac, s.linksub, s.partymastid, s.r, s.t, s.tno, s.collectoracid, s.collectorsubid, s.operatepartyid, s.operatetype,
-    s.operatenos, s.activetype, s.freezetype, s.srcitizen, s.staff, s.director, s.iswidow, s.ishandicap, s.isexservice, s.isinstitute,
-    s.cfmastid, s.acsubbaseid, s.partyno, s.pname, s.prelation, s.salute, s.sex, s.birthdt, s.minor, s.doorno, s.add1, s.add2, s.add3,
-    s.post, s.pincode, s.panno, s.aadharidno, s.email, s.mobilecode, s.mobileno, s.resphonecode, s.resphoneno, s.officephonecode,
-    s.officephoneno, s.areaname, s.occupationname, s.designationname, s.categoryid, s.categoryname, s.casteid, s.memberno,
-    s.pripartymastid, s.villageid, s.intropartyid, s.introname, s.acparentnamek, s.brname, s.brpfix, s.printorder, d.depositid, d.dt,
-    d.acopcqno, d.inttrachead, d.inttracno, d.riskcode, d.rnwacmastid, d.rnwacsubid, d.intfromdt, d.intshdlstartdt, d.inttoprstartdt,
-    d.matdt, d.acopmode, d.bonusaplcbl, d.dpunit, d.instprd, d.instprdtype, d.intcalprdtype, d.intpaytype, d.introundoff, d.inttopr,
-    d.inttrprdtype, d.inttype, d.intwlprd, d.intwlprdtype, d.itransprd, d.itransprdtype, d.isautorenew, d.iscalcpint, d.iscqfacilty,
-    d.isdisint, d.isinttr, d.isjointac, d.ispermntdp, d.isrnmulti, d.isshdleom, d.iswithoutint, d.prdd, d.prdm, d.prdy, d.baseintrate,
-    d.bonusintrate, d.discriintamt, d.discriintrate, d.dpamt, d.dpunitrate, d.instamt, d.intrate, d.intrateu, d.intrateper, d.matamt,
-    d.pintrate, d.pintrateper, d.slabintrate, d.discrreason, d.oldacno, COALESCE(p.memid, x.partymemid) AS memid, p.orgmastid,
-    p.orgbrmastid, COALESCE(x.billmastid, CASE WHEN s.isclosed = 1 THEN (SELECT v.billmastid FROM voucher v JOIN billmast b
-    ON b.billmastid = v.billmastid WHERE v.acsubid = s.acmastid AND v.acmastid = s.acparentid AND v.dr <> 0 AND v.r = 0 AND b.r = 0
-    ORDER BY b.dt DESC LIMIT 1) END) AS billmastid, x.referpartyid, a.pzero, h.drcr, p.vcno AS partynovcno, m.acpfix AS memacpfix,
-    m.shortac AS memshortac, p.gnpartymastid, p.eduid, p.pfno, p.partyrefno, p.comaddressid, p.bmrno, p.bmrdt,
-    a.contactperson, a.uc, a.ucid, a.quickadd, x.partymemid, x.ignorepay, x.ignorepayd, x.isstndinstuyn
-    FROM acsuball s JOIN depositview d ON d.acmastid = s.acmastid JOIN acmast a ON a.acmastid = s.acmastid JOIN acmast h
-    ON h.acmastid = s.acparentid LEFT JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0 LEFT JOIN partymast p
-    ON p.partymastid = s.partymastid LEFT JOIN acsub m ON m.acmastid = p.memid;
--- Loan sub-accounts (heads under the loans group) that deposits are pledged to; a renewal carries their pledges over
-CREATE OR REPLACE VIEW loanviewall AS SELECT * FROM acsuball WHERE acsuperid = '#ACMASLOANS';
--- Bills of the automatic runs (BillExtra.ReportID '#DPARNW' auto-renewal, '#TRMFD' matured transfer), numbered, with their users
-ALTER TABLE billmast ADD COLUMN IF NOT EXISTS billno varchar(50), ADD COLUMN IF NOT EXISTS mid varchar(50), ADD COLUMN IF NOT EXISTS uc varchar(50),
-    ADD COLUMN IF NOT EXISTS un varchar(100), ADD COLUMN IF NOT EXISTS pfix varchar(20) DEFAULT '', ADD COLUMN IF NOT EXISTS vcno integer DEFAULT 0,
-    ADD COLUMN IF NOT EXISTS sfix varchar(20) DEFAULT '', ADD COLUMN IF NOT EXISTS totdr numeric DEFAULT 0,
-    ADD COLUMN IF NOT EXISTS ucid varchar(50), ADD COLUMN IF NOT EXISTS uid varchar(50), ADD COLUMN IF NOT EXISTS aid varchar(50),
-    ADD COLUMN IF NOT EXISTS ap varchar(100);
-CREATE TABLE IF NOT EXISTS billextra (billextraid varchar(50) PRIMARY KEY, billmastid varchar(50), reportid varchar(50),
-    r integer DEFAULT 0, t integer DEFAULT 0);
 -- Interest due list and interest-paid register (jobs J19, J20) ----------------------------
 -- Row types of the two procedures: deposit accounts (DepositViewAll) with the figures they add.
 -- The procedures fill them by column name, so columns added to DepositViewAll later do no harm.
@@ -712,3 +677,39 @@ BEGIN
     END IF;
 END
 $$ LANGUAGE plpgsql STABLE;
+
+-- Interest and instalment schedules; renewal and new deposits from old ones (jobs J3, J4) ----
+-- A renewal copies the account's own fields from its DepositViewAll row (createNewDepositMaster): the columns
+-- above (AcSubAll's as they were then), then contact, creator, QuickAdd, member and standing-instruction fields
+CREATE OR REPLACE VIEW depositviewall AS SELECT s.acmastid, s.acparentid, s.acactid, s.acsuperid, s.acparentname, s.acpfix, s.account,
+    s.name, s.pfix, s.vcno, s.sfix, s.shortac, s.eccno, s.locid, s.secid, s.phid, s.mid, s.acopendt, s.type, s.isclosed, s.balsheet,
+    s.hassubac, s.linksub, s.partymastid, s.r, s.t, s.tno, s.collectoracid, s.collectorsubid, s.operatepartyid, s.operatetype,
+    s.operatenos, s.activetype, s.freezetype, s.srcitizen, s.staff, s.director, s.iswidow, s.ishandicap, s.isexservice, s.isinstitute,
+    s.cfmastid, s.acsubbaseid, s.partyno, s.pname, s.prelation, s.salute, s.sex, s.birthdt, s.minor, s.doorno, s.add1, s.add2, s.add3,
+    s.post, s.pincode, s.panno, s.aadharidno, s.email, s.mobilecode, s.mobileno, s.resphonecode, s.resphoneno, s.officephonecode,
+    s.officephoneno, s.areaname, s.occupationname, s.designationname, s.categoryid, s.categoryname, s.casteid, s.memberno,
+    s.pripartymastid, s.villageid, s.intropartyid, s.introname, s.acparentnamek, s.brname, s.brpfix, s.printorder, d.depositid, d.dt,
+    d.acopcqno, d.inttrachead, d.inttracno, d.riskcode, d.rnwacmastid, d.rnwacsubid, d.intfromdt, d.intshdlstartdt, d.inttoprstartdt,
+    d.matdt, d.acopmode, d.bonusaplcbl, d.dpunit, d.instprd, d.instprdtype, d.intcalprdtype, d.intpaytype, d.introundoff, d.inttopr,
+    d.inttrprdtype, d.inttype, d.intwlprd, d.intwlprdtype, d.itransprd, d.itransprdtype, d.isautorenew, d.iscalcpint, d.iscqfacilty,
+    d.isdisint, d.isinttr, d.isjointac, d.ispermntdp, d.isrnmulti, d.isshdleom, d.iswithoutint, d.prdd, d.prdm, d.prdy, d.baseintrate,
+    d.bonusintrate, d.discriintamt, d.discriintrate, d.dpamt, d.dpunitrate, d.instamt, d.intrate, d.intrateu, d.intrateper, d.matamt,
+    d.pintrate, d.pintrateper, d.slabintrate, d.discrreason, d.oldacno, COALESCE(p.memid, x.partymemid) AS memid, p.orgmastid,
+    p.orgbrmastid, COALESCE(x.billmastid, CASE WHEN s.isclosed = 1 THEN (SELECT v.billmastid FROM voucher v JOIN billmast b
+    ON b.billmastid = v.billmastid WHERE v.acsubid = s.acmastid AND v.acmastid = s.acparentid AND v.dr <> 0 AND v.r = 0 AND b.r = 0
+    ORDER BY b.dt DESC LIMIT 1) END) AS billmastid, x.referpartyid, a.pzero, h.drcr, p.vcno AS partynovcno, m.acpfix AS memacpfix,
+    m.shortac AS memshortac, p.gnpartymastid, p.eduid, p.pfno, p.partyrefno, p.comaddressid, p.bmrno, p.bmrdt,
+    a.contactperson, a.uc, a.ucid, a.quickadd, x.partymemid, x.ignorepay, x.ignorepayd, x.isstndinstuyn
+    FROM acsuball s JOIN depositview d ON d.acmastid = s.acmastid JOIN acmast a ON a.acmastid = s.acmastid JOIN acmast h
+    ON h.acmastid = s.acparentid LEFT JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0 LEFT JOIN partymast p
+    ON p.partymastid = s.partymastid LEFT JOIN acsub m ON m.acmastid = p.memid;
+-- Loan sub-accounts (heads under the loans group) that deposits are pledged to; a renewal carries their pledges over
+CREATE OR REPLACE VIEW loanviewall AS SELECT * FROM acsuball WHERE acsuperid = '#ACMASLOANS';
+-- Bills of the automatic runs (BillExtra.ReportID '#DPARNW' auto-renewal, '#TRMFD' matured transfer), numbered, with their users
+ALTER TABLE billmast ADD COLUMN IF NOT EXISTS billno varchar(50), ADD COLUMN IF NOT EXISTS mid varchar(50), ADD COLUMN IF NOT EXISTS uc varchar(50),
+    ADD COLUMN IF NOT EXISTS un varchar(100), ADD COLUMN IF NOT EXISTS pfix varchar(20) DEFAULT '', ADD COLUMN IF NOT EXISTS vcno integer DEFAULT 0,
+    ADD COLUMN IF NOT EXISTS sfix varchar(20) DEFAULT '', ADD COLUMN IF NOT EXISTS totdr numeric DEFAULT 0,
+    ADD COLUMN IF NOT EXISTS ucid varchar(50), ADD COLUMN IF NOT EXISTS uid varchar(50), ADD COLUMN IF NOT EXISTS aid varchar(50),
+    ADD COLUMN IF NOT EXISTS ap varchar(100);
+CREATE TABLE IF NOT EXISTS billextra (billextraid varchar(50) PRIMARY KEY, billmastid varchar(50), reportid varchar(50),
+    r integer DEFAULT 0, t integer DEFAULT 0);

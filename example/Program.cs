@@ -49,12 +49,12 @@ newRow("AcmastK");
 newRow("AcExtra")["OperateType"] = 1;
 newRow("AcIntDet");
 DataRow dp = newRow("Deposit");
-dp["Dt"] = dp["IntFromDt"] = dp["IntShdlStartdt"] = today; dp["MatDt"] = today.AddYears(1); dp["Prdy"] = 1;
+dp["Dt"] = dp["IntFromDt"] = today; dp["IntShdlStartdt"] = today.AddMonths(3); dp["MatDt"] = today.AddYears(1); dp["Prdy"] = 1;
 dp["DpAmt"] = 25000m; dp["IntRate"] = 7.5m; dp["MatAmt"] = 26875m; dp["IntwlPrd"] = 3; dp["IntwlPrdType"] = 1;
 DataRow nominee = newRow("Nominee");
 nominee["Name"] = "Ravi Rao"; nominee["PartymastId"] = "EX-NOM";
 DpSheduleProperty shedule = new DpSheduleProperty();
-shedule.dpAmt = 25000m; shedule.intRate = 7.5m; shedule.intFromDt = shedule.intShdlStartdt = today; shedule.matDt = today.AddYears(1);
+shedule.dpAmt = 25000m; shedule.intRate = 7.5m; shedule.intFromDt = today; shedule.intShdlStartdt = today.AddMonths(3); shedule.matDt = today.AddYears(1);
 shedule.intwlPrd = 3; shedule.intwlPrdtype = 1;
 new FDBaseBl().fillFDShedule(ds.Tables["DpIntShdl"], shedule, "1");
 

@@ -41,21 +41,21 @@ namespace Deposit.DAL
 
         public DataSet getentityproperty(string cqTrID)
         {
-            return CQTranDB.query("SELECT CQTr.* FROM CQTr " + Settings.dbNoLockString + " WHERE CQTr.CqTrId = @p0", cqTrID);
+            return DbQuery.dataSet("SELECT CQTr.* FROM CQTr " + Settings.dbNoLockString + " WHERE CQTr.CqTrId = @p0", "@p0", cqTrID);
         }
 
         /// <summary>The leaves of the entry with their numbers.</summary>
         public DataSet getCqLeafNoByCqTrId(string paraCqTrID)
         {
-            return CQTranDB.query("SELECT CqTrack.CQTrackId, CqTrack.CQMastId, CqTrack.CQBaseId, CqMast.CQDocNo, CqMast.Vcno FROM CqTrack " +
+            return DbQuery.dataSet("SELECT CqTrack.CQTrackId, CqTrack.CQMastId, CqTrack.CQBaseId, CqMast.CQDocNo, CqMast.Vcno FROM CqTrack " +
                 Settings.dbNoLockString + " INNER JOIN CqMast " + Settings.dbNoLockString + " ON CqMast.CQMastId = CqTrack.CQMastId" +
-                " WHERE CqTrack.CqTrId = @p0 AND CqTrack.R = 0 ORDER BY CqMast.Vcno", paraCqTrID);
+                " WHERE CqTrack.CqTrId = @p0 AND CqTrack.R = 0 ORDER BY CqMast.Vcno", "@p0", paraCqTrID);
         }
 
         /// <summary>Surrender, lost, stop and revoke entries: every cheque entry other than the stock movements of CQTran.</summary>
         public DataSet getSurrenderCQTrListByCondi(string condistring)
         {
-            return CQTranDB.query("SELECT CQTr.CqTrId, CQTr.DocTrTypeId, CQTr.DocTrTypeSubId, CQTr.Dt, CQTr.LocId, CQTr.AcmastId, CQTr.AcHeadId," +
+            return DbQuery.dataSet("SELECT CQTr.CqTrId, CQTr.DocTrTypeId, CQTr.DocTrTypeSubId, CQTr.Dt, CQTr.LocId, CQTr.AcmastId, CQTr.AcHeadId," +
                 " CQTr.AcSubId, CQTr.Remark FROM CQTr " + Settings.dbNoLockString + " WHERE CQTr.R = 0" +
                 " AND CQTr.DocTrTypeId NOT IN ('#CQBPGRP', '#CQBSGRP', '#CQLEAFOUTGRP', '#CQBKOUTGRP') AND " + condistring +
                 " ORDER BY CQTr.Dt DESC, CQTr.CqTrId");

@@ -1,6 +1,5 @@
 using System;
 using System.Data;
-using System.Data.Common;
 using Common;
 using DataAccess;
 
@@ -44,27 +43,9 @@ namespace Deposit.DAL
             }
         }
 
-        /// <summary>Runs the SQL with the values as parameters @p0, @p1...; a DateTime goes as a date.</summary>
-        internal static DataSet query(string sql, params object[] values)
-        {
-            DataBase db = new DataBase();
-            using (IDbConnection conn = db.GetConnection())
-            {
-                DbCommand cmd = (DbCommand)db.getSqlStringCommand(sql);
-                for (int i = 0; i < values.Length; i++)
-                    db.addInParameter(cmd, "@p" + i, values[i] is DateTime ? DbType.DateTime : DbType.String, values[i]);
-                return db.ExecuteDataset(conn, cmd);
-            }
-        }
-
-        private static string firstValue(DataSet ds)
-        {
-            return ds.Tables[0].Rows.Count == 0 ? string.Empty : ds.Tables[0].Rows[0][0].ToString();
-        }
-
         public DataSet getentityproperty(string cqTrID)
         {
-            return query("SELECT CQTr.* FROM CQTr " + Settings.dbNoLockString + " WHERE CQTr.CqTrId = @p0", cqTrID);
+            return DbQuery.dataSet("SELECT CQTr.* FROM CQTr " + Settings.dbNoLockString + " WHERE CQTr.CqTrId = @p0", "@p0", cqTrID);
         }
 
         private static string trList(string docTrTypeID, string condition)
@@ -78,28 +59,28 @@ namespace Deposit.DAL
 
         public DataSet getCQIssuetranListByCondi(string condistring)
         {
-            return query(trList("#CQBSGRP", condistring));
+            return DbQuery.dataSet(trList("#CQBSGRP", condistring));
         }
 
         public DataSet getCQPurchasetranListByCondi(string condition)
         {
-            return query(trList("#CQBPGRP", condition));
+            return DbQuery.dataSet(trList("#CQBPGRP", condition));
         }
 
         /// <summary>Unapproved cheque entries (T not 0).</summary>
         public DataSet getPendingCQTrListByCondi(string condiString)
         {
-            return query("SELECT CQTr.CqTrId, CQTr.DocTrTypeId, CQTr.Dt, CQTr.LocId, CQTr.AcSubId, CQTr.CQMastId, CQTr.T FROM CQTr " +
+            return DbQuery.dataSet("SELECT CQTr.CqTrId, CQTr.DocTrTypeId, CQTr.Dt, CQTr.LocId, CQTr.AcSubId, CQTr.CQMastId, CQTr.T FROM CQTr " +
                 Settings.dbNoLockString + " WHERE CQTr.R = 0 AND CQTr.T <> 0 AND " + condiString + " ORDER BY CQTr.Dt, CQTr.CqTrId");
         }
 
         /// <summary>Issues and transfers of the books bought in the purchase: a purchase with any cannot be changed.</summary>
         public DataSet getCQIssueListAgainstPurchase(string cqTrId)
         {
-            return query("SELECT CQTr.CqTrId, CQTr.DocTrTypeId, CQTr.Dt, CQTr.AcSubId, CqMast.CQMastId, CqMast.CQDocNo FROM CQTrDet " +
+            return DbQuery.dataSet("SELECT CQTr.CqTrId, CQTr.DocTrTypeId, CQTr.Dt, CQTr.AcSubId, CqMast.CQMastId, CqMast.CQDocNo FROM CQTrDet " +
                 Settings.dbNoLockString + " INNER JOIN CQTr " + Settings.dbNoLockString + " ON CQTr.CqTrId = CQTrDet.CqTrId" +
                 " INNER JOIN CqMast " + Settings.dbNoLockString + " ON CqMast.CQMastId = CQTrDet.CQMastId" +
-                " WHERE CQTrDet.R = 0 AND CQTr.R = 0 AND CQTrDet.SalesQty > 0 AND CqMast.CQTrId = @p0", cqTrId);
+                " WHERE CQTrDet.R = 0 AND CQTr.R = 0 AND CQTrDet.SalesQty > 0 AND CqMast.CQTrId = @p0", "@p0", cqTrId);
         }
 
         private static string leafTrackSql(string joinAndCondition)
@@ -113,70 +94,70 @@ namespace Deposit.DAL
         /// <summary>Later movements of the leaves given out by the issue: an issue with any cannot be changed.</summary>
         public DataSet getCqTranListAgainstSales(string cqTrId)
         {
-            return query(leafTrackSql("WHERE CqMast.CQTrId = @p0 AND (CqTrack.CqTrId IS NULL OR CqTrack.CqTrId <> @p0)"), cqTrId);
+            return DbQuery.dataSet(leafTrackSql("WHERE CqMast.CQTrId = @p0 AND (CqTrack.CqTrId IS NULL OR CqTrack.CqTrId <> @p0)"), "@p0", cqTrId);
         }
 
         /// <summary>Later movements of the leaves given out loose by the transactions the condition picks.</summary>
         public DataSet getCqTranListAgainstLooseLeafOut(string paraCondiString)
         {
-            return query(leafTrackSql("INNER JOIN CQTr " + Settings.dbNoLockString + " ON CQTr.CQMastId = CqTrack.CQMastId AND CQTr.AcSubId = CqTrack.AcSubId" +
+            return DbQuery.dataSet(leafTrackSql("INNER JOIN CQTr " + Settings.dbNoLockString + " ON CQTr.CQMastId = CqTrack.CQMastId AND CQTr.AcSubId = CqTrack.AcSubId" +
                 " WHERE CQTr.R = 0 AND CQTr.DocTrTypeId = '#CQLEAFOUTGRP' AND (CqTrack.CqTrId IS NULL OR CqTrack.CqTrId <> CQTr.CqTrId) AND " + paraCondiString));
         }
 
         public DataSet getCqLeafTrackListByVoMastId(string voMastID)
         {
-            return query(leafTrackSql("WHERE CqTrack.VoMastId = @p0"), voMastID);
+            return DbQuery.dataSet(leafTrackSql("WHERE CqTrack.VoMastId = @p0"), "@p0", voMastID);
         }
 
         public DataSet getCqLeafTrackListByMTMastId(string mtMastID)
         {
-            return query(leafTrackSql("WHERE CqTrack.MTMastId = @p0"), mtMastID);
+            return DbQuery.dataSet(leafTrackSql("WHERE CqTrack.MTMastId = @p0"), "@p0", mtMastID);
         }
 
         /// <summary>Leaves of the voucher drawn on loan (cash credit) accounts, i.e. heads outside deposit liabilities.</summary>
         public DataSet getCCLCqLeafTrackListByVoMastId(string voMastID)
         {
-            return query(leafTrackSql("INNER JOIN AcMast " + Settings.dbNoLockString + " ON AcMast.AcMastId = CqTrack.AcHeadId" +
-                " WHERE CqTrack.VoMastId = @p0 AND AcMast.AcSuperId <> '#ACMASDEPOSITLIABILITIES'"), voMastID);
+            return DbQuery.dataSet(leafTrackSql("INNER JOIN AcMast " + Settings.dbNoLockString + " ON AcMast.AcMastId = CqTrack.AcHeadId" +
+                " WHERE CqTrack.VoMastId = @p0 AND AcMast.AcSuperId <> '#ACMASDEPOSITLIABILITIES'"), "@p0", voMastID);
         }
 
         public DataSet getChequeBookDetailByCQMastID(string cqMastID)
         {
-            return query("SELECT CqMast.* FROM CqMast " + Settings.dbNoLockString + " WHERE CqMast.CQMastId = @p0 AND CqMast.R = 0", cqMastID);
+            return DbQuery.dataSet("SELECT CqMast.* FROM CqMast " + Settings.dbNoLockString + " WHERE CqMast.CQMastId = @p0 AND CqMast.R = 0", "@p0", cqMastID);
         }
 
         public DataSet getByCQmastId(string cqMastID)
         {
-            return query("SELECT CqMast.* FROM CqMast " + Settings.dbNoLockString + " WHERE CqMast.CQMastId = @p0", cqMastID);
+            return DbQuery.dataSet("SELECT CqMast.* FROM CqMast " + Settings.dbNoLockString + " WHERE CqMast.CQMastId = @p0", "@p0", cqMastID);
         }
 
         public DataSet getCQMastIdList(string condition)
         {
-            return query("SELECT CqMast.CQMastId, CqMast.CQDocNo, CqMast.CQTrId FROM CqMast " + Settings.dbNoLockString +
+            return DbQuery.dataSet("SELECT CqMast.CQMastId, CqMast.CQDocNo, CqMast.CQTrId FROM CqMast " + Settings.dbNoLockString +
                 " WHERE CqMast.R = 0 AND " + condition);
         }
 
         public string getCQMastIDByCQTrID(string cqTrID)
         {
-            return firstValue(query("SELECT CQTr.CQMastId FROM CQTr " + Settings.dbNoLockString + " WHERE CQTr.CqTrId = @p0", cqTrID));
+            return Convert.ToString(DbQuery.scalar("SELECT CQTr.CQMastId FROM CQTr " + Settings.dbNoLockString + " WHERE CQTr.CqTrId = @p0", "@p0", cqTrID));
         }
 
         public string getCqBaseID(string cqMastID)
         {
-            return firstValue(query("SELECT CqMast.CqBaseId FROM CqMast " + Settings.dbNoLockString + " WHERE CqMast.CQMastId = @p0", cqMastID));
+            return Convert.ToString(DbQuery.scalar("SELECT CqMast.CqBaseId FROM CqMast " + Settings.dbNoLockString + " WHERE CqMast.CQMastId = @p0", "@p0", cqMastID));
         }
 
         public DataSet getSavedCqBookOutWardList(string cqTrID)
         {
-            return query("SELECT CQTrDet.CQTrDetId, CQTrDet.CQMastId, CQTrDet.CQBaseId, CqMast.CQDocNo, CqMast.SleafNo, CqMast.EleafNo, CqMast.LeafNos" +
+            return DbQuery.dataSet("SELECT CQTrDet.CQTrDetId, CQTrDet.CQMastId, CQTrDet.CQBaseId, CqMast.CQDocNo, CqMast.SleafNo, CqMast.EleafNo, CqMast.LeafNos" +
                 " FROM CQTrDet " + Settings.dbNoLockString + " INNER JOIN CqMast " + Settings.dbNoLockString + " ON CqMast.CQMastId = CQTrDet.CQMastId" +
-                " WHERE CQTrDet.CqTrId = @p0 AND CQTrDet.R = 0 ORDER BY CqMast.Vcno", cqTrID);
+                " WHERE CQTrDet.CqTrId = @p0 AND CQTrDet.R = 0 ORDER BY CqMast.Vcno", "@p0", cqTrID);
         }
 
         /// <summary>Unused leaves held by accounts (CqTrackCurSum.BalQty above 0) with their book.</summary>
         public DataSet getPendingCQLeafListByCondi(string condiString)
         {
-            return query("SELECT CqMast.CQMastId, CqMast.CqBaseId, CqMast.CQDocNo, CqMast.Vcno, CqMast.LeafNos, CqMast.CqType, Book.CQDocNo AS BookNo," +
+            return DbQuery.dataSet("SELECT CqMast.CQMastId, CqMast.CqBaseId, CqMast.CQDocNo, CqMast.Vcno, CqMast.LeafNos, CqMast.CqType, Book.CQDocNo AS BookNo," +
                 " CqTrackCurSum.AcmastId, CqTrackCurSum.AcHeadId, CqTrackCurSum.AcSubId, CqTrackCurSum.BalQty FROM CqTrackCurSum " + Settings.dbNoLockString +
                 " INNER JOIN CqMast " + Settings.dbNoLockString + " ON CqMast.CQMastId = CqTrackCurSum.CQMastId" +
                 " LEFT OUTER JOIN CqMast AS Book " + Settings.dbNoLockString + " ON Book.CQMastId = CqMast.CqBaseId" +
@@ -189,7 +170,7 @@ namespace Deposit.DAL
         /// </summary>
         private static DataSet getPendingWithdrawnLeafList(string docTrTypeID, string acmastID, string acHeadId, string acSubID, string paraDate)
         {
-            return query("SELECT CqTrack.CQMastId, CqMast.CQDocNo, CqMast.Vcno, CqMast.CqBaseId, CqTrack.CqTrId, CqTrack.Dt FROM CqTrack " + Settings.dbNoLockString +
+            return DbQuery.dataSet("SELECT CqTrack.CQMastId, CqMast.CQDocNo, CqMast.Vcno, CqMast.CqBaseId, CqTrack.CqTrId, CqTrack.Dt FROM CqTrack " + Settings.dbNoLockString +
                 " INNER JOIN CQTr " + Settings.dbNoLockString + " ON CQTr.CqTrId = CqTrack.CqTrId" +
                 " INNER JOIN CqMast " + Settings.dbNoLockString + " ON CqMast.CQMastId = CqTrack.CQMastId" +
                 " WHERE CqTrack.R = 0 AND CQTr.R = 0 AND CQTr.DocTrTypeId = @p0 AND CqTrack.AcmastId = @p1 AND CqTrack.AcHeadId = @p2" +
@@ -197,7 +178,7 @@ namespace Deposit.DAL
                 " INNER JOIN CQTr AS RvkTr " + Settings.dbNoLockString + " ON RvkTr.CqTrId = Rvk.CqTrId WHERE Rvk.R = 0 AND RvkTr.R = 0" +
                 " AND RvkTr.DocTrTypeId = '#CQLOSTRVKGRP' AND Rvk.CQMastId = CqTrack.CQMastId AND Rvk.AcSubId = CqTrack.AcSubId" +
                 " AND Rvk.Dt <= @p4 AND Rvk.Edt > CqTrack.Edt) ORDER BY CqMast.Vcno",
-                docTrTypeID, acmastID, acHeadId, acSubID, DateTime.Parse(Utility.CleanDate(paraDate)));
+                "@p0", docTrTypeID, "@p1", acmastID, "@p2", acHeadId, "@p3", acSubID, "@p4", DateTime.Parse(Utility.CleanDate(paraDate)));
         }
 
         public DataSet getPendingLostCQLeafList(string acmastID, string acHeadId, string acSubID, string paraDate)
@@ -212,13 +193,13 @@ namespace Deposit.DAL
 
         public DataSet getCQBookIssueList(string paraAcmastID)
         {
-            return query(trList("#CQBSGRP", "CQTr.AcSubId = @p0"), paraAcmastID);
+            return DbQuery.dataSet(trList("#CQBSGRP", "CQTr.AcSubId = @p0"), "@p0", paraAcmastID);
         }
 
         /// <summary>Books held in a branch's stock (CqBookBal.BalQty above 0); CqBookBal.LocId is the holding branch.</summary>
         public DataSet getCQBookStockList(string paraCondiString, string paraOrderString)
         {
-            return query("SELECT CqMast.CQMastId, CqMast.DocMastId, CqMast.CQDocNo, CqMast.Vcno, CqMast.SleafNo, CqMast.EleafNo, CqMast.LeafNos," +
+            return DbQuery.dataSet("SELECT CqMast.CQMastId, CqMast.DocMastId, CqMast.CQDocNo, CqMast.Vcno, CqMast.SleafNo, CqMast.EleafNo, CqMast.LeafNos," +
                 " CqBookBal.LocId, CqBookBal.BalQty FROM CqBookBal " + Settings.dbNoLockString +
                 " INNER JOIN CqMast " + Settings.dbNoLockString + " ON CqMast.CQMastId = CqBookBal.CQMastId" +
                 " WHERE CqBookBal.BalQty > 0 AND CqMast.R = 0 AND " + paraCondiString +
@@ -228,7 +209,7 @@ namespace Deposit.DAL
         /// <summary>Issued books with the unused leaves each holder still has of them.</summary>
         public DataSet getCQBookAndLeafBalList(string paraCondiString, string paraOrderString)
         {
-            return query("SELECT CqMast.CQMastId, CqMast.DocMastId, CqMast.CQDocNo, CqMast.SleafNo, CqMast.EleafNo, CqMast.LeafNos," +
+            return DbQuery.dataSet("SELECT CqMast.CQMastId, CqMast.DocMastId, CqMast.CQDocNo, CqMast.SleafNo, CqMast.EleafNo, CqMast.LeafNos," +
                 " CqTrackCurSum.AcmastId, CqTrackCurSum.AcHeadId, CqTrackCurSum.AcSubId, SUM(CqTrackCurSum.BalQty) AS LeafBal FROM CqMast " +
                 Settings.dbNoLockString + " INNER JOIN CqTrackCurSum " + Settings.dbNoLockString + " ON CqTrackCurSum.CQBaseId = CqMast.CQMastId" +
                 " WHERE CqMast.R = 0 AND CqMast.CQKindId = '#CQBOOK' AND " + paraCondiString +
@@ -240,7 +221,7 @@ namespace Deposit.DAL
         /// <summary>Cheque categories (DocMast rows of kind #DOCCQ).</summary>
         public DataSet getDocCQItemList()
         {
-            return query("SELECT DocMast.DocMastId, DocMast.DocName FROM DocMast " + Settings.dbNoLockString +
+            return DbQuery.dataSet("SELECT DocMast.DocMastId, DocMast.DocName FROM DocMast " + Settings.dbNoLockString +
                 " WHERE DocMast.R = 0 AND DocMast.DocKindId = '#DOCCQ' ORDER BY DocMast.DocName");
         }
     }

@@ -1,6 +1,4 @@
-using System;
 using System.Data;
-using System.Data.Common;
 using DataAccess;
 using Common;
 using Deposit.DS;
@@ -49,27 +47,27 @@ namespace Deposit.DAL
 
 		public DataSet getentityproperty(string rentCabMastId)
 		{
-			return getByCabMastID("SELECT RentCabMast.* FROM RentCabMast " + Settings.dbNoLockString +
-				" WHERE RentCabMast.R = 0 AND RentCabMast.RentCabMastId = @id", rentCabMastId);
+			return DbQuery.dataSet("SELECT RentCabMast.* FROM RentCabMast " + Settings.dbNoLockString +
+				" WHERE RentCabMast.R = 0 AND RentCabMast.RentCabMastId = @id", "@id", rentCabMastId);
 		}
 
 		public DataSet rentCabMastList(string filterConditon)
 		{
-			return getDataset("SELECT RentCabMastId, CabName, ParentId, AcActId FROM RentCabMast " + Settings.dbNoLockString +
+			return DbQuery.dataSet("SELECT RentCabMastId, CabName, ParentId, AcActId FROM RentCabMast " + Settings.dbNoLockString +
 				" WHERE R = 0 AND T = 0 AND " + filterConditon + " ORDER BY CabName");
 		}
 
 		public DataSet getRentCabNames(string filterCondition)
 		{
-			return getDataset("SELECT RentCabMastId, CabName FROM RentCabMast " + Settings.dbNoLockString +
+			return DbQuery.dataSet("SELECT RentCabMastId, CabName FROM RentCabMast " + Settings.dbNoLockString +
 				" WHERE R = 0 AND T = 0 AND " + filterCondition + " ORDER BY CabName");
 		}
 
 		/// <summary>The layout buttons of a cabinet, row by row.</summary>
 		public DataSet getRentItExtraByCabMastID(string rentCabMastId)
 		{
-			return getByCabMastID("SELECT RentItExtra.* FROM RentItExtra " + Settings.dbNoLockString +
-				" WHERE RentItExtra.R = 0 AND RentItExtra.RentCabMastId = @id ORDER BY RentItExtra.RowNo, RentItExtra.ColNo", rentCabMastId);
+			return DbQuery.dataSet("SELECT RentItExtra.* FROM RentItExtra " + Settings.dbNoLockString +
+				" WHERE RentItExtra.R = 0 AND RentItExtra.RentCabMastId = @id ORDER BY RentItExtra.RowNo, RentItExtra.ColNo", "@id", rentCabMastId);
 		}
 
 		/// <summary>
@@ -77,7 +75,7 @@ namespace Deposit.DAL
 		/// </summary>
 		public DataSet getRentCabStatus(string filterCondiString)
 		{
-			return getDataset("SELECT RentCabMast.RentCabMastId, RentCabMast.CabName, RentItExtra.BtnText, RentItExtra.RowNo, RentItExtra.ColNo," +
+			return DbQuery.dataSet("SELECT RentCabMast.RentCabMastId, RentCabMast.CabName, RentItExtra.BtnText, RentItExtra.RowNo, RentItExtra.ColNo," +
 				" RentItMast.RentItMastId, RentItMast.RentItCode, RentItMast.RentItName, AcSub.AcmastId, AcSub.Account, AcSub.Name," +
 				" CASE WHEN AcSub.AcmastId IS NULL THEN 0 ELSE 1 END AS IsHired" +
 				" FROM RentCabMast " + Settings.dbNoLockString +
@@ -87,26 +85,6 @@ namespace Deposit.DAL
 				" ON AcSub.AcmastId = AcRent.AcmastId AND AcSub.IsClosed = 0) ON AcRent.RentItMastId = RentItMast.RentItMastId" +
 				" WHERE RentCabMast.R = 0 AND RentCabMast.T = 0 AND RentItExtra.R = 0 AND RentItMast.R = 0 AND " + filterCondiString +
 				" ORDER BY RentCabMast.CabName, RentItMast.SlNo");
-		}
-
-		private DataSet getDataset(string strQuery)
-		{
-			DataBase db = new DataBase();
-			using(IDbConnection conn = db.GetConnection())
-			{
-				return db.ExecuteDataset(conn, CommandType.Text, strQuery);
-			}
-		}
-
-		private DataSet getByCabMastID(string strQuery, string rentCabMastId)
-		{
-			DataBase db = new DataBase();
-			DbCommand cmd = (DbCommand)db.getSqlStringCommand(strQuery);
-			db.addInParameter(cmd, "@id", DbType.String, rentCabMastId);
-			using(IDbConnection conn = db.GetConnection())
-			{
-				return db.ExecuteDataset(conn, cmd);
-			}
 		}
 	}
 }

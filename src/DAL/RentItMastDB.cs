@@ -1,6 +1,4 @@
-using System;
 using System.Data;
-using System.Data.Common;
 using DataAccess;
 using Common;
 using Deposit.DS;
@@ -49,56 +47,41 @@ namespace Deposit.DAL
 
 		public DataSet getentityproperty(string rentItMastId)
 		{
-			DataBase db = new DataBase();
-			DbCommand cmd = (DbCommand)db.getSqlStringCommand("SELECT RentItMast.* FROM RentItMast " + Settings.dbNoLockString +
-				" WHERE RentItMast.R = 0 AND RentItMast.RentItMastId = @id");
-			db.addInParameter(cmd, "@id", DbType.String, rentItMastId);
-			using(IDbConnection conn = db.GetConnection())
-			{
-				return db.ExecuteDataset(conn, cmd);
-			}
+			return DbQuery.dataSet("SELECT RentItMast.* FROM RentItMast " + Settings.dbNoLockString +
+				" WHERE RentItMast.R = 0 AND RentItMast.RentItMastId = @id", "@id", rentItMastId);
 		}
 
 		/// <summary>The item groups by condition, for their list.</summary>
 		public DataSet getRentItMastGroupList(string paraCondiString)
 		{
-			return getDataset("SELECT RentItMastId, RentItCode, RentItName, AcActId FROM RentItMast " + Settings.dbNoLockString +
+			return DbQuery.dataSet("SELECT RentItMastId, RentItCode, RentItName, AcActId FROM RentItMast " + Settings.dbNoLockString +
 				" WHERE R = 0 AND T = 0 AND Type = 1 AND " + paraCondiString + " ORDER BY RentItName");
 		}
 
 		/// <summary>The item groups, for a choice.</summary>
 		public DataSet getRentItMastGroups(string filterCondition)
 		{
-			return getDataset("SELECT RentItMastId, RentItName FROM RentItMast " + Settings.dbNoLockString +
+			return DbQuery.dataSet("SELECT RentItMastId, RentItName FROM RentItMast " + Settings.dbNoLockString +
 				" WHERE R = 0 AND T = 0 AND Type = 1 AND " + filterCondition + " ORDER BY RentItName");
 		}
 
 		/// <summary>The items (lockers), in their cabinet's order.</summary>
 		public DataSet getRentItMastNames(string filterCondition)
 		{
-			return getDataset("SELECT RentItMastId, RentItCode, RentItName, RentCabMastId FROM RentItMast " + Settings.dbNoLockString +
+			return DbQuery.dataSet("SELECT RentItMastId, RentItCode, RentItName, RentCabMastId FROM RentItMast " + Settings.dbNoLockString +
 				" WHERE R = 0 AND T = 0 AND Type = 2 AND " + filterCondition + " ORDER BY RentCabMastId, SlNo");
 		}
 
 		/// <summary>The items by condition with their cabinet and group.</summary>
 		public DataSet getRentItemsByCondi(string paraCondiString)
 		{
-			return getDataset("SELECT RentItMast.RentItMastId, RentItMast.RentItCode, RentItMast.RentItName, RentItMast.ParentId," +
+			return DbQuery.dataSet("SELECT RentItMast.RentItMastId, RentItMast.RentItCode, RentItMast.RentItName, RentItMast.ParentId," +
 				" ItGroup.RentItName AS GroupName, RentItMast.RentCabMastId, RentCabMast.CabName" +
 				" FROM RentItMast " + Settings.dbNoLockString +
 				" LEFT JOIN RentItMast ItGroup " + Settings.dbNoLockString + " ON ItGroup.RentItMastId = RentItMast.ParentId" +
 				" LEFT JOIN RentCabMast " + Settings.dbNoLockString + " ON RentCabMast.RentCabMastId = RentItMast.RentCabMastId" +
 				" WHERE RentItMast.R = 0 AND RentItMast.T = 0 AND RentItMast.Type = 2 AND " + paraCondiString +
 				" ORDER BY RentCabMast.CabName, RentItMast.SlNo");
-		}
-
-		private DataSet getDataset(string strQuery)
-		{
-			DataBase db = new DataBase();
-			using(IDbConnection conn = db.GetConnection())
-			{
-				return db.ExecuteDataset(conn, CommandType.Text, strQuery);
-			}
 		}
 	}
 }

@@ -21,7 +21,8 @@ namespace Deposit.DAL
                 + " INNER JOIN AcSub " + Settings.dbNoLockString + " ON VoDepoDet.AcSubId = AcSub.AcmastId "
                 + " WHERE VoDepoDet.R = 0 AND Billmast.R = 0 AND Billmast.T = 0 AND (VoDepoDet.IsF60Rcv = 1 OR VoDepoDet.IsF61Rcv = 1) "
                 + " AND Billmast.Dt >= @fdt AND Billmast.Dt <= @tdt";
-            if (!string.IsNullOrEmpty(locID) && locID != "#ALL")
+            bool oneLoc = !string.IsNullOrEmpty(locID) && locID != "#ALL";
+            if (oneLoc)
             {
                 strSql += " AND Billmast.LocId = @locid";
             }
@@ -35,7 +36,7 @@ namespace Deposit.DAL
                 DbCommand command = (DbCommand)dataBase.getSqlStringCommand(strSql);
                 dataBase.addInParameter(command, "@fdt", DbType.DateTime, fdt);
                 dataBase.addInParameter(command, "@tdt", DbType.DateTime, tdt);
-                if (!string.IsNullOrEmpty(locID) && locID != "#ALL")
+                if (oneLoc)
                 {
                     dataBase.addInParameter(command, "@locid", DbType.String, locID);
                 }

@@ -435,14 +435,9 @@ CREATE TABLE vorentdet (vorentdetid varchar(50) PRIMARY KEY, acmastid varchar(50
     dr numeric DEFAULT 0, cr numeric DEFAULT 0, r integer DEFAULT 0, t integer DEFAULT 0);
 
 -- Deposit registers, collection agents, cash reporting, standing instructions (jobs J21, J22, J25, J27) ----------
--- Ledger detail the registers print: bill number and sub-type (AllMast, with its Pfix), who entered it; the line's
--- branch, contra account, remark and cheque number; the bill's report type (BillExtra.ReportId '#VT25' = agent
--- collection), narration, and the voucher type of its deposit lines (Vomast.VoTrTypeId '#DPDEPOSIT' = a deposit receipt)
-ALTER TABLE billmast ADD COLUMN IF NOT EXISTS billno varchar(50), ADD COLUMN IF NOT EXISTS vctypesubid varchar(50),
-    ADD COLUMN IF NOT EXISTS un varchar(100), ADD COLUMN IF NOT EXISTS uc varchar(50), ADD COLUMN IF NOT EXISTS mid varchar(50);
-ALTER TABLE voucher ADD COLUMN IF NOT EXISTS locid varchar(50), ADD COLUMN IF NOT EXISTS descacmastid varchar(50),
-    ADD COLUMN IF NOT EXISTS descacsubid varchar(50), ADD COLUMN IF NOT EXISTS remark varchar(200), ADD COLUMN IF NOT EXISTS cqleafno varchar(50);
-ALTER TABLE allmast ADD COLUMN IF NOT EXISTS pfix varchar(20);
+-- Ledger detail the registers print beside the bill and line fields above: the line's branch, and the bill's report
+-- type (BillExtra.ReportId '#VT25' = agent collection)
+ALTER TABLE voucher ADD COLUMN IF NOT EXISTS locid varchar(50);
 CREATE TABLE IF NOT EXISTS billextra (billextraid varchar(50) PRIMARY KEY, billmastid varchar(50), reportid varchar(50),
     r integer DEFAULT 0, t integer DEFAULT 0);
 -- The day the agent's machine took a collection (Dt is the day it is booked)
@@ -453,7 +448,7 @@ ALTER TABLE pmcdet ADD COLUMN IF NOT EXISTS collectiondt date;
 -- closed an account; account number width; heads whose balance is a debit (DrCr 1, the bank's own investments)
 ALTER TABLE partymast ADD COLUMN IF NOT EXISTS pfix varchar(20), ADD COLUMN IF NOT EXISTS vcno integer, ADD COLUMN IF NOT EXISTS sfix varchar(20),
     ADD COLUMN IF NOT EXISTS dt date, ADD COLUMN IF NOT EXISTS memid varchar(50), ADD COLUMN IF NOT EXISTS gnpartymastid varchar(50),
-    ADD COLUMN IF NOT EXISTS orgmastid varchar(50), ADD COLUMN IF NOT EXISTS orgbrmastid varchar(50), ADD COLUMN IF NOT EXISTS eduid varchar(50),
+    ADD COLUMN IF NOT EXISTS eduid varchar(50),
     ADD COLUMN IF NOT EXISTS pfno varchar(50), ADD COLUMN IF NOT EXISTS partyrefno varchar(50), ADD COLUMN IF NOT EXISTS comaddressid varchar(50),
     ADD COLUMN IF NOT EXISTS bmrno varchar(50), ADD COLUMN IF NOT EXISTS bmrdt date;
 ALTER TABLE partymastk ADD COLUMN IF NOT EXISTS areanamek varchar(100);
@@ -706,10 +701,7 @@ CREATE OR REPLACE VIEW depositviewall AS SELECT s.acmastid, s.acparentid, s.acac
 -- Loan sub-accounts (heads under the loans group) that deposits are pledged to; a renewal carries their pledges over
 CREATE OR REPLACE VIEW loanviewall AS SELECT * FROM acsuball WHERE acsuperid = '#ACMASLOANS';
 -- Bills of the automatic runs (BillExtra.ReportID '#DPARNW' auto-renewal, '#TRMFD' matured transfer), numbered, with their users
-ALTER TABLE billmast ADD COLUMN IF NOT EXISTS billno varchar(50), ADD COLUMN IF NOT EXISTS mid varchar(50), ADD COLUMN IF NOT EXISTS uc varchar(50),
-    ADD COLUMN IF NOT EXISTS un varchar(100), ADD COLUMN IF NOT EXISTS pfix varchar(20) DEFAULT '', ADD COLUMN IF NOT EXISTS vcno integer DEFAULT 0,
+ALTER TABLE billmast ADD COLUMN IF NOT EXISTS pfix varchar(20) DEFAULT '', ADD COLUMN IF NOT EXISTS vcno integer DEFAULT 0,
     ADD COLUMN IF NOT EXISTS sfix varchar(20) DEFAULT '', ADD COLUMN IF NOT EXISTS totdr numeric DEFAULT 0,
     ADD COLUMN IF NOT EXISTS ucid varchar(50), ADD COLUMN IF NOT EXISTS uid varchar(50), ADD COLUMN IF NOT EXISTS aid varchar(50),
     ADD COLUMN IF NOT EXISTS ap varchar(100);
-CREATE TABLE IF NOT EXISTS billextra (billextraid varchar(50) PRIMARY KEY, billmastid varchar(50), reportid varchar(50),
-    r integer DEFAULT 0, t integer DEFAULT 0);

@@ -60,6 +60,14 @@ namespace Deposit.Tests
             return errors.Rows.Cast<DataRow>().Select(r => r["Message"].ToString()).ToArray();
         }
 
+        /// <summary>Runs a save that must be refused; returns its messages.</summary>
+        private static string[] refused(Func<ErrorData, bool> save)
+        {
+            ErrorData errors = new ErrorData();
+            Assert.False(save(errors));
+            return messages(errors);
+        }
+
         private static string id(AcRentMastDS ds)
         {
             return ds.Tables["AcMast"].Rows[0]["AcmastId"].ToString();
@@ -134,18 +142,14 @@ namespace Deposit.Tests
             DataRow row = blank(ds, "RentMast");
             row["AcmastId"] = id(account); row["AcHeadId"] = seed.head; row["Dt"] = "2026-09-01"; row["RentFromDt"] = "2026-11-15";
             row["MatDt"] = "2027-11-30"; row["RentAmt"] = 1200m; row["IntwlPrd"] = 1; row["IntwlPrdtype"] = 3;
-            ErrorData errors = new ErrorData();
-            Assert.False(new AcRentRenew().insert(ds, errors));
-            Assert.Equal(new[] { "Rent From Date should be greater than Last due date of 30/11/2026" }, messages(errors));
+            Assert.Equal(new[] { "Rent From Date should be greater than Last due date of 30/11/2026" }, refused(e => new AcRentRenew().insert(ds, e)));
             row["Dt"] = "2026-12-01";
-            errors = new ErrorData();
-            Assert.False(new AcRentRenew().insert(ds, errors));
             Assert.Equal(new[] { "This Account is already Due,Clear the Due And Renew this Account",
-                "Rent From Date should be greater than Last due date of 30/11/2026" }, messages(errors));
+                "Rent From Date should be greater than Last due date of 30/11/2026" }, refused(e => new AcRentRenew().insert(ds, e)));
 
             receipt(seed, id(account), account.Tables["RentMast"].Rows[0]["RentMastId"].ToString(), "2026-11-20", 200m);
             row["RentFromDt"] = "2026-12-01";
-            errors = new ErrorData();
+            ErrorData errors = new ErrorData();
             Assert.True(new AcRentRenew().insert(ds, errors), string.Join("; ", messages(errors)));
             DataRow renewal = new AcRentRenew().getRenewalList("RentMast.AcmastId = '" + id(account) + "'").Tables[0].Rows.Cast<DataRow>().Single();
             Assert.Equal(new DateTime(2026, 12, 1), renewal["RentFromDt"]);
@@ -165,14 +169,10 @@ namespace Deposit.Tests
             AcRentMastDS first = newAccount(seed, seed.lockers[0], seed.key);
             Assert.True(insert(first, new ErrorData()));
 
-            ErrorData errors = new ErrorData();
-            Assert.False(insert(newAccount(seed, seed.lockers[0], seed.key, "2026-12-20"), errors));
             Assert.Equal(new[] { "A/c.Opening Date is Future Date, is not allowed",
                 "This Room/Safe Locker No. is already assigned to A/c No:LK/1 (Close old account)",
-                "This Key Number is already assigned to A/c No:LK/1 (Close old account)" }, messages(errors));
-            errors = new ErrorData();
-            Assert.False(insert(newAccount(seed, seed.lockers[1], "", "2026-03-01"), errors));
-            Assert.Equal(new[] { "A/c.Opening Date is Back Date, is not allowed" }, messages(errors));
+                "This Key Number is already assigned to A/c No:LK/1 (Close old account)" }, refused(e => insert(newAccount(seed, seed.lockers[0], seed.key, "2026-12-20"), e)));
+            Assert.Equal(new[] { "A/c.Opening Date is Back Date, is not allowed" }, refused(e => insert(newAccount(seed, seed.lockers[1], "", "2026-03-01"), e)));
 
             // Lockers hired with no key number do not clash on the blank key.
             Assert.True(insert(newAccount(seed, seed.lockers[1], ""), new ErrorData()));
@@ -195,13 +195,9 @@ namespace Deposit.Tests
 
             AcRentMastDS second = newAccount(seed, seed.lockers[1], seed.key + "2");
             blank(second, "PledgeDP")["DpAcSubId"] = deposit;
-            ErrorData errors = new ErrorData();
-            Assert.False(insert(second, errors));
-            Assert.Single(errors.Rows);
+            Assert.Single(refused(e => insert(second, e)));
             second.Tables["PledgeDP"].Rows[0]["DpAcSubId"] = empty;
-            errors = new ErrorData();
-            Assert.False(insert(second, errors));
-            Assert.Equal(new[] { "Pledged deposit total balance amount is Zero(0), is not allowed, Verify" }, messages(errors));
+            Assert.Equal(new[] { "Pledged deposit total balance amount is Zero(0), is not allowed, Verify" }, refused(e => insert(second, e)));
         }
 
         [Fact]

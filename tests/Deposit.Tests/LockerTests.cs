@@ -55,11 +55,9 @@ namespace Deposit.Tests
             Assert.Equal("Small lockers", details.Rows[0]["GroupName"]);
             Assert.Equal(2, items.getentityproperty(lockers.Rows[0]["RentItMastId"].ToString()).Tables[0].Rows[0]["Type"]);
 
-            // Locker 1 hired by an open account, locker 2 by a closed one. AcRent belongs to the locker
-            // rent account job (J14); it is made here only if that job's schema is not in yet.
+            // Locker 1 hired by an open account, locker 2 by a closed one.
             string headId = TestDb.newId("HD"), openId = TestDb.newId("AC"), closedId = TestDb.newId("AC");
-            TestDb.exec("CREATE TABLE IF NOT EXISTS acrent (acrentid varchar(50) PRIMARY KEY, acmastid varchar(50), rentitmastid varchar(50));" +
-                "INSERT INTO acmast (acmastid, acparentid, account, name, type, isclosed) VALUES ('" + headId + "', NULL, 'Lockers', 'Lockers', 2, 0)," +
+            TestDb.exec("INSERT INTO acmast (acmastid, acparentid, account, name, type, isclosed) VALUES ('" + headId + "', NULL, 'Lockers', 'Lockers', 2, 0)," +
                 " ('" + openId + "', '" + headId + "', 'LK-1', 'Asha', 3, 0), ('" + closedId + "', '" + headId + "', 'LK-2', 'Ravi', 3, 1);" +
                 "INSERT INTO acrent (acrentid, acmastid, rentitmastid) VALUES ('" + openId + "', '" + openId + "', '" + lockers.Rows[0]["RentItMastId"] + "')," +
                 " ('" + closedId + "', '" + closedId + "', '" + lockers.Rows[1]["RentItMastId"] + "')");

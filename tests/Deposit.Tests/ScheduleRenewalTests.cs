@@ -91,6 +91,11 @@ namespace Deposit.Tests
             return new DepositMast().getDepositMastFeature(id).Tables[0].Rows[0];
         }
 
+        private static object nominee(string id)
+        {
+            return new DepositMast().getDpNomineeByAcmastID(id).Tables[0].Rows[0]["Name"];
+        }
+
         /// <summary>A matured 6-month FD of 10000 at 7% (1 April to 1 October 2026) with its deposit and a nominee, as a renewal-list row.</summary>
         private static DataRow maturedFD(out string head, out string party)
         {
@@ -188,7 +193,7 @@ namespace Deposit.Tests
             Assert.Equal(10315m + amounts(id).Sum(), (decimal)dp["MatAmt"]);
             Assert.Equal(new object[] { 1, "D/101", "SB/9", "AG1-7" }, new[] { dp["AcopMode"], dp["OldAcno"], dp["IntTrAcNo"], dp["CollectorSubId"] });
             Assert.Equal(dp["Account"], src["NEWACNO"]);
-            Assert.Equal("Ravi Rao", new DepositMast().getDpNomineeByAcmastID(id).Tables[0].Rows[0]["Name"]);
+            Assert.Equal("Ravi Rao", nominee(id));
             Assert.Equal(1L, Convert.ToInt64(TestDb.scalar("SELECT COUNT(*) FROM PledgeDP WHERE R = 0 AND DpAcSubId = '" + id + "' AND RenvAcmastId = '" + id + "'")));
 
             Assert.Equal(id, new DepositMast().getDpRenewaledNewAcList(old).Tables[0].Rows[0]["AcmastId"]);
@@ -224,13 +229,13 @@ namespace Deposit.Tests
             DataRow mfd = feature(id);
             Assert.Equal(new object[] { 3, 10315m, new DateTime(2026, 10, 1), "AG1-7", mfd["Account"] },
                 new[] { mfd["AcopMode"], mfd["DpAmt"], mfd["IntFromDt"], mfd["CollectorSubId"], src["NewAcno"] });
-            Assert.Equal("Ravi Rao", new DepositMast().getDpNomineeByAcmastID(id).Tables[0].Rows[0]["Name"]);
+            Assert.Equal("Ravi Rao", nominee(id));
 
             string member = TestDb.newId("SH");
             TestDb.exec("INSERT INTO Nominee (NomineeId, AcmastId, Name, SlNo) VALUES ('" + TestDb.newId("N") + "', '" + member + "', 'Mohan Rao', 1)");
             Assert.True(new DepositMast().createNewCDDepositMaster(party, member, sbHead, today, 100m, "L1", "S1", errors, "1", yrStart, 0, ref id), errorsOf(errors));
             Assert.Equal(100m, (decimal)feature(id)["DpAmt"]);
-            Assert.Equal("Mohan Rao", new DepositMast().getDpNomineeByAcmastID(id).Tables[0].Rows[0]["Name"]);
+            Assert.Equal("Mohan Rao", nominee(id));
 
             // a prepared term-deposit row: the source's terms, opened today for a year
             DataRow term = new DepositMast().getDepositMastAllDetail("DepositViewAll.AcmastId = '" + src["AcmastId"] + "'").Tables[0].Rows[0];
@@ -241,7 +246,7 @@ namespace Deposit.Tests
             Assert.True(new DepositMast().createNewTermDepositMaster(term, nominees, new DataTable(), errors, yrStart, "1"), errorsOf(errors));
             id = term["ACMASTID"].ToString();
             Assert.Equal(new object[] { 21400m, term["NEWACNO"], 4 }, new[] { feature(id)["MatAmt"], feature(id)["Account"], amounts(id).Length });
-            Assert.Equal("Ravi Rao", new DepositMast().getDpNomineeByAcmastID(id).Tables[0].Rows[0]["Name"]);
+            Assert.Equal("Ravi Rao", nominee(id));
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using Common;
 using DataAccess;
@@ -10,9 +11,8 @@ namespace BusinessRules
     {
         private static string field(string column, string table, string acMastID)
         {
-            object value = DbQuery.scalar("SELECT " + column + " FROM " + table + " " + Settings.dbNoLockString +
-                " WHERE AcmastId = @id AND R = 0", "@id", acMastID);
-            return value == null || value == DBNull.Value ? string.Empty : value.ToString();
+            return Convert.ToString(DbQuery.scalar("SELECT " + column + " FROM " + table + " " + Settings.dbNoLockString +
+                " WHERE AcmastId = @id AND R = 0", "@id", acMastID));
         }
 
         private static string date(object value)
@@ -44,9 +44,8 @@ namespace BusinessRules
         /// <summary>The account's name in the session's regional language.</summary>
         public string getNameK(string acMastID)
         {
-            object value = DbQuery.scalar("SELECT NameK FROM AcmastK " + Settings.dbNoLockString + " WHERE AcmastId = @id AND Lang = @lang AND R = 0",
-                "@id", acMastID, "@lang", (Settings.generalSetting.lang ?? string.Empty).Trim());
-            return value == null || value == DBNull.Value ? string.Empty : value.ToString();
+            return Convert.ToString(DbQuery.scalar("SELECT NameK FROM AcmastK " + Settings.dbNoLockString + " WHERE AcmastId = @id AND Lang = @lang AND R = 0",
+                "@id", acMastID, "@lang", (Settings.generalSetting.lang ?? string.Empty).Trim()));
         }
 
         /// <summary>Closing balance as on the date (with the opening balance); '#ALL' = every branch/section.</summary>
@@ -126,15 +125,21 @@ namespace BusinessRules
 
         public decimal getTotCashCrOfParty(string partyMastID, string date, DataSet headList, string exceptBillMastID, IDbTransaction tran)
         {
+            List<object> args = new List<object> { "@party", partyMastID, "@dt", DbQuery.date(date), "@bill", exceptBillMastID };
             string heads = string.Empty;
             foreach (DataRow row in headList.Tables[0].Rows)
-                heads += (heads == string.Empty ? "'" : ",'") + row["AcMastID"].ToString().Replace("'", "''") + "'";
+            {
+                string name = "@h" + args.Count;
+                heads += (heads == string.Empty ? "" : ", ") + name;
+                args.Add(name);
+                args.Add(row["AcMastID"].ToString());
+            }
             if (heads == string.Empty) return 0;
             return DbQuery.toDecimal(DbQuery.scalar(null, tran, "SELECT SUM(v.Cr) FROM Voucher v " + Settings.dbNoLockString +
                 " INNER JOIN Billmast b " + Settings.dbNoLockString + " ON b.BillmastId = v.BillmastId INNER JOIN AcMast a " + Settings.dbNoLockString +
                 " ON a.AcmastId = v.AcSubId WHERE a.PartyMastId = @party AND v.AcmastId = v.AcHeadId AND v.AcHeadId IN (" + heads + ") " +
                 "AND b.VcTypeId = '#1' AND b.Dt = @dt AND v.R = 0 AND b.R = 0" + (exceptBillMastID == null ? "" : " AND b.BillmastId <> @bill"),
-                "@party", partyMastID, "@dt", DbQuery.date(date), "@bill", exceptBillMastID));
+                args.ToArray()));
         }
 
         /// <summary>The customer must exist and be live; msg tells why not.</summary>

@@ -9,8 +9,7 @@ namespace Common
     {
         /// <summary>
         /// A new table with one row per group of the source rows that pass rowFilter. fieldList holds
-        /// "Column [Alias]" or "SUM|COUNT|MIN|MAX|FIRST|LAST(Column) [Alias]" items; a plain column
-        /// takes the group's first value.
+        /// "Column [Alias]" or "SUM(Column) [Alias]" items; a plain column takes the group's first value.
         /// </summary>
         public DataTable SelectGroupByInto(string tableName, DataTable sourceTable, string fieldList, string rowFilter, string groupBy)
         {
@@ -36,7 +35,7 @@ namespace Common
                     alias = words.Length > 1 ? words[words.Length - 1] : null;
                 }
                 if (string.IsNullOrEmpty(alias)) alias = column;
-                Type type = aggregate == "COUNT" ? typeof(int) : sourceTable.Columns[column].DataType;
+                Type type = sourceTable.Columns[column].DataType;
                 if (aggregate == "SUM" && (type == typeof(int) || type == typeof(long) || type == typeof(double))) type = typeof(decimal);
                 result.Columns.Add(alias, type);
                 fields.Add(new string[] { aggregate, column, alias });
@@ -59,29 +58,12 @@ namespace Common
                 foreach (string[] f in fields)
                 {
                     object value = row[f[1]];
-                    switch (f[0])
+                    if (f[0] != "SUM")
                     {
-                        case "COUNT":
-                            target[f[2]] = (first ? 0 : (int)target[f[2]]) + (value == DBNull.Value ? 0 : 1);
-                            break;
-                        case "SUM":
-                            if (value != DBNull.Value)
-                                target[f[2]] = (target[f[2]] == DBNull.Value ? 0m : Convert.ToDecimal(target[f[2]])) + Convert.ToDecimal(value);
-                            break;
-                        case "MIN":
-                        case "MAX":
-                            if (value == DBNull.Value) break;
-                            if (target[f[2]] == DBNull.Value) { target[f[2]] = value; break; }
-                            int cmp = Comparer<object>.Default.Compare(value, target[f[2]]);
-                            if ((f[0] == "MIN" && cmp < 0) || (f[0] == "MAX" && cmp > 0)) target[f[2]] = value;
-                            break;
-                        case "LAST":
-                            target[f[2]] = value;
-                            break;
-                        default:
-                            if (first) target[f[2]] = value;
-                            break;
+                        if (first) target[f[2]] = value;
                     }
+                    else if (value != DBNull.Value)
+                        target[f[2]] = (target[f[2]] == DBNull.Value ? 0m : Convert.ToDecimal(target[f[2]])) + Convert.ToDecimal(value);
                 }
             }
             result.AcceptChanges();

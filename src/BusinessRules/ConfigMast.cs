@@ -9,11 +9,6 @@ namespace BusinessRules
     /// </summary>
     public class ConfigMast
     {
-        private static decimal number(object value)
-        {
-            return DbQuery.toDecimal(value);
-        }
-
         private static object value(string configMastID, string column, string acMastID, object locID, object secID, string date,
             IDbConnection conn, IDbTransaction tran)
         {
@@ -23,18 +18,18 @@ namespace BusinessRules
         /// <summary>The global value of the setting.</summary>
         public decimal getConfigNByID(string configMastID)
         {
-            return number(value(configMastID, "NumValue", null, null, null, null, null, null));
+            return DbQuery.toDecimal(value(configMastID, "NumValue", null, null, null, null, null, null));
         }
 
         public decimal getConfigNByID(string configMastID, IDbTransaction tran)
         {
-            return number(value(configMastID, "NumValue", null, null, null, null, null, tran));
+            return DbQuery.toDecimal(value(configMastID, "NumValue", null, null, null, null, null, tran));
         }
 
         /// <summary>The value for an account (may be null), branch, as on a date.</summary>
         public decimal getConfigNByID(string configMastID, object acMastID, string locID, string date)
         {
-            return number(value(configMastID, "NumValue", acMastID as string, locID, null, date, null, null));
+            return DbQuery.toDecimal(value(configMastID, "NumValue", acMastID as string, locID, null, date, null, null));
         }
 
         public decimal getConfigMastNByID(string configMastID)
@@ -50,23 +45,23 @@ namespace BusinessRules
         /// <summary>The value for an account: its own row, else its product head's, else the global one.</summary>
         public decimal getAcConfigNByAcMastID(string configMastID, string acMastID)
         {
-            return number(value(configMastID, "NumValue", acMastID, null, null, null, null, null));
+            return DbQuery.toDecimal(value(configMastID, "NumValue", acMastID, null, null, null, null, null));
         }
 
         public decimal getAcConfigNByAcMastID(string configMastID, string acMastID, IDbConnection conn)
         {
-            return number(value(configMastID, "NumValue", acMastID, null, null, null, conn, null));
+            return DbQuery.toDecimal(value(configMastID, "NumValue", acMastID, null, null, null, conn, null));
         }
 
         public decimal getAcConfigNByAcMastID(string configMastID, string acMastID, IDbTransaction tran)
         {
-            return number(value(configMastID, "NumValue", acMastID, null, null, null, null, tran));
+            return DbQuery.toDecimal(value(configMastID, "NumValue", acMastID, null, null, null, null, tran));
         }
 
         /// <summary>The value for an account in a branch and section (null = any) as on a date.</summary>
         public decimal getAcConfigNByAcMastID(string configMastID, string acMastID, object locID, object secID, string date)
         {
-            return number(value(configMastID, "NumValue", acMastID, locID, secID, date, null, null));
+            return DbQuery.toDecimal(value(configMastID, "NumValue", acMastID, locID, secID, date, null, null));
         }
 
         /// <summary>The text value for an account (null when none).</summary>

@@ -10,9 +10,8 @@ namespace BusinessRules
         /// <summary>The menu item of a form for an entity ("" when none), stamped as Mid on the rows it saves.</summary>
         public string getMenuItemIdByFormIDEntityID(string formID, string entityID)
         {
-            object id = DbQuery.scalar("SELECT MenuMastId FROM MenuMast " + Settings.dbNoLockString + " WHERE FormId = @form AND EntityId = @entity",
-                "@form", formID, "@entity", entityID);
-            return id == null || id == DBNull.Value ? string.Empty : id.ToString();
+            return Convert.ToString(DbQuery.scalar("SELECT MenuMastId FROM MenuMast " + Settings.dbNoLockString + " WHERE FormId = @form AND EntityId = @entity",
+                "@form", formID, "@entity", entityID));
         }
     }
 }

@@ -10,9 +10,8 @@ namespace BusinessRules
     {
         private static string field(string column, string partyMastID)
         {
-            object value = DbQuery.scalar("SELECT " + column + " FROM PartyMast " + Settings.dbNoLockString + " WHERE PartyMastId = @id",
-                "@id", partyMastID);
-            return value == null || value == DBNull.Value ? string.Empty : value.ToString().Trim();
+            return Convert.ToString(DbQuery.scalar("SELECT " + column + " FROM PartyMast " + Settings.dbNoLockString + " WHERE PartyMastId = @id",
+                "@id", partyMastID)).Trim();
         }
 
         /// <summary>The customer who introduced this one ("" when none).</summary>

@@ -28,7 +28,5 @@ namespace Deposit.Model
         public decimal defoRateOfBonusInterest { get; set; }
         public decimal defoRateOfInterest { get; set; }
         public decimal defoRateOfPenalInterest { get; set; }
-
-        /// <summary>Schedule switches, created with the object.</summary>
     }
 }

@@ -196,7 +196,7 @@ namespace Deposit.Tests
             post(sbHead, sb, loc, "2026-09-30", "#PRINCIPLE", 60, 0, 1);
             post(fdHead, fd, loc, "2027-01-01", "#INT-NORMAL", 0, 175);
             // The other customer's branch began its books on 2026-06-01, after 500 interest had been paid.
-            TestDb.exec("INSERT INTO AcOp (AcOpId, AcmastId, OpPaidInt) VALUES ('" + otherFd + "', '" + otherFd + "', 500)");
+            TestDb.exec("INSERT INTO AcOp (AcOpId, AcmastId, OpPaidInt) VALUES ('" + TestDb.newId("OP") + "', '" + otherFd + "', 500)");
             post(fdHead, otherFd, late, "2026-06-01", "#PRINCIPLE", 10000, 0);
             string filter = "DepositViewAll.PartyMastId IN ('" + party + "', '" + other + "')";
             DpInterest interest = new DpInterest();

@@ -488,13 +488,14 @@ namespace Deposit
                     DataRow[] drs = cfInstlList.Tables[0].Select("1=1", "Dt DEsc");
                     decimal toCalc = balFund;
                     string dueFromDt = null;
-                    foreach (DataRow myRow in drs)
+                    for (int i = 0; i < drs.Length; i++)
                     {
-                        decimal instAmt = decimal.Parse(myRow["Amount"].ToString());
+                        decimal instAmt = decimal.Parse(drs[i]["Amount"].ToString());
                         toCalc = toCalc - instAmt;
-                        if (toCalc < instAmt)
+                        // what is left is set against the next older instalment (the oldest against itself)
+                        if (toCalc < decimal.Parse(drs[Math.Min(i + 1, drs.Length - 1)]["Amount"].ToString()))
                         {
-                            dueFromDt = myRow["Dt"].ToString();
+                            dueFromDt = drs[i]["Dt"].ToString();
                             break;
                         }
                     }

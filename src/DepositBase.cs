@@ -882,8 +882,7 @@ namespace Deposit
 			string toDate=Utility.CleanDate(toDt);
 
 			IntSlab myIntSlab=new IntSlab();
-			// The raw dates go to the lookup; the cleaned copies are not used.
-			DataSet slabListDataSet=myIntSlab.getIntSlabItemWiseSlabList(acmastID,locID,fromDt,toDt);
+			DataSet slabListDataSet=myIntSlab.getIntSlabItemWiseSlabList(acmastID,locID,fromDate,toDate);
 			object temp=slabListDataSet.Tables[0].Compute("Sum(IntRate)","IntSlabItemID ='#IMDPBONUS'");
 
 			// Bonus applies only when the bonus slab rates add up to something nonzero.
@@ -990,7 +989,7 @@ namespace Deposit
 			DataSet insufIntDs=new DataSet();
 			DataTable insufIntTable=new DataTable();
 			insufIntTable.Columns.Add("SlNo",typeof(int));
-			insufIntTable.Columns.Add("AcPfix",typeof(int));		
+			insufIntTable.Columns.Add("AcPfix",typeof(string));		
 			insufIntTable.Columns.Add("Account",typeof(string));
 			insufIntTable.Columns.Add("Name",typeof(string));
 			insufIntTable.Columns.Add("ActualInt",typeof(decimal));

@@ -524,7 +524,7 @@ namespace Deposit
 
                 ljConfigMast = new ConfigMast();
                 // #CM771 = 1 starts the schedule at the next calendar quarter after IntFromDt.
-                // Otherwise it starts one interval after it.
+                // Otherwise it starts one interval after it; RD instalments start at IntFromDt.
                 if ((int)ljConfigMast.getAcConfigNByAcMastID("#CM771", acParentId) == 1)//CalendarQuarter
                 {
                     ljDpShdlProperty.intShdlStartdt = Utility.getNextCalendarQuarter(ljDpShdlProperty.intFromDt);
@@ -552,6 +552,7 @@ namespace Deposit
                         break;
                     case "#RD":
                         ljDpShdlProperty.instAmt = decimal.Parse(ljrow["INSTAMT"].ToString());
+                        ljDpShdlProperty.intShdlStartdt = ljDpShdlProperty.intFromDt;
                         lRDBaseBl = new RDBaseBl();
                         lRDBaseBl.fillRDShedule(ljDt, ljDpShdlProperty);
                         break;

@@ -199,7 +199,7 @@ namespace Deposit.DAL
         {
             acsubId = SqlText(acsubId);
             string strsql = "SELECT TOP 1 LnRecoveryCode FROM AcActiveState " + Common.Settings.dbNoLockString + " WHERE AcSubId ='"
-                           + acsubId + "' AND R = 0 AND T = 0";
+                           + acsubId + "' AND R = 0 AND T = 0 AND LnRecoveryCode <> ''";
 
             if (wefdt != null && wefdt != string.Empty)
             {

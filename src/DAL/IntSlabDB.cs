@@ -221,7 +221,7 @@ namespace Deposit.DAL
 		public DataSet getDpIntSlabTrList()
 		{					
 			string strQuery = "SELECT IntSlabTrId, REMARK FROM IntSlabTr " + Settings.dbNoLockString +
-				" WHERE flagcode = 'DP' order by Dt desc";
+				" WHERE R = 0 AND T = 0 AND flagcode = 'DP' order by Dt desc";
 			DataBase db = new DataBase();
 			DataSet dset;
             using(IDbConnection conn = db.GetConnection())

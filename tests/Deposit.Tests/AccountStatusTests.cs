@@ -163,16 +163,17 @@ namespace Deposit.Tests
                 save(e => active.insert(stateEntry(headId, acId, "2026-10-01", 1, null, "N"), e)));
             AcActiveStateDS unsecured = stateEntry(headId, acId, "2026-10-01", 1, null, "U");
             Assert.Equal("", save(e => active.insert(unsecured, e)));
+            Assert.Equal("", save(e => active.insert(stateEntry(headId, acId, "2026-10-02", 1, null, null), e)));
             Assert.Equal("U", active.getLastLnRecoveryCode(acId, "2026-12-01"));
             Assert.Equal("This is already UnSecured Account,Re Converting to UnSecured is not required,Verify Account Number",
-                save(e => active.insert(stateEntry(headId, acId, "2026-10-02", 1, null, "U"), e)));
+                save(e => active.insert(stateEntry(headId, acId, "2026-10-03", 1, null, "U"), e)));
 
             AcActiveStateDS ds = new AcActiveStateDS();
             active.fillByID(ds, unsecured.Tables[0].Rows[0][0].ToString());
             ds.Tables[0].Rows[0]["LnRecoveryCode"] = "L";
             Assert.True(active.update(ds, new ErrorData()));
             Assert.True(active.delete(ds, new ErrorData()));
-            Assert.Equal(0, extra("ActiveType", acId));
+            Assert.Equal(1, extra("ActiveType", acId));
             Assert.Equal(string.Empty, active.getLastLnRecoveryCode(acId, null));
         }
 

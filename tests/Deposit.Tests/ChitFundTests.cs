@@ -139,12 +139,12 @@ namespace Deposit.Tests
             TestDb.exec("UPDATE CFMast SET BNAcmastId = '" + head + "' WHERE CFMastId = '" + series + "'");
             string member = enrol(head, series, party);
             DateTime d1 = freeDate();
-            for (int i = 0; i < 3; i++) auction(series, d1.AddDays(30 * i), 1000m);
+            for (int i = 0; i < 3; i++) auction(series, d1.AddDays(30 * i), 1000m + 100m * i);
             credit(head, member, d1.AddDays(1), 1000m, false);
             credit(head, member, d1.AddDays(2), 200m, true);
 
             DataRow row = status("CFViewAll.AcmastId = '" + member + "'", d1.AddDays(60), member);
-            Assert.Equal(2000m, row["TotDemand"]);
+            Assert.Equal(2300m, row["TotDemand"]);
             Assert.Equal(2, row["TotNoOfDue"]);
             Assert.Equal(d1.AddDays(30), row["DueFromDt"]);
             Assert.Equal(1000m, row["TotCr"]);

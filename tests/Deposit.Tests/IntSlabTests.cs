@@ -47,6 +47,7 @@ namespace Deposit.Tests
             Assert.Equal(0.75m, rateOf(twoYears, "#DPSRCITIZEN"));
             DataSet sixMonths = slab.getIntSlabItemWiseSlabList(headId, "L1", "2026-06-01", "2026-12-01");
             Assert.Equal(6.5m, rateOf(sixMonths, "#DPNORMAL"));
+            Assert.False(new DepositMast().isBonusApplicable(headId, "L1", "20-06-2026", "20-06-2028"));
             Assert.Equal(11, sixMonths.Tables[0].Rows.Count);
             DataSet last = slab.getLastInterestSlab(headId, "L1");
             Assert.Equal(new object[] { 6.5m, 7.25m }, new object[] { last.Tables[0].Rows[0]["IntRate"], last.Tables[0].Rows[1]["IntRate"] });
@@ -77,6 +78,7 @@ namespace Deposit.Tests
 
             Assert.True(slab.delete(ds, new ErrorData()));
             Assert.Equal(0, slab.getIntSlabTrListByCondi("IntSlabTrId = '" + slabId + "'").Tables[0].Rows.Count);
+            Assert.Empty(slab.getDpIntSlabTrList().Tables[0].Select("IntSlabTrId = '" + slabId + "'"));
             Assert.Equal(5, slab.getentityproperty(slabId).Tables[0].Rows[0]["R"]);
         }
     }

@@ -20,7 +20,7 @@ namespace Deposit.Tests
             party = TestDb.newId("PTY");
             TestDb.exec("INSERT INTO LocSec (LocSecId, Name, BookBeginDt) VALUES ('L1', 'Main', '2020-04-01') ON CONFLICT DO NOTHING;" +
                 "INSERT INTO AcMast (AcmastId, Name, AcActId, AcSuperId, BalSheet, HasSubAc, Pfix) VALUES ('" + head + "', 'Deposits', '" + actId +
-                "', '#ACMASDEPOSITLIABILITIES', 1, 1, '7');" +
+                "', '#ACMASDEPOSITLIABILITIES', 1, 1, 'FD');" +
                 "INSERT INTO Nomast (NomastId, AcParentId, Pfix, LastNo) VALUES ('" + head + "', '" + head + "', 'D/', 100);" +
                 "INSERT INTO PartyMast (PartyMastId, Name, Sex, IntroPartyId) VALUES ('" + party + "', 'Asha Rao', 'F', 'P0')");
             return head;
@@ -134,6 +134,7 @@ namespace Deposit.Tests
             string party;
             string head = seedHead("#RD", out party);
             string id = open(head, party, "#RD", new DateTime(2026, 10, 31), 6, 500m, 7m);
+            new DepositMast().clearAndReFillIntOrInstlShedule(head, "1");
             DateTime[] dates = { new DateTime(2026, 10, 31), new DateTime(2026, 11, 30), new DateTime(2026, 12, 31), new DateTime(2027, 1, 31),
                 new DateTime(2027, 2, 28), new DateTime(2027, 3, 31) };
             DataTable due = new RDBaseBl().getRDInstallmentShedule(id, null).Tables[0];

@@ -343,7 +343,13 @@ CREATE OR REPLACE VIEW vodepodetall AS
     SELECT d.*, b.dt AS vodt, m.votrtypeid FROM vodepodet d JOIN billmast b ON b.billmastid = d.billmastid
         LEFT JOIN vomast m ON m.vomastid = d.vomastid
     WHERE d.r = 0 AND d.t = 0 AND b.r = 0 AND b.t IN (0, -1);
-CREATE OR REPLACE VIEW vodepodetpr AS SELECT * FROM vodepodetall WHERE elementid = '#PRINCIPLE';
+-- Principal lines, with an account's opening balance (AcOp, as AcSubSum has it) as a line dated the day before its branch's books begin
+CREATE OR REPLACE VIEW vodepodetpr AS SELECT * FROM vodepodetall WHERE elementid = '#PRINCIPLE'
+    UNION ALL
+    SELECT o.acopid, NULL, NULL, NULL, a.acparentid, a.acparentid, o.acmastid, '#PRINCIPLE', NULL, l.bookbegindt - 1, 0, o.opcr, o.opdr,
+        0, 0, 0, 0, 0, a.locid, a.secid, 0, 0, NULL, 0, l.bookbegindt - 1, NULL
+    FROM acop o JOIN acmast a ON a.acmastid = o.acmastid JOIN locsec l ON l.locsecid = a.locid
+    WHERE o.r = 0 AND (o.opcr <> 0 OR o.opdr <> 0);
 CREATE OR REPLACE VIEW vodepodetint AS SELECT * FROM vodepodetall WHERE elementid LIKE '#INT-%';
 -- Amendments of an account's terms (AmendTypeId '#DPINSTL': a new instalment from IntTran.WefDt, IntTran rows by IntAmendId)
 CREATE TABLE IF NOT EXISTS intamend (intamendid varchar(50) PRIMARY KEY, amendtypeid varchar(50), dt date, remark varchar(200),

@@ -118,14 +118,15 @@ namespace BusinessRules
 
         /// <summary>
         /// Balance (credit minus debit) of the ledger lines that meet the line and date conditions
-        /// (SQL on Voucher and Billmast columns), in a branch and section ('#ALL' = every one).
+        /// (on the line's AcmastId, AcHeadId, AcSubId and its bill's Dt), in a branch and section ('#ALL' = every one).
         /// </summary>
         public decimal getLinkedAcClBal(string voucherCondition, string dateCondition, string locID, string secID)
         {
-            object bal = DbQuery.scalar("SELECT SUM(Voucher.Cr - Voucher.Dr) FROM Voucher " + Settings.dbNoLockString +
-                " INNER JOIN Billmast " + Settings.dbNoLockString + " ON Billmast.BillmastId = Voucher.BillmastId WHERE Voucher.R = 0 " +
-                "AND Billmast.R = 0 AND Billmast.T IN (0, -1) AND (@loc = '#ALL' OR Billmast.LocId = @loc) AND (@sec = '#ALL' OR Billmast.SecId = @sec) " +
-                "AND " + voucherCondition + " AND " + dateCondition, "@loc", locID, "@sec", secID);
+            object bal = DbQuery.scalar("SELECT SUM(Cr - Dr) FROM (SELECT Voucher.AcmastId, Voucher.AcHeadId, Voucher.AcSubId, Voucher.Cr, Voucher.Dr, " +
+                "Billmast.Dt FROM Voucher " + Settings.dbNoLockString + " INNER JOIN Billmast " + Settings.dbNoLockString +
+                " ON Billmast.BillmastId = Voucher.BillmastId WHERE Voucher.R = 0 AND Billmast.R = 0 AND Billmast.T IN (0, -1) " +
+                "AND (@loc = '#ALL' OR Billmast.LocId = @loc) AND (@sec = '#ALL' OR Billmast.SecId = @sec)) AS LedgerLines " +
+                "WHERE " + voucherCondition + " AND " + dateCondition, "@loc", locID, "@sec", secID);
             return DbQuery.toDecimal(bal);
         }
     }

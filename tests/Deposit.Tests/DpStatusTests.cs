@@ -102,7 +102,10 @@ namespace Deposit.Tests
         public void fdPositionOnADate()
         {
             string fdHead, ac = fd(out fdHead);
+            TestDb.exec("INSERT INTO ConfigDet (ConfigDetId, ConfigMastId, AcmastId, StrValue) VALUES ('" + fdHead + "', '#CM522', '" + fdHead + "', 'P" + fdHead + "')");
+            voucher("P" + fdHead, fdHead, ac, "2025-10-01", 0, 300);
             DataRow st = status(fdHead, ac, "2025-12-01");
+            Assert.Equal(300m, dec(st, "_INTPAYABLE"));
             Assert.Equal(10000m, dec(st, "_Bal"));
             Assert.Equal(533.33m, dec(st, "_TOTINT"));
             Assert.Equal(200m, dec(st, "_TotPaidInt"));

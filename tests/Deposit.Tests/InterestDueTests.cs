@@ -41,8 +41,8 @@ namespace Deposit.Tests
             return ac;
         }
 
-        /// <summary>A one-year FD of 10000 at 7% from 2026-04-01 with quarterly interest, opened through DepositMast.</summary>
-        private static string openFD(string head, string loc, string party)
+        /// <summary>A one-year FD of 10000 at 7% from 2026-04-01 with quarterly interest, opened through DepositMast (with an opening balance, 300 of its interest paid, when given).</summary>
+        private static string openFD(string head, string loc, string party, decimal opening = 0)
         {
             DepositMastDS ds = new DepositMastDS();
             BusinessHelper.SetPrimaryId(ds);
@@ -58,6 +58,7 @@ namespace Deposit.Tests
             blank("AcmastK");
             blank("AcExtra")["OperateType"] = 1;
             blank("AcIntDet");
+            if (opening != 0) { DataRow op = blank("AcOp"); op["OpAmt"] = opening; op["OpPaidInt"] = 300m; }
             DataRow dp = blank("Deposit");
             dp["Dt"] = dp["IntFromDt"] = dp["IntShdlStartdt"] = "2026-04-01"; dp["MatDt"] = "2027-04-01";
             dp["Prdy"] = 1; dp["DpAmt"] = 10000m; dp["IntRate"] = 7m; dp["MatAmt"] = 10700m; dp["IntwlPrd"] = 3; dp["IntwlPrdType"] = 1;
@@ -121,6 +122,8 @@ namespace Deposit.Tests
             string sb = seedSB(sbHead, loc, party, 0);
             postSBTransactions(sbHead, sb, loc);
             string fd = openFD(fdHead, loc, party);
+            // brought into the books of a branch that began them on 2026-06-01, 300 of its interest paid before
+            string other, late = seedBranch("2026-06-01", out other), brought = openFD(fdHead, late, other, 10000m);
             post(fdHead, fd, loc, "2026-04-01", "#PRINCIPLE", 10000, 0);
             post(fdHead, fd, loc, "2026-07-01", "#INT-NORMAL", 0, 175);
 
@@ -133,6 +136,8 @@ namespace Deposit.Tests
             DataTable fdList = dueList(fdHead, "2026-09-30", 0);
             // 5 months and 29 days at 7%: 347.29, less 175 paid
             Assert.Equal(172m, amount(fdList, fd, "_BALINT"));
+            Assert.Equal(47m, amount(fdList, brought, "_BALINT"));
+            Assert.Equal(10000m, new DpStatus().getDpStatusByID(fdHead, brought, late, "2026-09-30", null, 1, false, late, "1", "2026-04-01").Tables[0].Rows[0]["_Bal"]);
             // Day-wise (customer 6): 10000 * 7% * 182 / 365 = 349.04, less 175 paid
             Assert.Equal(174.04m, Math.Round(amount(dueList(fdHead, "2026-09-30", 0, "6"), fd, "_BALINT"), 2));
             Assert.Empty(new DpStatus().getDepoistIntDueList(new DpIntDueListProperty { dpAcmastID = seedHead("#FUD") }, "L1", "1", "2026-04-01").Tables);

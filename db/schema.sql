@@ -242,6 +242,9 @@ CREATE TABLE plcodemast (plentityid varchar(50), intcode integer, type integer D
     PRIMARY KEY (plentityid, intcode));
 CREATE TABLE village (villageid varchar(50) PRIMARY KEY, placename varchar(100));
 CREATE VIEW relation AS SELECT allmastid AS relationid, name, namek FROM allmast WHERE r = 0;
+-- Modes of operation (AcExtra.OperateType; 0 is none chosen) and how an account was opened (Deposit.AcOpMode)
+INSERT INTO plcodemast (plentityid, intcode, type, plcodename) VALUES ('#MODEOPERATION', 0, 2, 'None'), ('#MODEOPERATION', 1, 2, 'Single'),
+    ('#ACOPTYPE', 0, 0, 'New'), ('#ACOPTYPE', 1, 0, 'Renewal'), ('#ACOPTYPE', 2, 0, 'Cheque'), ('#ACOPTYPE', 3, 0, 'Matured deposit transfer');
 CREATE VIEW acopmode AS SELECT intcode, plcodename, namek FROM plcodemast WHERE plentityid = '#MODEOPERATION';
 CREATE VIEW acoptype AS SELECT intcode, plcodename, namek FROM plcodemast WHERE plentityid = '#ACOPTYPE';
 CREATE VIEW partystatus AS SELECT intcode, plcodename, namek FROM plcodemast WHERE plentityid = '#PARTYSTATUS';
@@ -490,8 +493,8 @@ CREATE TABLE doctr (doctrid varchar(50) PRIMARY KEY, acsubid varchar(50), dt dat
     r integer DEFAULT 0, t integer DEFAULT 0);
 
 -- DepositViewAll with those details (the columns of the section above first; redefined before AcSubAll/AcSub gain columns);
--- DepositViewCAPA is the same with the communication address key; AcSubAll gains the employer's branch, AcSub the
--- member head's prefix; share accounts are the member accounts of customers (PartyMast.MemId)
+-- DepositViewCAPA is the same without the name and address (its readers take the chosen one from AddressAll); AcSubAll
+-- gains the employer's branch, AcSub the member head's prefix; share accounts are the member accounts of customers (PartyMast.MemId)
 CREATE OR REPLACE VIEW depositviewall AS
     SELECT s.*, d.depositid, d.dt, d.acopcqno, d.inttrachead, d.inttracno, d.riskcode, d.rnwacmastid, d.rnwacsubid, d.intfromdt,
         d.intshdlstartdt, d.inttoprstartdt, d.matdt, d.acopmode, d.bonusaplcbl, d.dpunit, d.instprd, d.instprdtype, d.intcalprdtype,
@@ -507,7 +510,19 @@ CREATE OR REPLACE VIEW depositviewall AS
     FROM acsuball s JOIN depositview d ON d.acmastid = s.acmastid JOIN acmast a ON a.acmastid = s.acmastid JOIN acmast h ON h.acmastid = s.acparentid
         LEFT JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0 LEFT JOIN partymast p ON p.partymastid = s.partymastid
         LEFT JOIN acsub m ON m.acmastid = p.memid;
-CREATE VIEW depositviewcapa AS SELECT * FROM depositviewall;
+CREATE VIEW depositviewcapa AS SELECT acmastid, acparentid, acactid, acsuperid, acparentname, acpfix, account, pfix, vcno, sfix,
+    shortac, eccno, locid, secid, phid, mid, acopendt, type, isclosed, balsheet, hassubac, linksub, partymastid, r, t, tno,
+    collectoracid, collectorsubid, operatepartyid, operatetype, operatenos, activetype, freezetype, srcitizen, staff, director,
+    iswidow, ishandicap, isexservice, isinstitute, cfmastid, acsubbaseid, partyno, sex, birthdt, minor, panno, aadharidno, email,
+    mobilecode, mobileno, resphonecode, resphoneno, officephonecode, officephoneno, areaname, occupationname, designationname,
+    categoryid, categoryname, casteid, memberno, pripartymastid, villageid, intropartyid, introname, acparentnamek, brname, brpfix,
+    printorder, depositid, dt, acopcqno, inttrachead, inttracno, riskcode, rnwacmastid, rnwacsubid, intfromdt, intshdlstartdt,
+    inttoprstartdt, matdt, acopmode, bonusaplcbl, dpunit, instprd, instprdtype, intcalprdtype, intpaytype, introundoff, inttopr,
+    inttrprdtype, inttype, intwlprd, intwlprdtype, itransprd, itransprdtype, isautorenew, iscalcpint, iscqfacilty, isdisint, isinttr,
+    isjointac, ispermntdp, isrnmulti, isshdleom, iswithoutint, prdd, prdm, prdy, baseintrate, bonusintrate, discriintamt,
+    discriintrate, dpamt, dpunitrate, instamt, intrate, intrateu, intrateper, matamt, pintrate, pintrateper, slabintrate, discrreason,
+    oldacno, memid, orgmastid, orgbrmastid, billmastid, referpartyid, pzero, drcr, partynovcno, memacpfix, memshortac, gnpartymastid,
+    eduid, pfno, partyrefno, comaddressid, bmrno, bmrdt FROM depositviewall;
 CREATE OR REPLACE VIEW acsuball AS
     SELECT acsub.*, locsec.name AS brname, locsec.pfix AS brpfix, locsec.printorder, p.orgbrmastid
     FROM acsub LEFT JOIN locsec ON locsec.locsecid = acsub.locid LEFT JOIN partymast p ON p.partymastid = acsub.partymastid;

@@ -144,8 +144,7 @@ namespace Deposit.Tests
         {
             string h = head("#FD");
             string tag = TestDb.newId("X");
-            TestDb.exec("INSERT INTO AllMast (AllMastId, Name) VALUES ('" + tag + "E', 'Graduate'), ('" + tag + "C', 'Farmer');" +
-                "INSERT INTO PlCodeMast (PlEntityId, IntCode, Type, PlCodeName) VALUES ('#MODEOPERATION', 1, 2, 'Single'), ('#ACOPTYPE', 0, 0, 'New') ON CONFLICT DO NOTHING");
+            TestDb.exec("INSERT INTO AllMast (AllMastId, Name) VALUES ('" + tag + "E', 'Graduate'), ('" + tag + "C', 'Farmer')");
             string intro = party("Introducer");
             string p = party("Asha", ", EduId, CasteId, IntroPartyId, ComAddressId", ", '" + tag + "E', '" + tag + "C', '" + intro + "', '#CA'");
             TestDb.exec("INSERT INTO Address (AddressId, PartyMastId, AddCategoryId, Name, Add1) VALUES ('" + tag + "P', '" + p + "', '#PA', 'Asha', 'Home street'), ('" +
@@ -157,8 +156,7 @@ namespace Deposit.Tests
             DataRow permanent = rows(status.getDepositAddQueryByCondi(headIs(h), "1=1", "ACSUBSUM.DT <= '2027-03-31'", "", "#PA")).Single();
             Assert.Equal(new object[] { "Home street", "Mane", 10000m }, new[] { permanent["Add1"], permanent["Add1K"], permanent["BAL"] });
             DataRow communication = rows(status.getDepositMastStatusByCondi(headIs(h), "LEDGBALANCE.BAL <> 0", "2027-03-31", "", false, Yr, "#CA")).Single();
-            Assert.Contains("Office lane", communication.ItemArray);
-            Assert.DoesNotContain("Home street", communication.ItemArray);
+            Assert.Equal("Office lane", communication["Add1"]);
 
             // The certificate carries up to five joint holders (E11: the fifth was never filled)
             for (int i = 1; i <= 5; i++)
@@ -167,7 +165,7 @@ namespace Deposit.Tests
                 TestDb.exec("INSERT INTO AcMem (AcMemId, AcmastId, PartyMastId) VALUES ('" + member + "', '" + ac + "', '" + member + "')");
             }
             DataRow certificate = new DepositBase().getDepositCertificateDetails(ac).Tables[0].Rows[0];
-            Assert.Equal(TestDb.scalar("SELECT PlCodeName FROM PlCodeMast WHERE PlEntityId = '#MODEOPERATION' AND IntCode = 1"), certificate["AcOperateTypeName"]);
+            Assert.Equal(new object[] { "Single", "New" }, new[] { certificate["AcOperateTypeName"], certificate["AcOpenedByName"] });
             Assert.Equal(5, Enumerable.Range(1, 5).Count(i => certificate["AcMemName" + i].ToString().StartsWith("Joint")));
 
             DepositMast mast = new DepositMast();

@@ -195,9 +195,13 @@ namespace Deposit.Tests
 
             AcRentMastDS second = newAccount(seed, seed.lockers[1], seed.key + "2");
             blank(second, "PledgeDP")["DpAcSubId"] = deposit;
-            Assert.Single(refused(e => insert(second, e)));
+            Assert.Equal(new[] { "Pledged Deposit already Pledged to Another Locker" }, refused(e => insert(second, e)));
             second.Tables["PledgeDP"].Rows[0]["DpAcSubId"] = empty;
             Assert.Equal(new[] { "Pledged deposit total balance amount is Zero(0), is not allowed, Verify" }, refused(e => insert(second, e)));
+            TestDb.exec("INSERT INTO AcMast (AcmastId, Name, AcSuperId) VALUES ('L" + dpHead + "', 'Loans', '#ACMASLOANS');" +
+                "INSERT INTO AcMast (AcmastId, AcParentId, Account, Type) VALUES ('L" + empty + "', 'L" + dpHead + "', 'LD/1', 3);" +
+                "INSERT INTO PledgeDP (PledgeDPId, AcmastId, DpAcHeadId, DpAcSubId) VALUES ('L" + empty + "', 'L" + empty + "', '" + dpHead + "', '" + empty + "')");
+            Assert.Equal(new[] { "Pledged Deposit already Pledged to loan" }, refused(e => insert(second, e)));
         }
 
         [Fact]

@@ -87,10 +87,15 @@ namespace Deposit
                 TableHelper.deleteRows(rowsToDelete);
             }
 
-            //now remove corresponding master items only for new type
+            //now remove corresponding master items: all for new type, those of removed buttons for modify
             if (entry == EntryEnum.NEW)
             {
                 TableHelper.deleteRows(rentCabMastDS.Tables["RentItMast"]);
+            }
+            else
+            {
+                foreach (DataRow item in rentCabMastDS.Tables["RentItMast"].Select())
+                    if (rentCabMastDS.Tables["RentItExtra"].Select("RentItMastId = '" + item["RentItMastId"] + "'").Length == 0) item.Delete();
             }
 
             //now whipe out all master rows and create new one            

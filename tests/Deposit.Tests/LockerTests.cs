@@ -93,12 +93,13 @@ namespace Deposit.Tests
             Assert.Equal(4, ds.Tables["RentItMast"].Rows.Count);
             ds.Tables["RentCabMast"].Rows[0]["CabName"] = "C" + cabId;
             ds.Tables["RentItExtra"].Select("BtnText = 'A2'")[0]["BtnText"] = "A9";
+            ds.Tables["RentItExtra"].Select("BtnText = 'B2'")[0].Delete();
             ds.Tables["RentItExtra"].Rows.Add(TestDb.newId("BTN"), cabId, null, "C1", null, 3, 1);
             Assert.True(cabinet.update(ds, new ErrorData()));
 
             DataTable after = items.getLockerRentItMastNames(cabId).Tables[0];
-            Assert.Equal(new[] { "C" + cabId + "-A1", "C" + cabId + "-A9", "C" + cabId + "-B1", "C" + cabId + "-B2", "C" + cabId + "-C1" }, codes(after));
-            for (int i = 0; i < 4; i++) Assert.Equal(before.Rows[i]["RentItMastId"], after.Rows[i]["RentItMastId"]);
+            Assert.Equal(new[] { "C" + cabId + "-A1", "C" + cabId + "-A9", "C" + cabId + "-B1", "C" + cabId + "-C1" }, codes(after));
+            for (int i = 0; i < 3; i++) Assert.Equal(before.Rows[i]["RentItMastId"], after.Rows[i]["RentItMastId"]);
             Assert.Equal("C" + cabId, cabinet.getentityproperty(cabId).Tables[0].Rows[0]["CabName"]);
 
             Assert.True(cabinet.delete(ds, new ErrorData()));

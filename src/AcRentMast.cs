@@ -45,7 +45,7 @@ namespace Deposit
 
         public bool update(AcRentMastDS acRentMastDS, ErrorData errorData, string yrStartDt, int isOnline)
         {
-            this.setData(acRentMastDS, EntryEnum.Add);
+            this.setData(acRentMastDS, EntryEnum.Modify);
             this.isValidated = this.validate(acRentMastDS, errorData, EntryEnum.Modify, yrStartDt, isOnline);
             if (this.isValidated)
             {
@@ -62,8 +62,7 @@ namespace Deposit
                 BusinessHelper.FillDeleteFlag((DataSet)acRentMastDS, "Acmast", "AcmastID");
 
                 AcRentMastDB acRentMastDB = new AcRentMastDB();
-                isValidated = acRentMastDB.post(acRentMastDS, EntryEnum.Delete);
-                return true;
+                return acRentMastDB.post(acRentMastDS, EntryEnum.Delete);
             }
             catch
             {

@@ -51,8 +51,7 @@ namespace Deposit
 				BusinessRules.BusinessHelper.FillDeleteFlag(rentAmendDS,"RentAmend","RentAmendId");
 				// Delete
 				Deposit.DAL.RentAmendDB rentAmendDB = new Deposit.DAL.RentAmendDB();
-				rentAmendDB.post(rentAmendDS,Common.EntryEnum.DELETE);
-				return true;
+				return rentAmendDB.post(rentAmendDS,Common.EntryEnum.DELETE);
 			}
 			catch 
 			{

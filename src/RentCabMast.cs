@@ -47,8 +47,7 @@ namespace Deposit
 			{
 				BusinessHelper.FillDeleteFlag(rentCabMastDS, "RentcabMast", "RentCabMastId");
 				RentCabMastDB rentCABMASTDB = new RentCabMastDB();
-				rentCABMASTDB.post(rentCabMastDS, EntryEnum.DELETE);
-				return true;
+				return rentCABMASTDB.post(rentCabMastDS, EntryEnum.DELETE);
 			}
 			catch
 			{
@@ -98,7 +97,7 @@ namespace Deposit
                     if (rentCabMastDS.Tables["RentItExtra"].Select("RentItMastId = '" + item["RentItMastId"] + "'").Length == 0) item.Delete();
             }
 
-            //now whipe out all master rows and create new one            
+            //now create master rows for new buttons and update those of kept ones
             //-----------------------------------
             DataRow dr = null;
             int rowOrder= 0;

@@ -46,8 +46,7 @@ namespace Deposit
 			{
 				BusinessHelper.FillDeleteFlag(rentItMastDS, "RentItMast", "RentItMastId");
 				RentItMastDB rentITMASTDB = new RentItMastDB();
-				rentITMASTDB.post(rentItMastDS, EntryEnum.DELETE);
-				return true;
+				return rentITMASTDB.post(rentItMastDS, EntryEnum.DELETE);
 			}
 			catch
 			{

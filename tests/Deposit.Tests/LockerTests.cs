@@ -1,3 +1,4 @@
+using System;
 using System.Data;
 using Common;
 using Deposit.DS;
@@ -155,6 +156,24 @@ namespace Deposit.Tests
             Assert.Equal(1250m, rentAmend.getRent(itemId, "2026-12-01", 12, 1));
             Assert.True(rentAmend.delete(later, new ErrorData()));
             Assert.Equal(1000m, rentAmend.getRent(itemId, "2026-12-01", 12, 1));
+        }
+
+        [Fact]
+        public void amendmentSavedWithTheDatabaseDownReportsTheDatabaseError()
+        {
+            string saved = Settings.connectionString;
+            Settings.connectionString = "Host=localhost;Port=1;Username=deposit;Password=deposit;Timeout=5";
+            try
+            {
+                RentAmendDS ds = new RentAmendDS();
+                ds.Tables["RentAmend"].Rows.Add(TestDb.newId("RAM"), "2026-04-01", 12, 1, "Rent revision", "admin", null, null, 1);
+                Exception e = Assert.ThrowsAny<Exception>(() => new RentAmend().insert(ds, new ErrorData()));
+                Assert.IsNotType<NullReferenceException>(e);
+            }
+            finally
+            {
+                Settings.connectionString = saved;
+            }
         }
     }
 }

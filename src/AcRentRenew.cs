@@ -48,8 +48,9 @@ namespace Deposit
                 AcRentRenewDB dbAcRentRenew = new AcRentRenewDB();
                 return dbAcRentRenew.post(acRentRenewDS, EntryEnum.Delete);
             }
-            catch
+            catch (Exception err)
             {
+                BusinessHelper.logerror(string.Empty, err.Message, errorData);
                 return false;
             }
 

@@ -488,7 +488,7 @@ namespace Deposit
                             {
                                 if (dpStatusProperty.dpIsPrematurity == 1)
                                 {
-                                    decIntPayble = getInterestByFormula(outputRow, Utility.CleanDate(outputRow[enumDpColums.IntFromDt.ToString()].ToString()), dpStatusProperty, aisCustomerID);
+                                    decIntPayble = getInterestByFormula(outputRow, dpStatusProperty.dpIntFromDate, dpStatusProperty, aisCustomerID);
                                 }
                                 else
                                 {
@@ -506,7 +506,7 @@ namespace Deposit
                                     }
                                     if (strIntShdlLastDt == null || strIntShdlLastDt == string.Empty)
                                     {
-                                        decIntPayble = getInterestByFormula(outputRow, outputRow[enumDpColums.IntFromDt.ToString()].ToString(), dpStatusProperty, aisCustomerID);
+                                        decIntPayble = getInterestByFormula(outputRow, dpStatusProperty.dpIntFromDate, dpStatusProperty, aisCustomerID);
                                     }
 
                                     else
@@ -1052,7 +1052,7 @@ namespace Deposit
                     object objdcrAmt1 = intDetails.Tables[0].Compute("Sum(Cr)", "1=1");
                     dcDrAmt = objdcrAmt == DBNull.Value ? 0 : decimal.Parse(objdcrAmt.ToString());
                     dcCrAmt = objdcrAmt1 == DBNull.Value ? 0 : decimal.Parse(objdcrAmt1.ToString());
-                    dcDrAmt = dcDrAmt - dcCrAmt;
+                    dcCrAmt = dcDrAmt - dcCrAmt;
                 }
                 else
                 {

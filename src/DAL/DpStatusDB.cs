@@ -753,7 +753,7 @@ namespace Deposit.DAL
             }
             else
             {
-                if (myconnection == null)
+                if (mytran != null)
                 {
                     dsLeanedLoanAc = db.ExecuteDataset(mytran, CommandType.Text, strQry);
                 }
@@ -891,11 +891,11 @@ namespace Deposit.DAL
                         " VoDepoDetPr " + strSettingsStr + " ON Billmast.BillMastID = VoDepoDetPr.BillMastID " +
                         " INNER JOIN Voucher " + strSettingsStr + " ON VoDepoDetPr.VoucherID = Voucher.VoucherId " +
                         " INNER JOIN DEPOSITVIEWALL " + strSettingsStr + " ON VoDepoDetPr.AcSubId = DEPOSITVIEWALL.AcmastId " +
-                        " INNER JOIN Narration " + strSettingsStr + " ON Billmast.BillmastId = Narration.BillmastId " +
+                        " LEFT OUTER JOIN Narration " + strSettingsStr + " ON Billmast.BillmastId = Narration.BillmastId AND Narration.R =0 " +
                         " LEFT OUTER JOIN AcSub " + strSettingsStr + " ON Voucher.descAcSubId = AcSub.AcMastId " +
                         " LEFT OUTER JOIN Account " + strSettingsStr + " ON Voucher.DescAcMastId = Account.AcMastId " +
                         " INNER JOIN VoucherBillType ON Billmast.VcTypeSubId = VoucherBillType.VoucherbilltypeId " +
-                        " WHERE Billmast.R = 0 AND Billmast.T = 0 AND Voucher.R =0 AND Narration.R =0 " +
+                        " WHERE Billmast.R = 0 AND Billmast.T = 0 AND Voucher.R =0 " +
                         " AND " + condiString + " AND (ISNULL(VoDepoDetPr.Cr,0) <> 0 OR ISNULL(VoDepoDetPr.Dr,0) <> 0) ) " +
                         " AS TOTDRCR";
             string strQry = "SELECT TOTDRCR.*,  TOTOPBAL.* FROM " + strTotDrCr + " LEFT OUTER JOIN " + strTotOpBal +

@@ -221,5 +221,31 @@ namespace Deposit.Tests
             Assert.Equal(60m, dec(st, "_TotPaidBonusInt"));
             Assert.Equal(40m, dec(st, "_TotBonusInt"));
         }
+
+        [Fact]
+        public void fdWithNoInterestFromDateEarnsFromItsOpening()
+        {
+            string fdHead, ac = fd(out fdHead);
+            TestDb.exec("UPDATE Deposit SET IntFromDt = NULL WHERE AcmastId = '" + ac + "'");
+            Assert.Equal(164.02m, dec(status(fdHead, ac, "2025-06-15"), "_TOTINT"));
+        }
+
+        [Fact]
+        public void penalInterestReceivedOnAnInvestmentIsNetOfReversals()
+        {
+            string invHead, ac = fd(out invHead);
+            TestDb.exec("UPDATE AcMast SET AcSuperId = '#ACMASINVINDEPOSITS' WHERE AcmastId = '" + invHead + "'");
+            post(invHead, ac, "2025-08-01", "#INT-PENAL", 30, 0);
+            post(invHead, ac, "2025-09-01", "#INT-PENAL", 0, 10);
+            Assert.Equal(20m, dec(new DpInvStatus().getPenalInterestAmount(invHead, ac, "2025-12-01").Tables[0].Rows[0], "_TOTPINTRCVD"));
+        }
+
+        [Fact]
+        public void multiAccountLedgerKeepsABillWithNoNarration()
+        {
+            string fdHead, ac = fd(out fdHead);
+            DataRow line = new DpStatus().getDpMultiAcSubLedger("2025-04-01", "2025-12-01", "L1", "#ALL", "DEPOSITVIEWALL.AcmastId = '" + ac + "'", Yr).Tables[0].Rows[0];
+            Assert.Equal(10000m, dec(line, "CR"));
+        }
     }
 }

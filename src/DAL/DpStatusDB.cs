@@ -20,7 +20,7 @@ namespace Deposit.DAL
                 + paraCondition
                 + " ORDER BY EffectDT";
 
-            if (paraOrderCondition != string.Empty)
+            if (paraOrderCondition != null && paraOrderCondition != string.Empty)
             {
                 strQry = strQry + "," + paraOrderCondition;
             }
@@ -61,7 +61,7 @@ namespace Deposit.DAL
             + paraCondition
             + " ORDER BY Dt ";
 
-            if (paraOrderCondition != string.Empty)
+            if (paraOrderCondition != null && paraOrderCondition != string.Empty)
             {
                 strQry = strQry + "," + paraOrderCondition;
             }
@@ -1114,7 +1114,7 @@ namespace Deposit.DAL
             }
             strQry += " FROM AcSubAll  WITH (NOLOCK) LEFT OUTER JOIN AcSubK  WITH (NOLOCK) " +
             " ON AcSubAll.AcMastId = AcSubK.AcMastId "+
-            " AND AcSubK.Lang ='KN' AND (AcSubK.PartyLang IS NULL OR AcSubK.PartyLang ='KN')" +
+            " AND AcSubK.Lang ='" + Common.Settings.generalSetting.lang.Trim() + "' AND (AcSubK.PartyLang IS NULL OR AcSubK.PartyLang ='" + Common.Settings.generalSetting.lang.Trim() + "')" +
             " left join  acmast   on AcSubAll.COLLECTORSUBID =  acmast.acmastid AND Acmast.R = 0 " +
             " left join partymast on acmast.PartyMastId = partymast.PartyMastId  AND PartyMast.R = 0 " +
             " LEFT OUTER JOIN  OrgBrMastAll ON AcSubAll.OrgBrMastId = OrgBrMastAll.OrgBrMastId " +

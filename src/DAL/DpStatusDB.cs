@@ -20,7 +20,7 @@ namespace Deposit.DAL
                 + paraCondition
                 + " ORDER BY EffectDT";
 
-            if (paraOrderCondition != string.Empty)
+            if (paraOrderCondition != null && paraOrderCondition != string.Empty)
             {
                 strQry = strQry + "," + paraOrderCondition;
             }
@@ -61,7 +61,7 @@ namespace Deposit.DAL
             + paraCondition
             + " ORDER BY Dt ";
 
-            if (paraOrderCondition != string.Empty)
+            if (paraOrderCondition != null && paraOrderCondition != string.Empty)
             {
                 strQry = strQry + "," + paraOrderCondition;
             }
@@ -753,7 +753,7 @@ namespace Deposit.DAL
             }
             else
             {
-                if (myconnection == null)
+                if (mytran != null)
                 {
                     dsLeanedLoanAc = db.ExecuteDataset(mytran, CommandType.Text, strQry);
                 }
@@ -891,11 +891,11 @@ namespace Deposit.DAL
                         " VoDepoDetPr " + strSettingsStr + " ON Billmast.BillMastID = VoDepoDetPr.BillMastID " +
                         " INNER JOIN Voucher " + strSettingsStr + " ON VoDepoDetPr.VoucherID = Voucher.VoucherId " +
                         " INNER JOIN DEPOSITVIEWALL " + strSettingsStr + " ON VoDepoDetPr.AcSubId = DEPOSITVIEWALL.AcmastId " +
-                        " INNER JOIN Narration " + strSettingsStr + " ON Billmast.BillmastId = Narration.BillmastId " +
+                        " LEFT OUTER JOIN Narration " + strSettingsStr + " ON Billmast.BillmastId = Narration.BillmastId AND Narration.R =0 " +
                         " LEFT OUTER JOIN AcSub " + strSettingsStr + " ON Voucher.descAcSubId = AcSub.AcMastId " +
                         " LEFT OUTER JOIN Account " + strSettingsStr + " ON Voucher.DescAcMastId = Account.AcMastId " +
                         " INNER JOIN VoucherBillType ON Billmast.VcTypeSubId = VoucherBillType.VoucherbilltypeId " +
-                        " WHERE Billmast.R = 0 AND Billmast.T = 0 AND Voucher.R =0 AND Narration.R =0 " +
+                        " WHERE Billmast.R = 0 AND Billmast.T = 0 AND Voucher.R =0 " +
                         " AND " + condiString + " AND (ISNULL(VoDepoDetPr.Cr,0) <> 0 OR ISNULL(VoDepoDetPr.Dr,0) <> 0) ) " +
                         " AS TOTDRCR";
             string strQry = "SELECT TOTDRCR.*,  TOTOPBAL.* FROM " + strTotDrCr + " LEFT OUTER JOIN " + strTotOpBal +
@@ -1114,7 +1114,7 @@ namespace Deposit.DAL
             }
             strQry += " FROM AcSubAll  WITH (NOLOCK) LEFT OUTER JOIN AcSubK  WITH (NOLOCK) " +
             " ON AcSubAll.AcMastId = AcSubK.AcMastId "+
-            " AND AcSubK.Lang ='KN' AND (AcSubK.PartyLang IS NULL OR AcSubK.PartyLang ='KN')" +
+            " AND AcSubK.Lang ='" + Common.Settings.generalSetting.lang.Trim() + "' AND (AcSubK.PartyLang IS NULL OR AcSubK.PartyLang ='" + Common.Settings.generalSetting.lang.Trim() + "')" +
             " left join  acmast   on AcSubAll.COLLECTORSUBID =  acmast.acmastid AND Acmast.R = 0 " +
             " left join partymast on acmast.PartyMastId = partymast.PartyMastId  AND PartyMast.R = 0 " +
             " LEFT OUTER JOIN  OrgBrMastAll ON AcSubAll.OrgBrMastId = OrgBrMastAll.OrgBrMastId " +

@@ -77,8 +77,7 @@ namespace Deposit
 			{
 				BusinessHelper.FillDeleteFlag(depositMastDS,"Acmast","AcMastId");
 				DepositMastDB myDepositMastDB=new DepositMastDB();
-				myDepositMastDB.post(depositMastDS,EntryEnum.Delete,yrStartDt);
-				returnValue=true;
+				returnValue=myDepositMastDB.post(depositMastDS,EntryEnum.Delete,yrStartDt);
 			}
 				
 			catch 
@@ -509,7 +508,7 @@ namespace Deposit
 							// opening balance must equal the initial amount plus paid interest;
 							// for example, 10000 + 450 = 10450.
 							int intToPr=int.Parse(dpRow["IntToPr"].ToString());
-							decimal paidInt=decimal.Parse(acOpRow["OpPaidInt"].ToString());
+							decimal paidInt=acOpRow.IsNull("OpPaidInt")?0:decimal.Parse(acOpRow["OpPaidInt"].ToString());
 
 							if(opAmt!=0)
 							{

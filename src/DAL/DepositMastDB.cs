@@ -162,7 +162,7 @@ namespace Deposit.DAL
             }
             finally
             {
-                tran.Dispose();
+                if (tran != null) tran.Dispose();
             }
         }
         public bool postEntryMode(Deposit.DS.DepositMastDS depositMastDS, EntryEnum entry, int billTypeSecurity)
@@ -214,7 +214,7 @@ namespace Deposit.DAL
             }
             finally
             {
-                tran.Dispose();
+                if (tran != null) tran.Dispose();
             }
         }
 
@@ -293,7 +293,7 @@ namespace Deposit.DAL
             }
             finally
             {
-                tran.Dispose();
+                if (tran != null) tran.Dispose();
             }
         }
         
@@ -847,7 +847,7 @@ namespace Deposit.DAL
                 else
                     freezeTypeS = dataBase.ExecuteScalar(myconnection, CommandType.Text, strSql);
             }
-            return (freezeTypeS == DBNull.Value ? 0 : int.Parse(freezeTypeS.ToString()));
+            return (freezeTypeS == null || freezeTypeS == DBNull.Value ? 0 : int.Parse(freezeTypeS.ToString()));
         }
         
         public DataSet getDepositMasterList(string filterCondiString, string orderString)
@@ -1063,7 +1063,7 @@ namespace Deposit.DAL
                 DataBase dataBase = new DataBase();
                 collectorDS = dataBase.ExecuteDataset(connection, CommandType.Text, query);
             }
-            catch (Exception) { }
+            catch (Exception) { throw; }
             return (collectorDS);
         }
 

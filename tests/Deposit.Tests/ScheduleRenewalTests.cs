@@ -126,6 +126,14 @@ namespace Deposit.Tests
             // quarterly compounding: 200, 204, 208.08, the last taking the rest up to maturity 10824
             Assert.Equal(new[] { 200m, 204m, 208.08m, 211.92m }, amounts(cc));
             Assert.Equal(10824m, (decimal)feature(cc)["MatAmt"]);
+
+            // saved again with no paid interest on its opening row
+            DepositMastDS edit = new DepositMastDS();
+            new DepositMast().fillByID(edit, cc);
+            new DepositMast().fillExtraTablesByID(edit, cc);
+            edit.Tables["AcOp"].Rows[0]["OpPaidInt"] = DBNull.Value;
+            ErrorData errors = new ErrorData();
+            Assert.True(new DepositMast().update(edit, errors, "L1", "1", yrStart, 0), errorsOf(errors));
         }
 
         [Fact]

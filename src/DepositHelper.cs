@@ -34,7 +34,7 @@ namespace Deposit
             {
                 case "#CC":
                 case "#RD":
-                    if (actID.Equals("#CC"))
+                    if (actID.ToUpper().Equals("#CC"))
                     {
                         // For #CC the whole term is one period, so the exponent below is 1 and
                         // interest is added once.
@@ -113,8 +113,8 @@ namespace Deposit
                         divCriteria = accTenni * powerOperand2RamaMani;
                         // divCriteria is 100 times the quarter count, so interest here comes to
                         // amount * intRate / 100 for any non-zero number of quarters. A term under
-                        // 3 months gives zero quarters, and this line then divides by zero.
-                        matValueRamaMani = (amount * powerOperand2RamaMani * (intRate / divCriteria));
+                        // 3 months has no whole quarter and earns only the day-wise interest below.
+                        matValueRamaMani = divCriteria == 0 ? 0 : (amount * powerOperand2RamaMani * (intRate / divCriteria));
                         maturityAmount = amount * noofMonth + matValueRamaMani;
                         maturityAmount = Utility.roundToNearest(maturityAmount, 2);
 
@@ -191,9 +191,8 @@ namespace Deposit
                 double retIntRatePerDayDbl = double.Parse(intRateU.ToString()); ;
                 int totalMonthDifference = Utility.monthDifference(fromDt, toDt);
                 // This spreads twelve times the given figure over the months between the two
-                // dates. Dates in the same month give a month difference of zero, and the division
-                // then runs on doubles.
-                retIntRatePerDay = ((retIntRatePerDayDbl * 12) / totalMonthDifference);
+                // dates. A term under one whole month has no month to spread over and gives 0.
+                if (totalMonthDifference != 0) retIntRatePerDay = ((retIntRatePerDayDbl * 12) / totalMonthDifference);
             }
             return (decimal)Math.Round(retIntRatePerDay, 3);
         }

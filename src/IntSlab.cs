@@ -56,8 +56,7 @@ namespace Deposit
                 BusinessHelper.FillDeleteFlag(intSlabDS, "IntSlabTr", "IntSlabTrID");
 
                 IntSlabDB intSlabDB = new IntSlabDB();
-                intSlabDB.post(intSlabDS, EntryEnum.Delete);
-                return true;
+                return intSlabDB.post(intSlabDS, EntryEnum.Delete);
             }
             catch
             {

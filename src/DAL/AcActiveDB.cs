@@ -71,7 +71,7 @@ namespace Deposit.DAL
             }
             finally
             {
-                dbTran.Dispose();
+                if (dbTran != null) dbTran.Dispose();
             }
         }
 

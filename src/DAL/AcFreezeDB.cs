@@ -68,7 +68,7 @@ namespace Deposit.DAL
             }
             finally
             {
-                dbTran.Dispose();
+                if (dbTran != null) dbTran.Dispose();
             }
         }
 

@@ -49,7 +49,7 @@ namespace Deposit.DAL
 			}
 			finally
 			{
-				myTransaction.Dispose(); 
+				if (myTransaction != null) myTransaction.Dispose(); 
 			}			
 		}
 

@@ -298,7 +298,7 @@ namespace Deposit.DAL
 	        {
 	            intRate = db.ExecuteScalar(conn, CommandType.Text, strQuery);
 	        }
-	        return intRate == null ? 0 : decimal.Parse(intRate.ToString());
+	        return (intRate == null || intRate == DBNull.Value) ? 0 : decimal.Parse(intRate.ToString());
 	    }
 	}
 }

@@ -304,5 +304,16 @@ namespace Deposit.Tests
             Assert.Empty(new DepositHelper().acClosestandingInstructionValidate(h, dp, ref isValid).Tables[0].Rows);
             Assert.True(isValid);
         }
+
+        [Fact]
+        public void ratesAndMaturityValuesTakeTermsShorterThanTheirPeriod()
+        {
+            DepositHelper helper = new DepositHelper();
+            Assert.Equal(10m, helper.getPerMonthSimpleIntRate(1000m, 10m, "2026-06-01", "2027-06-01"));
+            // Under one whole month there is no month to spread the rate over.
+            Assert.Equal(0m, helper.getPerMonthSimpleIntRate(1000m, 10m, "2026-06-01", "2026-06-20"));
+            // No whole quarter in two months: the deposits paid in earn day-wise interest only.
+            Assert.Equal(2033.42m, Math.Round(helper.getMaturityValueold("#RAT", 1000m, 10m, 2, new DateTime(2026, 6, 1), new DateTime(2026, 8, 1)), 2));
+        }
     }
 }

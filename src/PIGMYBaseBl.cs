@@ -88,7 +88,7 @@ namespace Deposit
                     string intUpToDate = dpStatusProperty.dpIntUpToDate;
                     if (interestGetLastMonth == 1)
                     {
-                        DateTime monthEndDt = Utility.getMonthEndDt(DateTime.Parse(intUpToDate).AddMonths(-2));
+                        DateTime monthEndDt = Utility.getMonthEndDt(DateTime.Parse(intUpToDate).AddMonths(-1));
                         intUpToDate = Utility.CleanDate(monthEndDt.ToString());
                     }
                     DepositMast depositMast = new DepositMast();

@@ -226,6 +226,25 @@ namespace Deposit.Tests
         }
 
         [Fact]
+        public void pigmyInterestUpToLastMonthTakesThatMonth()
+        {
+            string h = head("#PIGMY"), ac = account(h, null, 1, null);
+            TestDb.exec("INSERT INTO LocSec (LocSecId, Name, BookBeginDT) VALUES ('L1', 'Main', '2020-04-01') ON CONFLICT DO NOTHING;" +
+                "INSERT INTO ConfigDet (ConfigDetId, ConfigMastId, NumValue) VALUES ('" + ac + "', '#CM341', 1)");
+            post(h, ac, "2026-06-01", 1200, 0);
+            try
+            {
+                // up to 2026-09-30: June to September, 4 months of 1200 at 7%
+                DataRow st = new DpStatus().getDpStatusByID(h, ac, "L1", "2026-10-15", null, 1, false, "L1", "1", Yr).Tables[0].Rows[0];
+                Assert.Equal(28m, st["_TOTINT"]);
+            }
+            finally
+            {
+                TestDb.exec("DELETE FROM ConfigDet WHERE ConfigDetId = '" + ac + "'");
+            }
+        }
+
+        [Fact]
         public void collectionRegistersShowPostedAndMachineCollections()
         {
             string h = head("#PIGMY"), agents = head("#AGENT");

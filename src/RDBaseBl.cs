@@ -257,6 +257,7 @@ namespace Deposit
             DataRow drPs;
             decimal cr;
             decimal noofInst;
+            decimal part = 0;
             //Calc PrinceAmount
             foreach (DataRow row in princeDs.Tables[0].Rows)
             {
@@ -271,7 +272,10 @@ namespace Deposit
                 }
                 else
                 {
-                    noofInst = (cr / installmentAmount);
+                    // a part of an instalment waits for the receipt that completes it
+                    part += cr;
+                    noofInst = Math.Floor(part / installmentAmount);
+                    part -= noofInst * installmentAmount;
                     for (int i = 0; i < noofInst; i++)
                     {
                         drPs = tempDynDs.Tables[0].NewRow();

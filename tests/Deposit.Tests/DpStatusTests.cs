@@ -201,6 +201,18 @@ namespace Deposit.Tests
         }
 
         [Fact]
+        public void rdPartReceiptPaysNoInstalmentUntilItIsMadeUp()
+        {
+            string rdHead, ac = rd(out rdHead, "2025-04-01");
+            post(rdHead, ac, "2025-05-01", "#PRINCIPLE", 0, 500);
+            // May, June and July unpaid: 75 + 44 + 14 days at 12% on 1000
+            Assert.Equal(43.73m, Math.Round(dec(new DpStatus().getPenalInterestAmount(rdHead, ac, "2025-07-15").Tables[0].Rows[0], "_TOTPINT"), 2));
+            post(rdHead, ac, "2025-06-10", "#PRINCIPLE", 0, 500);
+            // May made up on 10 June: 40 + 44 + 14 days
+            Assert.Equal(32.22m, Math.Round(dec(new DpStatus().getPenalInterestAmount(rdHead, ac, "2025-07-15").Tables[0].Rows[0], "_TOTPINT"), 2));
+        }
+
+        [Fact]
         public void sbInterestOnDailyProducts()
         {
             string sbHead = head("#SB", 1), ac = account(sbHead, "2025-04-01", "DpAmt, IntRate", "0, 4");

@@ -68,7 +68,7 @@ namespace Deposit
                     dr1.IsNull("collectorSubID") ? null : dr1["collectorSubID"].ToString(),
                     fromDate, toDate, (intRate == 0 ? decimal.Parse(dr1["IntRate"].ToString()) : intRate));
                 dr1["AMOUNT"] = 0;
-                if ((intDS != null) & (intDS.Tables[0].Rows.Count != 0))
+                if ((intDS != null) && (intDS.Tables[0].Rows.Count != 0))
                 {
                     intAmount = Math.Round(decimal.Parse(intDS.Tables[0].Rows[0]["INTAMOUNT"].ToString()));
                     dr1["_INTFROMDT"] = fromDate; //overwrite intFromDt as done for SB for subList.GroupBy("_INTFROMDT")

@@ -57,7 +57,7 @@ namespace Deposit
 
                 dr["AMOUNT"] = 0;
                 dr["_BALINT"] = 0;
-                if (!(dsInterest == null) & !(dsInterest.Tables[0].Rows.Count == 0))
+                if (!(dsInterest == null) && !(dsInterest.Tables[0].Rows.Count == 0))
                 {
                     intAmt = Math.Round(decimal.Parse(dsInterest.Tables[0].Rows[0]["INTAMOUNT"].ToString()));
                     if (rowFromDate == null)

@@ -106,7 +106,7 @@ namespace Deposit
                         , fromDate, toDate, rowIntRate);
 
                     dr["AMOUNT"] = 0;
-                    if (!(dsInterest == null) & !(dsInterest.Tables[0].Rows.Count == 0))
+                    if (!(dsInterest == null) && !(dsInterest.Tables[0].Rows.Count == 0))
                     {
                         intAmt = Math.Round(decimal.Parse(dsInterest.Tables[0].Rows[0]["INTAMOUNT"].ToString()));
                         dr["_INTFROMDT"] = fromDate;

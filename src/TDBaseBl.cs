@@ -77,7 +77,13 @@ namespace Deposit
                     DR = dsVoDepoDet.Tables[0].Select(strExprAt, "Dt");
                     if (DR.Length > 0)
                     {
-                        DateTime tmpIntCalFromDt = DateTime.Parse(fromDate);
+                        // no from date: from the interest paid up to, else the books' beginning, as the lookup below
+                        string rowFromDate = fromDate ?? dpInterest.getIntUpToDate(dr["AcmastId"].ToString(), toDate);
+                        if (rowFromDate == string.Empty)
+                        {
+                            rowFromDate = new BLL.Loc().getBookBeginingDate(dr["LocId"].ToString());
+                        }
+                        DateTime tmpIntCalFromDt = DateTime.Parse(rowFromDate);
                         DateTime tmpIntCalToDt = DateTime.Parse(toDate);
                         intAmt = 0;
                         foreach (DataRow drA in DR)
@@ -87,7 +93,7 @@ namespace Deposit
                             {
                                 DateTime tmpTransactionDate = DateTime.Parse(drA["Dt"].ToString());
                                 DateTime tmpMaturityDt = DateTime.Parse(drA["MatDt"].ToString());
-                                fdt = tmpTransactionDate < tmpIntCalFromDt ? fromDate : drA["Dt"].ToString();
+                                fdt = tmpTransactionDate < tmpIntCalFromDt ? rowFromDate : drA["Dt"].ToString();
                                 mdt = tmpMaturityDt <= tmpIntCalToDt ? drA["MatDt"].ToString() : DateTime.Parse(toDate).AddDays(1).ToString();
                                 L = Utility.dayDifference(DateTime.Parse(fdt), DateTime.Parse(mdt));
                                 if (L > 0)

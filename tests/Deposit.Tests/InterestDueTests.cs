@@ -144,6 +144,28 @@ namespace Deposit.Tests
         }
 
         [Fact]
+        public void receiptWiseTDListWithoutAFromDateStartsWhereInterestWasPaid()
+        {
+            string party;
+            string loc = seedBranch("2020-04-01", out party);
+            string head = seedHead("#TD"), td = seedSB(head, loc, party, 0), receipt = TestDb.newId("RF");
+            post(head, td, loc, "2026-04-01", "#PRINCIPLE", 10000, 0);
+            post(head, td, loc, "2026-07-01", "#INT-NORMAL", 0, 100);
+            TestDb.exec("INSERT INTO VoDepoRef (VoDepoRefId, AcmastId, AcSubId, Dt, MatDt) VALUES ('" + receipt + "', '" + head + "', '" + td + "', '2026-04-01', '2027-04-01');" +
+                "UPDATE VoDepoDet SET VoDepoRefId = '" + receipt + "' WHERE AcSubId = '" + td + "' AND ElementId = '#PRINCIPLE'");
+            try
+            {
+                setConfig("#CM503", 1);
+                // 10000 at 4% for the 92 days from 2026-07-01 to 2026-09-30 inclusive
+                Assert.Equal(101m, amount(dueList(head, "2026-09-30", 4), td, "AMOUNT"));
+            }
+            finally
+            {
+                setConfig("#CM503", 0);
+            }
+        }
+
+        [Fact]
         public void dayWiseFDListKeepsTheExcessPaidAsAPositiveAmount()
         {
             string party;

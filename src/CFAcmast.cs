@@ -65,7 +65,7 @@ namespace Deposit
         }
 
         /// <summary>
-        /// Exceptions during delete are swallowed and reported only as false.
+        /// An exception during delete is logged into errorData and reported as false.
         /// </summary>
         public bool delete(CFAcmastDS cFAcmastDS, ErrorData errorData)
         {
@@ -73,11 +73,11 @@ namespace Deposit
             {
                 BusinessHelper.FillDeleteFlag(cFAcmastDS, "Acmast", "AcMastId");
                 CFAcmastDB cFAcmastDB = new CFAcmastDB();
-                cFAcmastDB.post(cFAcmastDS, EntryEnum.DELETE);
-                return true;
+                return cFAcmastDB.post(cFAcmastDS, EntryEnum.DELETE);
             }
-            catch
+            catch (Exception err)
             {
+                BusinessHelper.logerror(string.Empty, err.Message, errorData);
                 return false;
             }
         }
@@ -558,8 +558,8 @@ namespace Deposit
             switch (chittype)
             {
                 case 1:
-                    //manual chit
-                    break;
+                    //manual chit: no stored schedule, so no demand row
+                    return myDs;
                 default:
                     cfInstlList = cFMast.getCFInstlList(cfMastId, demandDt);
                     break;

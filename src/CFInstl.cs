@@ -46,11 +46,11 @@ namespace Deposit
                 // Marks the auction date and its instalment lines deleted, keyed on CFInstlMId.
                 BusinessHelper.FillDeleteFlag(cFInstlDS, "CFInstlM", "CFInstlMId");
                 CFInstlDB cFInstlDB = new CFInstlDB();
-                cFInstlDB.post(cFInstlDS, EntryEnum.DELETE);
-                return true;
+                return cFInstlDB.post(cFInstlDS, EntryEnum.DELETE);
             }
-            catch
+            catch (System.Exception err)
             {
+                BusinessHelper.logerror(string.Empty, err.Message, errorData);
                 return false;
             }
         }

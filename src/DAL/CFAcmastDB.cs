@@ -48,7 +48,7 @@ namespace Deposit.DAL
             } 
             finally 
             {
-                tran.Dispose();
+                if (tran != null) tran.Dispose();
             }
         }
 
@@ -91,7 +91,7 @@ namespace Deposit.DAL
             } 
             finally 
             {
-                tran.Dispose();
+                if (tran != null) tran.Dispose();
             }
         }
 
@@ -139,7 +139,7 @@ namespace Deposit.DAL
             DataBase objPayment = new DataBase();
             using(IDbConnection conn = objPayment.GetConnection()) 
             {
-                return objPayment.ExecuteScalar(conn,CommandType.Text,sqlCmd).ToString();
+                return Convert.ToString(objPayment.ExecuteScalar(conn,CommandType.Text,sqlCmd));
             }
         }
 
@@ -287,7 +287,7 @@ namespace Deposit.DAL
             } 
             finally 
             {
-                tran.Dispose();
+                if (tran != null) tran.Dispose();
             }
         }
 

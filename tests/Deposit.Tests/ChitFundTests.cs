@@ -258,5 +258,28 @@ namespace Deposit.Tests
                 TestDb.exec("UPDATE ConfigMast SET NumValue = 0 WHERE ConfigMastId = '#CM859'");
             }
         }
+
+        /// <summary>Online chit: two members of one series, each with 2000 of opening demand spread monthly from two months before the auction.</summary>
+        [Fact]
+        public void onlineChitOpeningDemandIsNotCarriedToTheNextMember()
+        {
+            string head, party;
+            string series = seedSeries(1000m, out head, out party);
+            DateTime d1 = freeDate();
+            auction(series, d1, 900m);
+            string a = enrol(head, series, party), b = enrol(head, series, party);
+            TestDb.exec("UPDATE Deposit SET Dt = '" + Utility.CleanDate(d1.AddMonths(-2)) + "', InstAmt = 1000 WHERE AcmastId IN ('" + a + "', '" + b + "');" +
+                "INSERT INTO AcOp (AcOpId, AcmastId, OpDmd) VALUES ('" + TestDb.newId("OP") + "', '" + a + "', 2000), ('" + TestDb.newId("OP") + "', '" + b + "', 2000)");
+            TestDb.exec("INSERT INTO ConfigMast (ConfigMastId, NumValue) VALUES ('#CM859', 1) ON CONFLICT (ConfigMastId) DO UPDATE SET NumValue = 1");
+            try
+            {
+                DataSet ds = new CFAcmast().getCFStatusByCondi("CFViewAll.CfMastId = '" + series + "'", "#ALL", Utility.CleanDate(d1), null, "2026-04-01");
+                Assert.Equal(new[] { 3000m, 3000m }, ds.Tables[0].Rows.Cast<DataRow>().Select(r => (decimal)r["TotDemand"]));
+            }
+            finally
+            {
+                TestDb.exec("UPDATE ConfigMast SET NumValue = 0 WHERE ConfigMastId = '#CM859'");
+            }
+        }
     }
 }

@@ -47,15 +47,16 @@ namespace Deposit
 		{
 			try
 			{
-                // Marks the header for deletion by its CqTrID before posting; any exception is
-                // swallowed and reported only as false.
+                // Marks the header for deletion by its CqTrID before posting; an exception is
+                // logged into errorData and reported as false.
                 BusinessHelper.FillDeleteFlag(cqSurrenderDS, "CQTr", "CqTrID");
 				CQSurrenderDB cqSurrenderDB = new CQSurrenderDB();
                 isValidated = cqSurrenderDB.post(cqSurrenderDS, EntryEnum.Delete);
-				return true;
+				return isValidated;
 			}
-			catch
+			catch (Exception err)
 			{
+				BusinessHelper.logerror(string.Empty, err.Message, errorData);
 				return false;
 			}
 		}

@@ -51,14 +51,14 @@ namespace Deposit
             try
             {
                 // The delete flag is set on the header and the dataset is then posted as an
-                // update; any exception is swallowed and turns into false.
+                // update; an exception is logged into errorData and turns into false.
                 BusinessHelper.FillDeleteFlag(cqTranDS, "CQTr", "CqTrID");
                 CQTranDB cqTranDB = new CQTranDB();
-                cqTranDB.post(cqTranDS, EntryEnum.Update);
-                return true;
+                return cqTranDB.post(cqTranDS, EntryEnum.Update);
             }
-            catch
+            catch (Exception err)
             {
+                BusinessHelper.logerror(string.Empty, err.Message, errorData);
                 return false;
             }
         }

@@ -9,7 +9,7 @@ CREATE TABLE control (controlid varchar(50) PRIMARY KEY, lastno bigint NOT NULL)
 CREATE TABLE logmast (logmastid varchar(50) PRIMARY KEY, tablename varchar(50), keyid varchar(50), entrytype integer, edt timestamp);
 CREATE TABLE hodata (hodataid varchar(50) PRIMARY KEY, tablename varchar(50), keyid varchar(50), entrytype integer, edt timestamp);
 
--- Interest slabs (J5) -----------------------------------------------------------------------
+-- Interest slabs -----------------------------------------------------------------------
 CREATE TABLE intslabitem (intslabitemid varchar(50) PRIMARY KEY, intslabitemname varchar(100), intslabparentid varchar(50),
     type integer DEFAULT 0, r integer DEFAULT 0, t integer DEFAULT 0);
 CREATE TABLE intslabtr (intslabtrid varchar(50) PRIMARY KEY, dt date, remark varchar(200), locid varchar(50), flagcode varchar(10),
@@ -47,7 +47,7 @@ INSERT INTO intslabitem (intslabitemid, intslabitemname, intslabparentid, type) 
     ('#DPEXSMEN', 'Ex-serviceman', '#ISLBDEPOSIT', 2), ('#IDPINSTITUTE', 'Institution', '#ISLBDEPOSIT', 2),
     ('#DPDISCREATION', 'Discretion', '#ISLBDEPOSIT', 2);
 
--- Cheque books: purchase, issue, loose leaves, transfer, enquiries, surrender (jobs J11, J12, J13)
+-- Cheque books: purchase, issue, loose leaves, transfer, enquiries, surrender
 -- Cheque categories (CQTr.DocMastId); DocKindId '#DOCCQ' marks a cheque item
 CREATE TABLE docmast (docmastid varchar(50) PRIMARY KEY, docname varchar(100), dockindid varchar(50), r integer DEFAULT 0);
 CREATE TABLE cqtr (cqtrid varchar(50) PRIMARY KEY, doctrtypeid varchar(50), doctrtypesubid varchar(50), nomastid varchar(50), noentrytype integer DEFAULT 0,
@@ -224,7 +224,7 @@ CREATE TABLE deposit (depositid varchar(50) PRIMARY KEY, acmastid varchar(50), d
     matamt numeric DEFAULT 0, pintrate numeric DEFAULT 0, pintrateper numeric DEFAULT 0, slabintrate numeric DEFAULT 0,
     discrreason varchar(200), oldacno varchar(50), r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
 
--- The deposit core in the build; open, edit and delete a deposit account; product defaults (jobs J1, J2)
+-- The deposit core: open, edit and delete a deposit account; product defaults
 -- Interest rates of an account from a date (#INT-NORMAL, #INT-PENAL) and instalment amendments
 CREATE TABLE inttran (inttranid varchar(50) PRIMARY KEY, acmastid varchar(50), factacmastid varchar(50), acparentid varchar(50),
     elementid varchar(50), intamendid varchar(50), locid varchar(50), phid varchar(50), wefdt date, instamt numeric DEFAULT 0,
@@ -274,7 +274,7 @@ CREATE TABLE vodepodet (vodepodetid varchar(50) PRIMARY KEY, vomastid varchar(50
     ispremat integer DEFAULT 0, isf60rcv integer DEFAULT 0, isf61rcv integer DEFAULT 0, locid varchar(50), secid varchar(50),
     r integer DEFAULT 0, t integer DEFAULT 0);
 
--- Account freeze and account activity status (jobs J6, J7) ---------------------------------
+-- Account freeze and account activity status ---------------------------------
 -- A freeze (FreezeType 1) or de-freeze (0) of a sub-account; the last live entry by EffectDt, TNo is its state.
 CREATE TABLE acfreezemast (acfreezemastid varchar(50) PRIMARY KEY, dt date, acheadid varchar(50), acsubid varchar(50), name varchar(100),
     effectdt date, isminbal integer DEFAULT 0, minbalamt numeric(15,2) DEFAULT 0, freezetype integer DEFAULT 0, isfreezeall integer DEFAULT 0,
@@ -294,7 +294,7 @@ CREATE VIEW lhmfreezview AS
     FROM acsub s LEFT JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0
     WHERE s.type = 3;
 
--- Locker cabinets, locker items and rent amendment (jobs J16, J17) ---------------------------
+-- Locker cabinets, locker items and rent amendment ---------------------------
 -- Rent items: groups (type 1) and lockers (type 2), each locker a button of its cabinet's layout
 CREATE TABLE rentcabmast (rentcabmastid varchar(50) PRIMARY KEY, cabname varchar(100), parentid varchar(50), acactid varchar(50),
     mid varchar(50), r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
@@ -308,7 +308,7 @@ CREATE TABLE rentamend (rentamendid varchar(50) PRIMARY KEY, dt date, intwlprd i
 CREATE TABLE rentamenddet (rentamenddetid varchar(50) PRIMARY KEY, rentamendid varchar(50), rentitmastid varchar(50), dt date,
     rentamt numeric(15,2), r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
 
--- Chit fund: member accounts, auction schedule, dues (jobs J8, J9, J10) ----------------------
+-- Chit fund: member accounts, auction schedule, dues ----------------------
 -- Chit series; BNAcmastId/BNAcSubId: the head and account of the branch's own chit in the series
 CREATE TABLE cfmast (cfmastid varchar(50) PRIMARY KEY, name varchar(100), shortname varchar(20), fundamt numeric(15,2),
     noofinstl integer DEFAULT 0, instamt numeric(15,2), pfix varchar(20), vcno integer, sfix varchar(20),
@@ -323,7 +323,7 @@ ALTER TABLE acextra ADD COLUMN refbillmastid varchar(50);
 -- Chit member accounts (sub-accounts carrying their series) with customer and branch
 CREATE VIEW cfviewall AS
     SELECT s.*, x.refbillmastid FROM acsuball s JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0 WHERE s.cfmastid IS NOT NULL;
--- Deposit account status, ledgers, instalment dues and liens (jobs J18, J29, J23, J24) -------
+-- Deposit account status, ledgers, instalment dues and liens -------
 -- What the voucher engine writes besides the lines: the bill's number, kind (VcTypeSubId, an AllMast
 -- row of VoucherBillType) and users; a line's remark, cheque leaf and contra account; the voucher's
 -- transaction type (VoTrTypeId '#DPDEPOSIT', '#ACCLOSE'...); a bill's narration.
@@ -431,7 +431,7 @@ CREATE OR REPLACE VIEW depositviewall AS
             WHERE v.acsubid = s.acmastid AND v.acmastid = s.acparentid AND v.dr <> 0 AND v.r = 0 AND b.r = 0 ORDER BY b.dt DESC LIMIT 1) END AS billmastid
     FROM acsuball s JOIN depositview d ON d.acmastid = s.acmastid LEFT JOIN acextra x ON x.acmastid = s.acmastid AND x.r = 0
         LEFT JOIN partymast p ON p.partymastid = s.partymastid;
--- Locker rent account and rent renewal (jobs J14, J15) -----------------------------------------
+-- Locker rent account and rent renewal -----------------------------------------
 -- The locker and key a locker-hire account holds, and the head (RentAcmastId) its rent is credited to
 CREATE TABLE acrent (acrentid varchar(50) PRIMARY KEY, acmastid varchar(50), rentitmastid varchar(50), rentkeyid varchar(50),
     rentacmastid varchar(50), dt date, r integer DEFAULT 0, t integer DEFAULT 0, edt timestamp);
@@ -443,7 +443,7 @@ CREATE TABLE rentmast (rentmastid varchar(50) PRIMARY KEY, acmastid varchar(50),
 CREATE TABLE vorentdet (vorentdetid varchar(50) PRIMARY KEY, acmastid varchar(50), acsubid varchar(50), rentmastid varchar(50), dt date,
     dr numeric DEFAULT 0, cr numeric DEFAULT 0, r integer DEFAULT 0, t integer DEFAULT 0);
 
--- Deposit registers, collection agents, cash reporting, standing instructions (jobs J21, J22, J25, J27) ----------
+-- Deposit registers, collection agents, cash reporting, standing instructions ----------
 -- Ledger detail the registers print beside the bill and line fields above: the line's branch, and the bill's report
 -- type (BillExtra.ReportId '#VT25' = agent collection)
 ALTER TABLE voucher ADD COLUMN IF NOT EXISTS locid varchar(50);
@@ -595,7 +595,7 @@ RETURNS SETOF ctrrow AS $$
     ORDER BY l.dt, d.brpfix, d.acparentname, d.pfix, d.vcno, d.sfix;
 $$ LANGUAGE sql STABLE;
 
--- Interest due list and interest-paid register (jobs J19, J20) ----------------------------
+-- Interest due list and interest-paid register ----------------------------
 -- Row types of the two procedures: deposit accounts (DepositViewAll) with the figures they add.
 -- The procedures fill them by column name, so columns added to DepositViewAll later do no harm.
 CREATE VIEW sbintrow AS SELECT d.*, 0::numeric AS bal, NULL::date AS _intfromdt, 0::numeric AS amount FROM depositviewall d WHERE false;
@@ -694,7 +694,7 @@ BEGIN
 END
 $$ LANGUAGE plpgsql STABLE;
 
--- Interest and instalment schedules; renewal and new deposits from old ones (jobs J3, J4) ----
+-- Interest and instalment schedules; renewal and new deposits from old ones ----
 -- A renewal copies the account's own fields from its DepositViewAll row (createNewDepositMaster): the columns
 -- above (AcSubAll's as they were then), then contact, creator, QuickAdd, member and standing-instruction fields
 CREATE OR REPLACE VIEW depositviewall AS SELECT s.acmastid, s.acparentid, s.acactid, s.acsuperid, s.acparentname, s.acpfix, s.account,

@@ -158,7 +158,7 @@ namespace Deposit.Tests
             DataRow communication = rows(status.getDepositMastStatusByCondi(headIs(h), "LEDGBALANCE.BAL <> 0", "2027-03-31", "", false, Yr, "#CA")).Single();
             Assert.Equal("Office lane", communication["Add1"]);
 
-            // The certificate carries up to five joint holders (E11: the fifth was never filled)
+            // The certificate carries up to five joint holders, the fifth included
             for (int i = 1; i <= 5; i++)
             {
                 string member = party("Joint " + i);

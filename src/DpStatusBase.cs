@@ -320,10 +320,10 @@ namespace Deposit
             if (dpStatusProperty.dpIsPrematurity == 1 && dpStatusProperty.dpAcActId == "#FD")
             {
                 ConfigMast aConfigMastBl = new ConfigMast();
-                int paraConfigN = (int)aConfigMastBl.getConfigNByID("#CM636");
-                if (paraConfigN != 0)
+                int config_M636 = (int)aConfigMastBl.getConfigNByID("#CM636");
+                if (config_M636 != 0)
                 {
-                    dpStatusProperty.dpIntCalPrdType = paraConfigN - 1;
+                    dpStatusProperty.dpIntCalPrdType = config_M636 - 1;
                 }
             }
 
@@ -459,8 +459,8 @@ namespace Deposit
                                         dpStatusProperty.dpIsPrematurity = 1;
                                         if (dpStatusProperty.dpIntRate == 0 )
                                         {
-                                            InterestDB depositdb = new InterestDB();
-                                            dpStatusProperty.dpIntRate = depositdb.getPrematuredIntRate(dpStatusProperty.dpAcmastId, dpStatusProperty.dpAcSubId);
+                                            InterestDB interestDB = new InterestDB();
+                                            dpStatusProperty.dpIntRate = interestDB.getPrematuredIntRate(dpStatusProperty.dpAcmastId, dpStatusProperty.dpAcSubId);
                                         }
                                         
                                         if (dpStatusProperty.dpAcActId == "#FD")
@@ -560,8 +560,8 @@ namespace Deposit
 
                         if (dpStatusProperty.dpMaturityDate != null)
                         {
-                            InterestDB depostDB = new InterestDB();
-                            decIntPayble += depostDB.getTotPostMatIntAmt(dpStatusProperty.dpAcSubId);
+                            InterestDB interestDB = new InterestDB();
+                            decIntPayble += interestDB.getTotPostMatIntAmt(dpStatusProperty.dpAcSubId);
                         }
 
                         outputRow[enumDpColums._TOTINT.ToString()] = decIntPayble;
@@ -576,7 +576,7 @@ namespace Deposit
                         decimal decTotPaidInt = 0;
                         decimal decBal = 0;
                         decimal decBalPenalInt = 0;
-                        decimal decBonus = 0;
+                        decimal decCurPaidInt = 0;
 
                         if (dpStatusProperty.dpAcActId == "#RD")
                         {
@@ -594,17 +594,17 @@ namespace Deposit
                             dpStatusProperty.isCalcCurPaidInt = true;
                             if (dpStatusProperty.dpAcActId == "#RD")
                             {
-                                decBonus = getTotalPaidInterest(dpStatusProperty, strLocID);
-                                decBonus += getTrIntPrinceAmt(dpStatusProperty.dpAcmastId, dpStatusProperty.dpAcSubId, dpStatusProperty.dpCurPadiIntFDt, dpStatusProperty.dpIntUpToDate);
+                                decCurPaidInt = getTotalPaidInterest(dpStatusProperty, strLocID);
+                                decCurPaidInt += getTrIntPrinceAmt(dpStatusProperty.dpAcmastId, dpStatusProperty.dpAcSubId, dpStatusProperty.dpCurPadiIntFDt, dpStatusProperty.dpIntUpToDate);
                             }
                             else
                             {
-                                decBonus = getTotalPaidRcvInterest(dpStatusProperty, strLocID, "DRCR");
+                                decCurPaidInt = getTotalPaidRcvInterest(dpStatusProperty, strLocID, "DRCR");
                             }
                             dpStatusProperty.isCalcCurPaidInt = false;
                         }
                         outputRow[enumDpColums._TotPaidInt.ToString()] = decTotPaidInt;
-                        outputRow[enumDpColums._TOTCURPAIDINT.ToString()] = decBonus;
+                        outputRow[enumDpColums._TOTCURPAIDINT.ToString()] = decCurPaidInt;
 
 
 

@@ -783,9 +783,9 @@ namespace Deposit
                 else
                 {
                     outputRow[enumDpColums._INTPAYABLEACMASTID.ToString()] = strConfigVal;
-                    BusinessRules.Account obj = new BusinessRules.Account();
+                    BusinessRules.Account obAc = new BusinessRules.Account();
                     outputRow[enumDpColums._INTPAYABLE.ToString()] =
-                        obj.getLinkedAcClBal("AcmastId ='" + strConfigVal + "' AND AcHeadId ='" + dpStatusProperty.dpAcmastId + "' AND AcSubId ='" + dpStatusProperty.dpAcSubId + "'",
+                        obAc.getLinkedAcClBal("AcmastId ='" + strConfigVal + "' AND AcHeadId ='" + dpStatusProperty.dpAcmastId + "' AND AcSubId ='" + dpStatusProperty.dpAcSubId + "'",
                          "Dt <='" + dpStatusProperty.dpStatusUpToDate + "'",
                         "#ALL", "#ALL");
                 }
@@ -946,21 +946,21 @@ namespace Deposit
             string strBookbegDt;
             if (intDetails.Tables[0].Rows.Count != 0)
             {
-                object objdcrAmt, objdcrAmt1;
+                object objDrAmt, objCrAmt;
 
                 if (dpStatusProperty.dpAcSuperId.ToUpper() == "#ACMASINVINDEPOSITS"
                     || dpStatusProperty.dpAcSuperId.ToUpper() == "#ACMASINVESTMENTS")
                 {
-                    objdcrAmt = intDetails.Tables[0].Compute("Sum(Cr)", "1=1");
-                    objdcrAmt1 = intDetails.Tables[0].Compute("Sum(Dr)", "1=1");
+                    objDrAmt = intDetails.Tables[0].Compute("Sum(Cr)", "1=1");
+                    objCrAmt = intDetails.Tables[0].Compute("Sum(Dr)", "1=1");
                 }
                 else
                 {
-                    objdcrAmt = intDetails.Tables[0].Compute("Sum(Dr)", "1=1");
-                    objdcrAmt1 = intDetails.Tables[0].Compute("Sum(CR)", "1=1");
+                    objDrAmt = intDetails.Tables[0].Compute("Sum(Dr)", "1=1");
+                    objCrAmt = intDetails.Tables[0].Compute("Sum(CR)", "1=1");
                 }
-                dcDrAmt = objdcrAmt == DBNull.Value ? 0 : decimal.Parse(objdcrAmt.ToString());
-                dcCrAmt = objdcrAmt1 == DBNull.Value ? 0 : decimal.Parse(objdcrAmt1.ToString());
+                dcDrAmt = objDrAmt == DBNull.Value ? 0 : decimal.Parse(objDrAmt.ToString());
+                dcCrAmt = objCrAmt == DBNull.Value ? 0 : decimal.Parse(objCrAmt.ToString());
 
                 switch (drcrflag)
                 {
@@ -1022,10 +1022,10 @@ namespace Deposit
             {
                 if (dpStatusProperty.dpAcSuperId.ToUpper() == "#ACMASINVINDEPOSITS")
                 {
-                    object objdcrAmt = intDetails.Tables[0].Compute("Sum(Cr)", "1=1");
-                    object objdcrAmt1 = intDetails.Tables[0].Compute("Sum(Dr)", "1=1");
-                    dcDrAmt = objdcrAmt == DBNull.Value ? 0 : decimal.Parse(objdcrAmt.ToString());
-                    dcCrAmt = objdcrAmt1 == DBNull.Value ? 0 : decimal.Parse(objdcrAmt1.ToString());
+                    object objDrAmt = intDetails.Tables[0].Compute("Sum(Cr)", "1=1");
+                    object objCrAmt = intDetails.Tables[0].Compute("Sum(Dr)", "1=1");
+                    dcDrAmt = objDrAmt == DBNull.Value ? 0 : decimal.Parse(objDrAmt.ToString());
+                    dcCrAmt = objCrAmt == DBNull.Value ? 0 : decimal.Parse(objCrAmt.ToString());
                     dcIntPaid = dcDrAmt - dcCrAmt;
                 }
                 else
@@ -1048,18 +1048,18 @@ namespace Deposit
             {
                 if (dpStatusProperty.dpAcSuperId.ToUpper() == "#ACMASINVINDEPOSITS")
                 {
-                    object objdcrAmt = intDetails.Tables[0].Compute("Sum(Dr)", "1=1");
-                    object objdcrAmt1 = intDetails.Tables[0].Compute("Sum(Cr)", "1=1");
-                    dcDrAmt = objdcrAmt == DBNull.Value ? 0 : decimal.Parse(objdcrAmt.ToString());
-                    dcCrAmt = objdcrAmt1 == DBNull.Value ? 0 : decimal.Parse(objdcrAmt1.ToString());
+                    object objDrAmt = intDetails.Tables[0].Compute("Sum(Dr)", "1=1");
+                    object objCrAmt = intDetails.Tables[0].Compute("Sum(Cr)", "1=1");
+                    dcDrAmt = objDrAmt == DBNull.Value ? 0 : decimal.Parse(objDrAmt.ToString());
+                    dcCrAmt = objCrAmt == DBNull.Value ? 0 : decimal.Parse(objCrAmt.ToString());
                     dcCrAmt = dcDrAmt - dcCrAmt;
                 }
                 else
                 {
-                    object objdcrAmt = intDetails.Tables[0].Compute("Sum(Dr)", "1=1");
-                    object objdcrAmt1 = intDetails.Tables[0].Compute("Sum(Cr)", "1=1");
-                    dcDrAmt = objdcrAmt == DBNull.Value ? 0 : decimal.Parse(objdcrAmt.ToString());
-                    dcCrAmt = objdcrAmt1 == DBNull.Value ? 0 : decimal.Parse(objdcrAmt1.ToString());
+                    object objDrAmt = intDetails.Tables[0].Compute("Sum(Dr)", "1=1");
+                    object objCrAmt = intDetails.Tables[0].Compute("Sum(Cr)", "1=1");
+                    dcDrAmt = objDrAmt == DBNull.Value ? 0 : decimal.Parse(objDrAmt.ToString());
+                    dcCrAmt = objCrAmt == DBNull.Value ? 0 : decimal.Parse(objCrAmt.ToString());
                     dcCrAmt = dcCrAmt - dcDrAmt;
                 }
             }
@@ -1459,7 +1459,7 @@ namespace Deposit
             DataSet outputds = new DataSet();
             decimal decInt, decExInt;
             DataRow outputrow;
-            object objTemp;
+            object objPledgeBal;
             DpStatus dpstatusbl = new DpStatus();
             foreach (DataRow dr in sourceds.Tables[0].Rows)
             {
@@ -1491,12 +1491,12 @@ namespace Deposit
 
                 //pledge status
                 DataSet lnds = dpstatusbl.getLeanedLoanAcListWithBal(dr["AcmastId"].ToString(), statusDate, yrStartDt);
-                objTemp = lnds.Tables[0].Compute("SUM(Bal)", "1=1");
+                objPledgeBal = lnds.Tables[0].Compute("SUM(Bal)", "1=1");
                 dr["IsRenew"] = 1;
-                if (objTemp != null && objTemp != DBNull.Value && decimal.Parse(objTemp.ToString()) != 0)
+                if (objPledgeBal != null && objPledgeBal != DBNull.Value && decimal.Parse(objPledgeBal.ToString()) != 0)
                 {
                     dr["IsPledged"] = 1;
-                    dr["PledgeBal"] = decimal.Parse(objTemp.ToString()) * -1;
+                    dr["PledgeBal"] = decimal.Parse(objPledgeBal.ToString()) * -1;
                 }
                 dr.EndEdit();
             }
@@ -1649,8 +1649,8 @@ namespace Deposit
             addPeriodSlabColumns(outputDs);
             foreach (DataRow dr in outputDs.Tables[0].Rows)
             {
-                decimal BAL = dr["BAL"] == DBNull.Value ? 0 : decimal.Parse(dr["BAL"].ToString());
-                fillAmountSlab(dr, prdSlabID, BAL);
+                decimal decBal = dr["BAL"] == DBNull.Value ? 0 : decimal.Parse(dr["BAL"].ToString());
+                fillAmountSlab(dr, prdSlabID, decBal);
             }
             return outputDs;
         }

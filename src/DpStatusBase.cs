@@ -247,7 +247,7 @@ namespace Deposit
                         }
                         else
                         {
-                            dpStatusProperty.dpIntRate = decimal.Parse(depositMastrow[enumDpColums.IntRate.ToString()].ToString()); ;
+                            dpStatusProperty.dpIntRate = decimal.Parse(depositMastrow[enumDpColums.IntRate.ToString()].ToString());
                         }
                     }
                 }
@@ -1470,7 +1470,7 @@ namespace Deposit
                 dpStatusProperty.dpAcSubId = dr["AcMastId"].ToString();
                 dpStatusProperty.dpStatusUpToDate = Utility.CleanDate(statusDate);
                 dpStatusProperty.dpIntRate = decimal.Parse(dr["IntRate"].ToString());
-                dpStatusProperty.dpIsDicountedInt = int.Parse(dr["isDisInt"].ToString()) == 1 ? true : false;
+                dpStatusProperty.dpIsDicountedInt = int.Parse(dr["isDisInt"].ToString()) == 1;
                 dpStatusProperty.dpIntAsPerShedule = false;
                 dpStatusProperty.dpIntUpToDate = dpStatusProperty.dpStatusUpToDate;
                 dpStatusProperty.dpCalcInterest = true;
@@ -1577,7 +1577,7 @@ namespace Deposit
                 dpStatusProperty.dpAcSubId = dr["AcMastId"].ToString();
                 dpStatusProperty.dpStatusUpToDate = Utility.CleanDate(statusDate);
                 dpStatusProperty.dpIntRate = decimal.Parse(dr["IntRate"].ToString());
-                dpStatusProperty.dpIsDicountedInt = int.Parse(dr["isDisInt"].ToString()) == 1 ? true : false;
+                dpStatusProperty.dpIsDicountedInt = int.Parse(dr["isDisInt"].ToString()) == 1;
                 dpStatusProperty.dpIntAsPerShedule = isDpIntAsPerShedule;
                 dpStatusProperty.dpIntUpToDate = dpStatusProperty.dpStatusUpToDate;
                 dpStatusProperty.dpCalcInterest = true;
@@ -1792,7 +1792,7 @@ namespace Deposit
         {
             if (string.IsNullOrEmpty(orderString) || orderString == "1=1")
             {
-                orderString = orderString = "AcSubAll.BrPfix,AcSubAll.PrintOrder,AcSubAll.Pfix,AcSubAll.Vcno,AcSubAll.Sfix";
+                orderString = "AcSubAll.BrPfix,AcSubAll.PrintOrder,AcSubAll.Pfix,AcSubAll.Vcno,AcSubAll.Sfix";
             }
             string dtCondiString = "1=1";
             if (!string.IsNullOrEmpty(fromDate))
@@ -1811,7 +1811,7 @@ namespace Deposit
         {
             if (string.IsNullOrEmpty(orderString) || orderString == "1=1")
             {
-                orderString = orderString = "AcSubAll.BrPfix,AcSubAll.PrintOrder,AcSubAll.Pfix,AcSubAll.Vcno,AcSubAll.Sfix";
+                orderString = "AcSubAll.BrPfix,AcSubAll.PrintOrder,AcSubAll.Pfix,AcSubAll.Vcno,AcSubAll.Sfix";
             }
             string dtCondiString = "1=1";
             if (!string.IsNullOrEmpty(fromDate))

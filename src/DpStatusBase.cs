@@ -247,7 +247,7 @@ namespace Deposit
                         }
                         else
                         {
-                            dpStatusProperty.dpIntRate = decimal.Parse(depositMastrow[enumDpColums.IntRate.ToString()].ToString()); ;
+                            dpStatusProperty.dpIntRate = decimal.Parse(depositMastrow[enumDpColums.IntRate.ToString()].ToString());
                         }
                     }
                 }
@@ -320,10 +320,10 @@ namespace Deposit
             if (dpStatusProperty.dpIsPrematurity == 1 && dpStatusProperty.dpAcActId == "#FD")
             {
                 ConfigMast aConfigMastBl = new ConfigMast();
-                int paraConfigN = (int)aConfigMastBl.getConfigNByID("#CM636");
-                if (paraConfigN != 0)
+                int config_M636 = (int)aConfigMastBl.getConfigNByID("#CM636");
+                if (config_M636 != 0)
                 {
-                    dpStatusProperty.dpIntCalPrdType = paraConfigN - 1;
+                    dpStatusProperty.dpIntCalPrdType = config_M636 - 1;
                 }
             }
 
@@ -459,8 +459,8 @@ namespace Deposit
                                         dpStatusProperty.dpIsPrematurity = 1;
                                         if (dpStatusProperty.dpIntRate == 0 )
                                         {
-                                            InterestDB depositdb = new InterestDB();
-                                            dpStatusProperty.dpIntRate = depositdb.getPrematuredIntRate(dpStatusProperty.dpAcmastId, dpStatusProperty.dpAcSubId);
+                                            InterestDB interestDB = new InterestDB();
+                                            dpStatusProperty.dpIntRate = interestDB.getPrematuredIntRate(dpStatusProperty.dpAcmastId, dpStatusProperty.dpAcSubId);
                                         }
                                         
                                         if (dpStatusProperty.dpAcActId == "#FD")
@@ -560,8 +560,8 @@ namespace Deposit
 
                         if (dpStatusProperty.dpMaturityDate != null)
                         {
-                            InterestDB depostDB = new InterestDB();
-                            decIntPayble += depostDB.getTotPostMatIntAmt(dpStatusProperty.dpAcSubId);
+                            InterestDB interestDB = new InterestDB();
+                            decIntPayble += interestDB.getTotPostMatIntAmt(dpStatusProperty.dpAcSubId);
                         }
 
                         outputRow[enumDpColums._TOTINT.ToString()] = decIntPayble;
@@ -576,7 +576,7 @@ namespace Deposit
                         decimal decTotPaidInt = 0;
                         decimal decBal = 0;
                         decimal decBalPenalInt = 0;
-                        decimal decBonus = 0;
+                        decimal decCurPaidInt = 0;
 
                         if (dpStatusProperty.dpAcActId == "#RD")
                         {
@@ -594,17 +594,17 @@ namespace Deposit
                             dpStatusProperty.isCalcCurPaidInt = true;
                             if (dpStatusProperty.dpAcActId == "#RD")
                             {
-                                decBonus = getTotalPaidInterest(dpStatusProperty, strLocID);
-                                decBonus += getTrIntPrinceAmt(dpStatusProperty.dpAcmastId, dpStatusProperty.dpAcSubId, dpStatusProperty.dpCurPadiIntFDt, dpStatusProperty.dpIntUpToDate);
+                                decCurPaidInt = getTotalPaidInterest(dpStatusProperty, strLocID);
+                                decCurPaidInt += getTrIntPrinceAmt(dpStatusProperty.dpAcmastId, dpStatusProperty.dpAcSubId, dpStatusProperty.dpCurPadiIntFDt, dpStatusProperty.dpIntUpToDate);
                             }
                             else
                             {
-                                decBonus = getTotalPaidRcvInterest(dpStatusProperty, strLocID, "DRCR");
+                                decCurPaidInt = getTotalPaidRcvInterest(dpStatusProperty, strLocID, "DRCR");
                             }
                             dpStatusProperty.isCalcCurPaidInt = false;
                         }
                         outputRow[enumDpColums._TotPaidInt.ToString()] = decTotPaidInt;
-                        outputRow[enumDpColums._TOTCURPAIDINT.ToString()] = decBonus;
+                        outputRow[enumDpColums._TOTCURPAIDINT.ToString()] = decCurPaidInt;
 
 
 
@@ -783,9 +783,9 @@ namespace Deposit
                 else
                 {
                     outputRow[enumDpColums._INTPAYABLEACMASTID.ToString()] = strConfigVal;
-                    BusinessRules.Account obj = new BusinessRules.Account();
+                    BusinessRules.Account obAc = new BusinessRules.Account();
                     outputRow[enumDpColums._INTPAYABLE.ToString()] =
-                        obj.getLinkedAcClBal("AcmastId ='" + strConfigVal + "' AND AcHeadId ='" + dpStatusProperty.dpAcmastId + "' AND AcSubId ='" + dpStatusProperty.dpAcSubId + "'",
+                        obAc.getLinkedAcClBal("AcmastId ='" + strConfigVal + "' AND AcHeadId ='" + dpStatusProperty.dpAcmastId + "' AND AcSubId ='" + dpStatusProperty.dpAcSubId + "'",
                          "Dt <='" + dpStatusProperty.dpStatusUpToDate + "'",
                         "#ALL", "#ALL");
                 }
@@ -946,21 +946,21 @@ namespace Deposit
             string strBookbegDt;
             if (intDetails.Tables[0].Rows.Count != 0)
             {
-                object objdcrAmt, objdcrAmt1;
+                object objDrAmt, objCrAmt;
 
                 if (dpStatusProperty.dpAcSuperId.ToUpper() == "#ACMASINVINDEPOSITS"
                     || dpStatusProperty.dpAcSuperId.ToUpper() == "#ACMASINVESTMENTS")
                 {
-                    objdcrAmt = intDetails.Tables[0].Compute("Sum(Cr)", "1=1");
-                    objdcrAmt1 = intDetails.Tables[0].Compute("Sum(Dr)", "1=1");
+                    objDrAmt = intDetails.Tables[0].Compute("Sum(Cr)", "1=1");
+                    objCrAmt = intDetails.Tables[0].Compute("Sum(Dr)", "1=1");
                 }
                 else
                 {
-                    objdcrAmt = intDetails.Tables[0].Compute("Sum(Dr)", "1=1");
-                    objdcrAmt1 = intDetails.Tables[0].Compute("Sum(CR)", "1=1");
+                    objDrAmt = intDetails.Tables[0].Compute("Sum(Dr)", "1=1");
+                    objCrAmt = intDetails.Tables[0].Compute("Sum(CR)", "1=1");
                 }
-                dcDrAmt = objdcrAmt == DBNull.Value ? 0 : decimal.Parse(objdcrAmt.ToString());
-                dcCrAmt = objdcrAmt1 == DBNull.Value ? 0 : decimal.Parse(objdcrAmt1.ToString());
+                dcDrAmt = objDrAmt == DBNull.Value ? 0 : decimal.Parse(objDrAmt.ToString());
+                dcCrAmt = objCrAmt == DBNull.Value ? 0 : decimal.Parse(objCrAmt.ToString());
 
                 switch (drcrflag)
                 {
@@ -1022,10 +1022,10 @@ namespace Deposit
             {
                 if (dpStatusProperty.dpAcSuperId.ToUpper() == "#ACMASINVINDEPOSITS")
                 {
-                    object objdcrAmt = intDetails.Tables[0].Compute("Sum(Cr)", "1=1");
-                    object objdcrAmt1 = intDetails.Tables[0].Compute("Sum(Dr)", "1=1");
-                    dcDrAmt = objdcrAmt == DBNull.Value ? 0 : decimal.Parse(objdcrAmt.ToString());
-                    dcCrAmt = objdcrAmt1 == DBNull.Value ? 0 : decimal.Parse(objdcrAmt1.ToString());
+                    object objDrAmt = intDetails.Tables[0].Compute("Sum(Cr)", "1=1");
+                    object objCrAmt = intDetails.Tables[0].Compute("Sum(Dr)", "1=1");
+                    dcDrAmt = objDrAmt == DBNull.Value ? 0 : decimal.Parse(objDrAmt.ToString());
+                    dcCrAmt = objCrAmt == DBNull.Value ? 0 : decimal.Parse(objCrAmt.ToString());
                     dcIntPaid = dcDrAmt - dcCrAmt;
                 }
                 else
@@ -1048,18 +1048,18 @@ namespace Deposit
             {
                 if (dpStatusProperty.dpAcSuperId.ToUpper() == "#ACMASINVINDEPOSITS")
                 {
-                    object objdcrAmt = intDetails.Tables[0].Compute("Sum(Dr)", "1=1");
-                    object objdcrAmt1 = intDetails.Tables[0].Compute("Sum(Cr)", "1=1");
-                    dcDrAmt = objdcrAmt == DBNull.Value ? 0 : decimal.Parse(objdcrAmt.ToString());
-                    dcCrAmt = objdcrAmt1 == DBNull.Value ? 0 : decimal.Parse(objdcrAmt1.ToString());
+                    object objDrAmt = intDetails.Tables[0].Compute("Sum(Dr)", "1=1");
+                    object objCrAmt = intDetails.Tables[0].Compute("Sum(Cr)", "1=1");
+                    dcDrAmt = objDrAmt == DBNull.Value ? 0 : decimal.Parse(objDrAmt.ToString());
+                    dcCrAmt = objCrAmt == DBNull.Value ? 0 : decimal.Parse(objCrAmt.ToString());
                     dcCrAmt = dcDrAmt - dcCrAmt;
                 }
                 else
                 {
-                    object objdcrAmt = intDetails.Tables[0].Compute("Sum(Dr)", "1=1");
-                    object objdcrAmt1 = intDetails.Tables[0].Compute("Sum(Cr)", "1=1");
-                    dcDrAmt = objdcrAmt == DBNull.Value ? 0 : decimal.Parse(objdcrAmt.ToString());
-                    dcCrAmt = objdcrAmt1 == DBNull.Value ? 0 : decimal.Parse(objdcrAmt1.ToString());
+                    object objDrAmt = intDetails.Tables[0].Compute("Sum(Dr)", "1=1");
+                    object objCrAmt = intDetails.Tables[0].Compute("Sum(Cr)", "1=1");
+                    dcDrAmt = objDrAmt == DBNull.Value ? 0 : decimal.Parse(objDrAmt.ToString());
+                    dcCrAmt = objCrAmt == DBNull.Value ? 0 : decimal.Parse(objCrAmt.ToString());
                     dcCrAmt = dcCrAmt - dcDrAmt;
                 }
             }
@@ -1459,7 +1459,7 @@ namespace Deposit
             DataSet outputds = new DataSet();
             decimal decInt, decExInt;
             DataRow outputrow;
-            object objTemp;
+            object objPledgeBal;
             DpStatus dpstatusbl = new DpStatus();
             foreach (DataRow dr in sourceds.Tables[0].Rows)
             {
@@ -1470,7 +1470,7 @@ namespace Deposit
                 dpStatusProperty.dpAcSubId = dr["AcMastId"].ToString();
                 dpStatusProperty.dpStatusUpToDate = Utility.CleanDate(statusDate);
                 dpStatusProperty.dpIntRate = decimal.Parse(dr["IntRate"].ToString());
-                dpStatusProperty.dpIsDicountedInt = int.Parse(dr["isDisInt"].ToString()) == 1 ? true : false;
+                dpStatusProperty.dpIsDicountedInt = int.Parse(dr["isDisInt"].ToString()) == 1;
                 dpStatusProperty.dpIntAsPerShedule = false;
                 dpStatusProperty.dpIntUpToDate = dpStatusProperty.dpStatusUpToDate;
                 dpStatusProperty.dpCalcInterest = true;
@@ -1491,12 +1491,12 @@ namespace Deposit
 
                 //pledge status
                 DataSet lnds = dpstatusbl.getLeanedLoanAcListWithBal(dr["AcmastId"].ToString(), statusDate, yrStartDt);
-                objTemp = lnds.Tables[0].Compute("SUM(Bal)", "1=1");
+                objPledgeBal = lnds.Tables[0].Compute("SUM(Bal)", "1=1");
                 dr["IsRenew"] = 1;
-                if (objTemp != null && objTemp != DBNull.Value && decimal.Parse(objTemp.ToString()) != 0)
+                if (objPledgeBal != null && objPledgeBal != DBNull.Value && decimal.Parse(objPledgeBal.ToString()) != 0)
                 {
                     dr["IsPledged"] = 1;
-                    dr["PledgeBal"] = decimal.Parse(objTemp.ToString()) * -1;
+                    dr["PledgeBal"] = decimal.Parse(objPledgeBal.ToString()) * -1;
                 }
                 dr.EndEdit();
             }
@@ -1577,7 +1577,7 @@ namespace Deposit
                 dpStatusProperty.dpAcSubId = dr["AcMastId"].ToString();
                 dpStatusProperty.dpStatusUpToDate = Utility.CleanDate(statusDate);
                 dpStatusProperty.dpIntRate = decimal.Parse(dr["IntRate"].ToString());
-                dpStatusProperty.dpIsDicountedInt = int.Parse(dr["isDisInt"].ToString()) == 1 ? true : false;
+                dpStatusProperty.dpIsDicountedInt = int.Parse(dr["isDisInt"].ToString()) == 1;
                 dpStatusProperty.dpIntAsPerShedule = isDpIntAsPerShedule;
                 dpStatusProperty.dpIntUpToDate = dpStatusProperty.dpStatusUpToDate;
                 dpStatusProperty.dpCalcInterest = true;
@@ -1649,8 +1649,8 @@ namespace Deposit
             addPeriodSlabColumns(outputDs);
             foreach (DataRow dr in outputDs.Tables[0].Rows)
             {
-                decimal BAL = dr["BAL"] == DBNull.Value ? 0 : decimal.Parse(dr["BAL"].ToString());
-                fillAmountSlab(dr, prdSlabID, BAL);
+                decimal decBal = dr["BAL"] == DBNull.Value ? 0 : decimal.Parse(dr["BAL"].ToString());
+                fillAmountSlab(dr, prdSlabID, decBal);
             }
             return outputDs;
         }
@@ -1792,7 +1792,7 @@ namespace Deposit
         {
             if (string.IsNullOrEmpty(orderString) || orderString == "1=1")
             {
-                orderString = orderString = "AcSubAll.BrPfix,AcSubAll.PrintOrder,AcSubAll.Pfix,AcSubAll.Vcno,AcSubAll.Sfix";
+                orderString = "AcSubAll.BrPfix,AcSubAll.PrintOrder,AcSubAll.Pfix,AcSubAll.Vcno,AcSubAll.Sfix";
             }
             string dtCondiString = "1=1";
             if (!string.IsNullOrEmpty(fromDate))
@@ -1811,7 +1811,7 @@ namespace Deposit
         {
             if (string.IsNullOrEmpty(orderString) || orderString == "1=1")
             {
-                orderString = orderString = "AcSubAll.BrPfix,AcSubAll.PrintOrder,AcSubAll.Pfix,AcSubAll.Vcno,AcSubAll.Sfix";
+                orderString = "AcSubAll.BrPfix,AcSubAll.PrintOrder,AcSubAll.Pfix,AcSubAll.Vcno,AcSubAll.Sfix";
             }
             string dtCondiString = "1=1";
             if (!string.IsNullOrEmpty(fromDate))

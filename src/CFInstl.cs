@@ -17,8 +17,8 @@ namespace Deposit
 
             if (isValidated)
             {
-                CFInstlDB cFAcmastDB = new CFInstlDB();
-                isValidated = cFAcmastDB.post(cFInstlDS, EntryEnum.ADDNEW);
+                CFInstlDB cFInstlDB = new CFInstlDB();
+                isValidated = cFInstlDB.post(cFInstlDS, EntryEnum.ADDNEW);
             }
 
             return isValidated;
@@ -32,8 +32,8 @@ namespace Deposit
 
             if (isValidated)
             {
-                CFInstlDB cFAcmastDB = new CFInstlDB();
-                isValidated = cFAcmastDB.post(cFInstlDS, EntryEnum.EDIT);
+                CFInstlDB cFInstlDB = new CFInstlDB();
+                isValidated = cFInstlDB.post(cFInstlDS, EntryEnum.EDIT);
             }
 
             return isValidated;
@@ -75,14 +75,14 @@ namespace Deposit
         /// </summary>
         private void setData(CFInstlDS cFInstlDS, EntryEnum entry)
         {
-            DataRow myAcmastRow = cFInstlDS.Tables["CFInstlM"].Rows[0];
-            DataRow myCfInstlMRow = cFInstlDS.Tables["CFInstl"].Rows[0];
+            DataRow myCfInstlMRow = cFInstlDS.Tables["CFInstlM"].Rows[0];
+            DataRow myCfInstlRow = cFInstlDS.Tables["CFInstl"].Rows[0];
 
             #region nonTaskSpecific
 
             //filling into CFInstl
-            myCfInstlMRow["CFMASTID"] = myAcmastRow["CFMASTID"];
-            myCfInstlMRow["DT"] = myAcmastRow["DT"];
+            myCfInstlRow["CFMASTID"] = myCfInstlMRow["CFMASTID"];
+            myCfInstlRow["DT"] = myCfInstlMRow["DT"];
 
             #endregion
         }

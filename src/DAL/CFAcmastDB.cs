@@ -136,10 +136,10 @@ namespace Deposit.DAL
         {
             string sqlCmd = "SELECT CFMastId FROM AcSub " + Settings.dbNoLockString + " WHERE AcmastId ='"+ escapeSql(acmastID) +"'";
 
-            DataBase objPayment = new DataBase();
-            using(IDbConnection conn = objPayment.GetConnection()) 
+            DataBase db = new DataBase();
+            using(IDbConnection conn = db.GetConnection()) 
             {
-                return Convert.ToString(objPayment.ExecuteScalar(conn,CommandType.Text,sqlCmd));
+                return Convert.ToString(db.ExecuteScalar(conn,CommandType.Text,sqlCmd));
             }
         }
 
@@ -305,7 +305,7 @@ namespace Deposit.DAL
             bool dateValidate = true;
             if(myCFInstlMRow["Dt"].ToString() != string.Empty) 
             {
-                string entryId = getDate(Utility.CleanString(myCFInstlMRow["Dt"].ToString()),tran,dataBase);
+                string entryId = getCFInstlMIdByDate(Utility.CleanString(myCFInstlMRow["Dt"].ToString()),tran,dataBase);
                 if(entryId != null && entryId != string.Empty) 
                 {
                     if(entry == EntryEnum.Add) 
@@ -321,7 +321,7 @@ namespace Deposit.DAL
             return dateValidate;
         }
 
-        private string getDate(string dt,IDbTransaction tran, DataBase dataBase) 
+        private string getCFInstlMIdByDate(string dt,IDbTransaction tran, DataBase dataBase) 
         {
             string sqlCmd = "SELECT CFInstlM.CFInstlMId from CFInstlM " + Settings.dbNoLockString + 
                 " where CFInstlM.R = 0 AND CFInstlM.Dt='"+Utility.CleanDate(dt)+"'";
@@ -362,8 +362,8 @@ namespace Deposit.DAL
             DataBase db = new DataBase();
             using (IDbConnection conn = db.GetConnection()) 
             {
-                object obj = db.ExecuteScalar(conn, CommandType.Text, sqlCmd);
-                return obj == null ? string.Empty : obj.ToString();
+                object lastDt = db.ExecuteScalar(conn, CommandType.Text, sqlCmd);
+                return lastDt == null ? string.Empty : lastDt.ToString();
             }
         }
 
@@ -390,11 +390,11 @@ namespace Deposit.DAL
         {
             string sqlCmd = "select CFInstlMId from CFInstlM " + Settings.dbNoLockString +
                 " where r=0 and t=0 and dt='"+escapeSql(biddingdate)+"'";
-            DataBase objCFInstlM = new DataBase();
-            using(IDbConnection conn = objCFInstlM.GetConnection()) 
+            DataBase db = new DataBase();
+            using(IDbConnection conn = db.GetConnection()) 
             {
-                object obj = objCFInstlM.ExecuteScalar(conn,CommandType.Text,sqlCmd);
-                return obj != null && obj != DBNull.Value ? obj.ToString() : string.Empty;
+                object cfInstlMId = db.ExecuteScalar(conn,CommandType.Text,sqlCmd);
+                return cfInstlMId != null && cfInstlMId != DBNull.Value ? cfInstlMId.ToString() : string.Empty;
             }
         }
 

@@ -332,8 +332,8 @@ namespace Deposit
 
         public DataSet getCFMastProperties(string acmastiD)
         {
-            CFAcmastDB dataBase = new CFAcmastDB();
-            return dataBase.getCFMastProperties(acmastiD);
+            CFAcmastDB cFAcmastDB = new CFAcmastDB();
+            return cFAcmastDB.getCFMastProperties(acmastiD);
         }
 
         /// <summary>
@@ -830,8 +830,8 @@ namespace Deposit
 
         public DataSet getCFMastListForBonuseTr(string filterCondiString)
         {
-            CFAcmastDB dataBase = new CFAcmastDB();
-            return dataBase.getCFMastListForBonuseTr(filterCondiString);
+            CFAcmastDB cFAcmastDB = new CFAcmastDB();
+            return cFAcmastDB.getCFMastListForBonuseTr(filterCondiString);
         }
 
         private static string escapeQuote(string value)

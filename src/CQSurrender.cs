@@ -113,11 +113,11 @@ namespace Deposit
         //validation method
         private bool validate(CqSurrenderDS cqSurrenderDS, ErrorData errorData, EntryEnum entry)
         {
-            bool bret = true;
+            bool isValid = true;
             DataRow rowRS = cqSurrenderDS.Tables["CQTr"].Rows[0];
             string docTrTypeID = rowRS["DocTrTypeId"].ToString();
 
-            return bret;
+            return isValid;
         }
         //fetch function
         public void fillByID(CqSurrenderDS cqSurrenderDS, string cqTrID)

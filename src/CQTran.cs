@@ -371,10 +371,10 @@ namespace Deposit
         /// </summary>
         private bool validate(CQTranDS cqTranDS, ErrorData errorData, EntryEnum entry)
         {
-            bool bret = true;
+            bool isValid = true;
             DataRow rowTr = cqTranDS.Tables["CQTr"].Rows[0];
             if (rowTr["DocMastId"] == DBNull.Value || rowTr["DocMastId"].ToString() == string.Empty)
-                bret &= BusinessHelper.logerror(string.Empty, "Select Category", errorData);
+                isValid &= BusinessHelper.logerror(string.Empty, "Select Category", errorData);
             string docTrTypeID = rowTr["DocTrTypeId"].ToString();
             if (docTrTypeID == "#CQBPGRP")
             {
@@ -395,7 +395,7 @@ namespace Deposit
                     condition += " AND CQMast.LocId ='" + escapeSql(rowTr["LocId"]) + "'";
                 DataSet dsCQMast = getCQMastIdList(condition);
                 if(dsCQMast.Tables[0].Rows.Count>0)
-                    bret &= BusinessHelper.logerror(string.Empty, "This Cheque Book already found,Verify", errorData);
+                    isValid &= BusinessHelper.logerror(string.Empty, "This Cheque Book already found,Verify", errorData);
                 // Second check: another book's leaf range overlaps the new first to last leaf range.
                 condition = "Cqmast.DocMastId ='" + escapeSql(rowTr["DocMastId"]) + "'";
                 condition +=" AND CQKindId ='#CQBOOK'" +
@@ -414,7 +414,7 @@ namespace Deposit
                     condition += " AND CQMast.LocId ='" + escapeSql(rowTr["LocId"]) + "'";
                 dsCQMast = getCQMastIdList(condition);
                 if (dsCQMast.Tables[0].Rows.Count > 0)
-                    bret &= BusinessHelper.logerror(string.Empty, "This Cheque Leaf already found In Other Cheque Book,Verify", errorData);
+                    isValid &= BusinessHelper.logerror(string.Empty, "This Cheque Leaf already found In Other Cheque Book,Verify", errorData);
             }
             else if (docTrTypeID == "#CQBSGRP")
             {
@@ -431,7 +431,7 @@ namespace Deposit
                         if (ds.Tables[0].Rows.Count > 0)
                         {
                             if (int.Parse(ds.Tables[0].Rows[0]["IsCqFacilty"].ToString()) == 0)
-                                bret &= BusinessHelper.logerror(string.Empty, "Cheque Facility is not enabled to This A/c Number,Verify", errorData);
+                                isValid &= BusinessHelper.logerror(string.Empty, "Cheque Facility is not enabled to This A/c Number,Verify", errorData);
                         }
                         if (entry == EntryEnum.Insert || entry == EntryEnum.Update)
                         {
@@ -441,13 +441,13 @@ namespace Deposit
                             decimal totalMinBalance = (decimal)(double)configMast.getAcConfigNByAcMastID("#CM168", rowTr["AcmastId"].ToString());
                             decimal balAmount = account.getTotAcBalance(rowTr["AcmastId"].ToString(), rowTr["AcHeadId"].ToString(), rowTr["AcSubId"].ToString(), rowTr["LocId"].ToString(), rowTr["SecId"].ToString());
                             if (balAmount < totalMinBalance)
-                                bret &= BusinessHelper.logerror("#CM165", errorData);
+                                isValid &= BusinessHelper.logerror("#CM165", errorData);
                         }
                     }
                 }
 
             }
-            return bret;
+            return isValid;
         }
         //fetch function
         public void fillByID(CQTranDS cqTranDS, string cqTrID)

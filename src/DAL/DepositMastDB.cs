@@ -38,7 +38,7 @@ namespace Deposit.DAL
                             continue;
                         sourceRow["FactAcmastId"] = depositMastDS.Tables["Acmast"].Rows[0]["AcmastId"];
                     }
-                    Utility.FillLink((DataSet)depositMastDS, "Acmast", "AcmastId", dataBase.GetEntrydt());
+                    Utility.FillLink(depositMastDS, "Acmast", "AcmastId", dataBase.GetEntrydt());
                     if (int.Parse(depositMastDS.Tables["Deposit"].Rows[0]["IsRnMulti"].ToString()) == 0)
                     {
                         if (depositMastDS.Tables["AcExtra"].Rows[0]["AcSubBaseId"] == System.DBNull.Value)
@@ -175,8 +175,8 @@ namespace Deposit.DAL
             try
             {
                 DataRow AcMastRow = depositMastDS.Tables["Acmast"].Rows[0];
-                Utility.FillLink((DataSet)depositMastDS, "Acmast", "AcmastId", dataBase.GetEntrydt());
-                Utility.fillEntryModeFlag((DataSet)depositMastDS, billTypeSecurity);
+                Utility.FillLink(depositMastDS, "Acmast", "AcmastId", dataBase.GetEntrydt());
+                Utility.fillEntryModeFlag(depositMastDS, billTypeSecurity);
                 using (IDbConnection myconnection = dataBase.GetConnection())
                 {
                     tran = myconnection.BeginTransaction(IsolationLevel.ReadCommitted);

@@ -71,13 +71,13 @@ namespace Deposit.DAL
                         }
                         if (depositMastDS.Tables["Deposit"].Rows[0]["AcOpMode"].ToString() == "1")
                         {
-                            DataRow pledgeDpRow = depositMastDS.Tables["AcExtra"].Rows[0]; 
+                            DataRow acExtraRow = depositMastDS.Tables["AcExtra"].Rows[0]; 
 
-                            if (!pledgeDpRow.IsNull("AcSubBaseId"))
+                            if (!acExtraRow.IsNull("AcSubBaseId"))
                             {
                                 #region Pledge DP
-                                DataSet SourceDS = getDpPledgedList(pledgeDpRow["AcSubParentId"].ToString(), 
-                                                                    pledgeDpRow["AcSubBaseId"].ToString(), 
+                                DataSet SourceDS = getDpPledgedList(acExtraRow["AcSubParentId"].ToString(), 
+                                                                    acExtraRow["AcSubBaseId"].ToString(), 
                                                                     Utility.CleanDate( Settings.userInfo.today), tran, dataBase,yrStartDt);
                                 if (SourceDS != null && SourceDS.Tables[0].Rows.Count != 0)
                                 {
@@ -606,7 +606,7 @@ namespace Deposit.DAL
                             + " WHERE DepositViewAll.AcmastId ='" + acmastID + "'";
 
             DataSet MasterDS;
-            DataSet placeDs;
+            DataSet memNameDS;
 
             string strMemName = "SELECT AcMem.PartyMastId, PartyAdd.Name,PartyAddK.NameK FROM AcMem INNER JOIN PartyAdd ON AcMem.PartyMastId = PartyAdd.PartyMastId "
                                  + " LEFT OUTER JOIN PartyAddK ON PartyAdd.Partymastid = PartyAddK.PartyMastId "
@@ -618,7 +618,7 @@ namespace Deposit.DAL
             using (IDbConnection myconnection = dataBase.GetConnection())
             {
                 MasterDS = dataBase.ExecuteDataset(myconnection, CommandType.Text, strSql);
-                placeDs = dataBase.ExecuteDataset(myconnection, CommandType.Text, strMemName);
+                memNameDS = dataBase.ExecuteDataset(myconnection, CommandType.Text, strMemName);
             }
             MasterDS.Tables[0].Columns.Add("AcMemName1");
             MasterDS.Tables[0].Columns.Add("AcMemName2");
@@ -632,19 +632,19 @@ namespace Deposit.DAL
             MasterDS.Tables[0].Columns.Add("AcMemNameK4");
             MasterDS.Tables[0].Columns.Add("AcMemNameK5");
 
-            if (!(placeDs == null) && !(placeDs.Tables[0].Rows.Count == 0))
+            if (!(memNameDS == null) && !(memNameDS.Tables[0].Rows.Count == 0))
             {
                 int rowCount = 0;
-                DataRow Dr1 = MasterDS.Tables[0].Rows[0];
+                DataRow masterRow = MasterDS.Tables[0].Rows[0];
 
-                foreach (DataRow row in placeDs.Tables[0].Rows)
+                foreach (DataRow row in memNameDS.Tables[0].Rows)
                 {
                     rowCount++;
-                    string strMemFourthName = "AcMemName" + rowCount.ToString();
-                    string strMemFourthNameK = "AcMemNameK" + rowCount.ToString();
+                    string strMemNameCol = "AcMemName" + rowCount.ToString();
+                    string strMemNameKCol = "AcMemNameK" + rowCount.ToString();
 
-                    Dr1[strMemFourthName] = row["name"];
-                    Dr1[strMemFourthNameK] = row["namek"];
+                    masterRow[strMemNameCol] = row["name"];
+                    masterRow[strMemNameKCol] = row["namek"];
                     if (rowCount > 4)
                     {
                         break;
@@ -902,9 +902,9 @@ namespace Deposit.DAL
                 DataRow[] lastDrDateChildRows = depositDS.Tables[0].Select("LASTDRDATE IS NOT NULL");
                 if (lastDrDateChildRows.Length > 0)
                 {
-                    foreach (DataRow RemarksRow in lastDrDateChildRows)
+                    foreach (DataRow lastDrDateRow in lastDrDateChildRows)
                     {
-                        RemarksRow["AcOpenDt"] = RemarksRow["LASTDRDATE"];
+                        lastDrDateRow["AcOpenDt"] = lastDrDateRow["LASTDRDATE"];
                     }
                 }
             }
@@ -979,23 +979,23 @@ namespace Deposit.DAL
                             +"WHERE DepositViewAll.AcopMode = 1 "
                             +" AND DpRnwAc.R= 0 AND DpRnwAc.T=0 "
                             + "AND DpRnwAc.RnAcmastId ='" + acmastID + "'";
-            DataSet dpMastAmendDS;
+            DataSet renewedNewAcDS;
             DataBase dataBase = new DataBase();
             if (myconnection == null && mytran == null)
             {
                 using (IDbConnection connection = dataBase.GetConnection())
                 {
-                    dpMastAmendDS = dataBase.ExecuteDataset(connection, CommandType.Text, strSql);
+                    renewedNewAcDS = dataBase.ExecuteDataset(connection, CommandType.Text, strSql);
                 }
             }
             else
             {
                 if (myconnection == null)
-                    dpMastAmendDS = dataBase.ExecuteDataset(mytran, CommandType.Text, strSql);
+                    renewedNewAcDS = dataBase.ExecuteDataset(mytran, CommandType.Text, strSql);
                 else
-                    dpMastAmendDS = dataBase.ExecuteDataset(myconnection, CommandType.Text, strSql);
+                    renewedNewAcDS = dataBase.ExecuteDataset(myconnection, CommandType.Text, strSql);
             }
-            return (dpMastAmendDS);
+            return (renewedNewAcDS);
         }
         public bool isStandingInstruFOUND(string acMastID)
         {

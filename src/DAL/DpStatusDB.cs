@@ -860,7 +860,6 @@ namespace Deposit.DAL
         {
             yrStartDT = EscapeSql(yrStartDT);
             string strSettingsStr = Common.Settings.dbNoLockString;
-            string strCondString = condiString;
             fromDate = Common.Utility.CleanDate(fromDate);
             toDate = Common.Utility.CleanDate(toDate);
             string strTotOpBal = "(SELECT AcMastId,AcParentId,AcParentName,AcPfix, Account,ShortAc, Salute, Name, Prelation , Pname, DoorNo, Add1, Add2, Add3, Post, PinCode " +

@@ -804,33 +804,33 @@ namespace Deposit.DAL
         public DataSet getVoDepoRefWiseBalance(string acmastID, string acSubID, string endDt, string excludeBillMastID)
         {
             string strQry;
-            string strQry1;
+            string strRefBalQry;
             DataSet dsStatus;
-            strQry = "(SELECT VoDepoDet.VoDepoRefID,  " 
+            strRefBalQry = "(SELECT VoDepoDet.VoDepoRefID,  " 
                 + " SUM(ISNULL(VoDepoDet.CR,0)) -SUM(ISNULL(VoDepoDet.DR,0)) AS RefBal " 
                 + " FROM VoDepoDet " + Common.Settings.dbNoLockString
                 + " WHERE VoDepoDet.R = 0 AND VoDepoDet.T = 0  AND VoDepoDet.AcmastId ='" + EscapeSql(acmastID) + "' AND VoDepoDet.AcSubId ='" + EscapeSql(acSubID) + "'";
             if (!string.IsNullOrEmpty(excludeBillMastID))
             {
-                strQry += " AND VoDepoDet.BillmastId <> '" + EscapeSql(excludeBillMastID) + "'";
+                strRefBalQry += " AND VoDepoDet.BillmastId <> '" + EscapeSql(excludeBillMastID) + "'";
             }
 
-            strQry += " GROUP BY VoDepoRefID) AS VoDepoRefBalance";
-            strQry1 = "SELECT VoDepoRefBalance.VoDepoRefID,VoDepoRefBalance.RefBal,VoDepoRef.MatDt " 
+            strRefBalQry += " GROUP BY VoDepoRefID) AS VoDepoRefBalance";
+            strQry = "SELECT VoDepoRefBalance.VoDepoRefID,VoDepoRefBalance.RefBal,VoDepoRef.MatDt " 
                 + " FROM VoDepoRef " +Common.Settings.dbNoLockString
-                + " INNER JOIN " + strQry + " ON VoDepoRef.VoDepoRefId = VoDepoRefBalance.VoDepoRefId "
+                + " INNER JOIN " + strRefBalQry + " ON VoDepoRef.VoDepoRefId = VoDepoRefBalance.VoDepoRefId "
                 + " WHERE VoDepoRef.T = 0 AND VoDepoRef.R = 0 " +
                 " AND VoDepoRefBalance.RefBal <> 0";
             if (!string.IsNullOrEmpty(endDt))
             {
                 endDt = Common.Utility.CleanDate(endDt);
-                strQry1 = strQry1 + " AND MatDt <='" + endDt + "'";
+                strQry = strQry + " AND MatDt <='" + endDt + "'";
             }
-            strQry1 += " ORDER BY VoDepoRef.MatDt";
+            strQry += " ORDER BY VoDepoRef.MatDt";
             DataBase database = new DataBase();
             using (IDbConnection myconnection = database.GetConnection())
             {
-                dsStatus = database.ExecuteDataset(myconnection, CommandType.Text, strQry1);
+                dsStatus = database.ExecuteDataset(myconnection, CommandType.Text, strQry);
             }
             return dsStatus;
         }

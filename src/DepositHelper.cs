@@ -166,8 +166,8 @@ namespace Deposit
             }
             else
             {
-                double PV = double.Parse(amount.ToString()); ;
-                double FV = double.Parse(matuAmount.ToString()); ;
+                double PV = double.Parse(amount.ToString());
+                double FV = double.Parse(matuAmount.ToString());
                 // nYears counts quarters, not years: 12 months gives 4.
                 double nYears = (periodInMonth / 12.0) * 4;
                 // This solves FV = PV * (1 + r/4)^q for a rate compounded quarterly and returns it
@@ -188,7 +188,7 @@ namespace Deposit
             {
                 DateTime fromDt = DateTime.Parse(fdt);
                 DateTime toDt = DateTime.Parse(tdt);
-                double retIntRatePerDayDbl = double.Parse(intRateU.ToString()); ;
+                double retIntRatePerDayDbl = double.Parse(intRateU.ToString());
                 int totalMonthDifference = Utility.monthDifference(fromDt, toDt);
                 // This spreads twelve times the given figure over the months between the two
                 // dates. A term under one whole month has no month to spread over and gives 0.
@@ -504,7 +504,7 @@ namespace Deposit
             DepositMastDB dpMasDB = new DepositMastDB();
             DataSet instAmendDS = dpMasDB.getInstallmentAmend(acmastID);
 
-            curClBal += subAct.getTotDr(acParentID, acmastID, statusDt); ;
+            curClBal += subAct.getTotDr(acParentID, acmastID, statusDt);
             
             if (instAmendDS == null || instAmendDS.Tables[0].Rows.Count == 0)
             {

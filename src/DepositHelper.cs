@@ -168,33 +168,33 @@ namespace Deposit
             {
                 double PV = double.Parse(amount.ToString());
                 double FV = double.Parse(matuAmount.ToString());
-                // nYears counts quarters, not years: 12 months gives 4.
-                double nYears = (periodInMonth / 12.0) * 4;
+                // nQuarters counts quarters, not years: 12 months gives 4.
+                double nQuarters = (periodInMonth / 12.0) * 4;
                 // This solves FV = PV * (1 + r/4)^q for a rate compounded quarterly and returns it
                 // as an annual percentage. 1000 growing to 1100 over 12 months gives about 9.645.
-                if (nYears != 0) retIntRate = 4 * (Math.Exp(Math.Log(FV / PV) / nYears) - 1) * 100.0;
+                if (nQuarters != 0) retIntRate = 4 * (Math.Exp(Math.Log(FV / PV) / nQuarters) - 1) * 100.0;
             }
             return (decimal)Math.Round(retIntRate, 3);
         }
 
         public decimal getPerMonthSimpleIntRate(decimal amount, decimal intRateU, string fdt, string tdt)
         {
-            double retIntRatePerDay = 0;
+            double retIntRatePerMonth = 0;
             if (amount <= 0 || intRateU <= 0 || fdt == null || fdt == string.Empty || tdt == null || tdt == string.Empty)
             {
-                retIntRatePerDay = 0;
+                retIntRatePerMonth = 0;
             }
             else
             {
                 DateTime fromDt = DateTime.Parse(fdt);
                 DateTime toDt = DateTime.Parse(tdt);
-                double retIntRatePerDayDbl = double.Parse(intRateU.ToString());
+                double intRateDbl = double.Parse(intRateU.ToString());
                 int totalMonthDifference = Utility.monthDifference(fromDt, toDt);
                 // This spreads twelve times the given figure over the months between the two
                 // dates. A term under one whole month has no month to spread over and gives 0.
-                if (totalMonthDifference != 0) retIntRatePerDay = ((retIntRatePerDayDbl * 12) / totalMonthDifference);
+                if (totalMonthDifference != 0) retIntRatePerMonth = ((intRateDbl * 12) / totalMonthDifference);
             }
-            return (decimal)Math.Round(retIntRatePerDay, 3);
+            return (decimal)Math.Round(retIntRatePerMonth, 3);
         }
 
         public decimal getSimpleInterest(DataRow[] foundRows, decimal opBalance, string fromDate, string toDate,
@@ -344,19 +344,19 @@ namespace Deposit
             DateTime acOpenDate = DateTime.Parse(Utility.CleanDate(acopenDt));
             DateTime statusDate = DateTime.Parse(Utility.CleanDate(statusDt));
             decimal opDmd = 0;
-            decimal intAmt = 0;
+            decimal bookBegBal = 0;
             SubAccount subAct = new SubAccount();
             // Accounts opened before the book start are counted from the book start. Their balance
             // at that point is taken off, and the stored opening demand is added back at the end,
             // so arrears from before the books are not counted twice.
             if (acOpenDate < bookBegDate)
             {
-                intAmt = subAct.getAcSubClbal(acmastID, acParentID, Utility.CleanDate(bookBegDate.AddDays(-1).ToString()),
+                bookBegBal = subAct.getAcSubClbal(acmastID, acParentID, Utility.CleanDate(bookBegDate.AddDays(-1).ToString()),
                     "#ALL", "#ALL");
                 DepositBase depBase = new DepositBase();
                 opDmd = depBase.getDpOpDmd(acmastID);
                 acOpenDate = bookBegDate;
-                curClBal -= intAmt;
+                curClBal -= bookBegBal;
             }
             if (int_AmountType == 9)
             {
@@ -367,7 +367,7 @@ namespace Deposit
             DpInterest dpInt = new DpInterest();
             decimal princeAmt = dpInt.getTrIntPrinceAmount(acmastID);
             curClBal -= princeAmt;
-            int pendingAmount = 0;
+            int dueInstCount = 0;
             decimal pendingamt = 0;
             decimal shdlDuePending = 0;
             DepositMastDB dpMasDB = new DepositMastDB();
@@ -379,13 +379,13 @@ namespace Deposit
             
             if (instAmendDS == null || instAmendDS.Tables[0].Rows.Count == 0)
             {
-                pendingAmount = getDiffPeriod(acOpenDate, statusDate, instPrdtype);
+                dueInstCount = getDiffPeriod(acOpenDate, statusDate, instPrdtype);
                 // +1 counts the instalment that falls due on the start date itself. For example,
                 // January to March is 2 periods and 3 instalments.
-                pendingAmount += 1;
-                if (pendingAmount != 0)
+                dueInstCount += 1;
+                if (dueInstCount != 0)
                 {
-                    shdlDuePending = instAmt * pendingAmount;
+                    shdlDuePending = instAmt * dueInstCount;
                     if (shdlDuePending > curClBal)
                     {
                         pendingamt = shdlDuePending - curClBal;
@@ -412,12 +412,12 @@ namespace Deposit
                         acOpenDate = DateTime.Parse(prevLoopDr["WefDt"].ToString());
                         statusDate = DateTime.Parse(dr["WefDt"].ToString());
                         instAmt = decimal.Parse(prevLoopDr["InstAmt"].ToString());
-                        pendingAmount = getDiffPeriod(acOpenDate, statusDate, instPrdtype);
-                        if (pendingAmount != 0)
+                        dueInstCount = getDiffPeriod(acOpenDate, statusDate, instPrdtype);
+                        if (dueInstCount != 0)
                         {
                             // Inside a band, the period at the next band's start is not counted,
                             // because that instalment belongs to the next band.
-                            shdlDuePending += instAmt * pendingAmount;
+                            shdlDuePending += instAmt * dueInstCount;
                         }
                     }
                     prevLoopDr = dr;
@@ -426,13 +426,13 @@ namespace Deposit
                 acOpenDate = DateTime.Parse(prevLoopDr["WefDt"].ToString());
                 statusDate = DateTime.Parse(Utility.CleanDate(statusDt));
                 instAmt = decimal.Parse(prevLoopDr["InstAmt"].ToString());
-                pendingAmount = getDiffPeriod(acOpenDate, statusDate, instPrdtype);
+                dueInstCount = getDiffPeriod(acOpenDate, statusDate, instPrdtype);
                 // The last band runs up to the status date and includes both ends, matching the
                 // case with no amendments.
-                pendingAmount += 1;
-                if (pendingAmount != 0)
+                dueInstCount += 1;
+                if (dueInstCount != 0)
                 {
-                    shdlDuePending += instAmt * pendingAmount;
+                    shdlDuePending += instAmt * dueInstCount;
                 }
                 // Only a shortfall counts as pending. Overpayment gives 0, never a negative
                 // amount.
@@ -485,20 +485,20 @@ namespace Deposit
             DateTime acOpenDate = DateTime.Parse(Utility.CleanDate(acopenDt));
             DateTime statusDate = DateTime.Parse(Utility.CleanDate(statusDt));
             decimal opDmd = 0;
-            decimal intAmt = 0;
+            decimal bookBegBal = 0;
             SubAccount subAct = new SubAccount();
             if (acOpenDate < bookBegDate)
             {
-                intAmt = subAct.getAcSubClbal(acmastID, acParentID, Utility.CleanDate(bookBegDate.AddDays(-1).ToString()), "#ALL", "#ALL");
+                bookBegBal = subAct.getAcSubClbal(acmastID, acParentID, Utility.CleanDate(bookBegDate.AddDays(-1).ToString()), "#ALL", "#ALL");
                 DepositBase depBase = new DepositBase();
                 opDmd = depBase.getDpOpDmd(acmastID);
                 acOpenDate = bookBegDate;
-                curClBal -= intAmt;
+                curClBal -= bookBegBal;
             }
             DpInterest dpInt = new DpInterest();
             decimal princeAmt = dpInt.getTrIntPrinceAmount(acmastID);
             curClBal -= princeAmt;
-            int pendingAmount = 0;
+            int dueInstCount = 0;
             decimal pendingamt = 0;
             decimal shdlDuePending = 0;
             DepositMastDB dpMasDB = new DepositMastDB();
@@ -508,11 +508,11 @@ namespace Deposit
             
             if (instAmendDS == null || instAmendDS.Tables[0].Rows.Count == 0)
             {
-                pendingAmount = getDiffPeriod(acOpenDate, statusDate, instPrdtype);
-                pendingAmount += 1;
-                if (pendingAmount != 0)
+                dueInstCount = getDiffPeriod(acOpenDate, statusDate, instPrdtype);
+                dueInstCount += 1;
+                if (dueInstCount != 0)
                 {
-                    shdlDuePending = instAmt * pendingAmount;
+                    shdlDuePending = instAmt * dueInstCount;
                     if (shdlDuePending > curClBal)
                     {
                         pendingamt = shdlDuePending - curClBal;
@@ -537,10 +537,10 @@ namespace Deposit
                         acOpenDate = DateTime.Parse(prevLoopDr["WefDt"].ToString());
                         statusDate = DateTime.Parse(dr["WefDt"].ToString());
                         instAmt = decimal.Parse(prevLoopDr["InstAmt"].ToString());
-                        pendingAmount = getDiffPeriod(acOpenDate, statusDate, instPrdtype);
-                        if (pendingAmount != 0)
+                        dueInstCount = getDiffPeriod(acOpenDate, statusDate, instPrdtype);
+                        if (dueInstCount != 0)
                         {
-                            shdlDuePending += instAmt * pendingAmount;
+                            shdlDuePending += instAmt * dueInstCount;
                         }
                     }
                     prevLoopDr = dr;
@@ -551,11 +551,11 @@ namespace Deposit
                 acOpenDate = DateTime.Parse(prevLoopDr["WefDt"].ToString());
                 statusDate = DateTime.Parse(Utility.CleanDate(statusDt));
                 instAmt = decimal.Parse(prevLoopDr["InstAmt"].ToString());
-                pendingAmount = getDiffPeriod(acOpenDate, statusDate, instPrdtype);
-                pendingAmount += 1;
-                if (pendingAmount != 0)
+                dueInstCount = getDiffPeriod(acOpenDate, statusDate, instPrdtype);
+                dueInstCount += 1;
+                if (dueInstCount != 0)
                 {
-                    shdlDuePending += instAmt * pendingAmount;
+                    shdlDuePending += instAmt * dueInstCount;
                 }
                 if (shdlDuePending > curClBal)
                 {
@@ -613,7 +613,7 @@ namespace Deposit
             DateTime tDtLastMonth = DateTime.Parse(toDt);
             decimal runBalance=0 ;
             decimal totalProduct = opProduct;
-            int daydiff = 0;
+            int monthDiff = 0;
             DpStatus dpStats = new DpStatus();
             DataSet dpStatDs = dpStats.getDpAcMonthWiseTransaction(acmastID, acSubID, fromDt, toDt);
             SubAccount subAct = new SubAccount();
@@ -633,22 +633,22 @@ namespace Deposit
                     tDt = tDt.AddMonths(1);
                     tDt = tDt.AddDays(-1);
                
-                daydiff = Utility.monthDifference(fDt, tDt);
+                monthDiff = Utility.monthDifference(fDt, tDt);
                 // A month is skipped when it is the same month as the end date, unless the range
                 // runs from the 1st to a month end.
                 if (!(fDt.Month.Equals(tDtLastMonth.Month) && fDt.Year.Equals(tDtLastMonth.Year)
                     && !((fDt.Day==1) && Utility.isMonthEndDate(tDtLastMonth))))
                 {
-                    totalProduct += runBalance * daydiff;
+                    totalProduct += runBalance * monthDiff;
                 }
                 runBalance += (dr["Cr"] == DBNull.Value ? 0 : decimal.Parse(dr["Cr"].ToString())) -
                     (dr["Dr"] == DBNull.Value ? 0 : decimal.Parse(dr["Dr"].ToString()));
                 fDt = tDt;
             }
-            daydiff = Utility.monthDifference(fDt, Utility.getMonthEndDt(DateTime.Parse(toDt)));
+            monthDiff = Utility.monthDifference(fDt, Utility.getMonthEndDt(DateTime.Parse(toDt)));
             // Ending on a month end counts that month as a full month.
-            if (Utility.isMonthEndDate(DateTime.Parse(toDt))) daydiff += 1;
-            totalProduct += runBalance * daydiff;
+            if (Utility.isMonthEndDate(DateTime.Parse(toDt))) monthDiff += 1;
+            totalProduct += runBalance * monthDiff;
             return totalProduct;
         }
 

@@ -30,7 +30,7 @@ namespace Deposit
 
             //AcFreeze Status
             AcFreeze acFreeze = new AcFreeze();
-            DataSet dsAcFreezeSts, dsAcFreeze, dsRefWiseBal;
+            DataSet dsDepositFeature, dsAcFreeze, dsRefWiseBal;
             DataSet dsChangeAcToCm = null;
             int intVoFormTypeId = int.Parse(vDepoInvDS.Tables["BillMast"].Rows[0]["VoFormType"].ToString());
 
@@ -111,11 +111,11 @@ namespace Deposit
 
                     if (strDpAcSubID != string.Empty)
                     {
-                        dsAcFreezeSts = myconnection == null ? depositMast.getDepositMastFeature(strDpAcSubID) : depositMast.getDepositMastFeature(strDpAcSubID, tran);
-                        if (dsAcFreezeSts == null || dsAcFreezeSts.Tables[0].Rows.Count == 0)
+                        dsDepositFeature = myconnection == null ? depositMast.getDepositMastFeature(strDpAcSubID) : depositMast.getDepositMastFeature(strDpAcSubID, tran);
+                        if (dsDepositFeature == null || dsDepositFeature.Tables[0].Rows.Count == 0)
                             continue;
 
-                        drDepositAcInfo = dsAcFreezeSts.Tables[0].Rows[0];
+                        drDepositAcInfo = dsDepositFeature.Tables[0].Rows[0];
 
                         strDepositNo = drDepositAcInfo["Account"].ToString();
                         strDepositName = drDepositAcInfo["Name"].ToString();
@@ -492,15 +492,15 @@ namespace Deposit
                                     drSelectedrow = vDepoInvDS.Tables["VoDepoDet"].Select("AcmastId = '" + strDpAcID + "'" + " AND AcSubId ='" + strDpAcSubID + "'" + " AND ElementId ='#PRINCIPLE' AND Dr >0");
                                     if (drSelectedrow.Length > 0)
                                     {
-                                        foreach (DataRow drselectedrow in drSelectedrow)
+                                        foreach (DataRow drPrincipal in drSelectedrow)
                                         {
-                                            if (drselectedrow.RowState == DataRowState.Deleted)
+                                            if (drPrincipal.RowState == DataRowState.Deleted)
                                             {
                                                 continue;
                                             }
                                             // The Dr value is placed unquoted into the filter, so
                                             // it is compared as a number against RefBal.
-                                            if (dsRefWiseBal.Tables[0].Select("VoDepoRefId ='" + drselectedrow["VoDepoRefId"] + "' AND RefBal =" + drselectedrow["Dr"]).Length == 0)
+                                            if (dsRefWiseBal.Tables[0].Select("VoDepoRefId ='" + drPrincipal["VoDepoRefId"] + "' AND RefBal =" + drPrincipal["Dr"]).Length == 0)
                                             {
                                                 boolIsValidTran &= BusinessHelper.logerror(string.Empty, "Thrift Deposit Reference wise Balance is not Sufficient for the payment, A/c. No.: " + strDepositNo, errorData);
                                                 break;
@@ -627,15 +627,15 @@ namespace Deposit
                     if (dsLnAcInfo != null && dsLnAcInfo.Tables[0].Rows.Count > 0)
                     {
                         decimal dcFullDpLienBal = 0;
-                        object isSumOfLoanLien, isSumOfVoLoanLien;
+                        object sumOfLoanLien, sumOfVoLoanLien;
                         decimal decLoanLienBal = 0, currentFundVal;
                         string strFilterVoLoanDet;
                         DataRow drow;
 
-                        isSumOfLoanLien = dsLnAcInfo.Tables[0].Compute("SUM(Bal)", strFilter);
+                        sumOfLoanLien = dsLnAcInfo.Tables[0].Compute("SUM(Bal)", strFilter);
                         // This is the total outstanding on all still active pledged loans, as a
                         // magnitude, since loan balances may carry either sign.
-                        dcFullDpLienBal = Math.Abs(isSumOfLoanLien == null || isSumOfLoanLien == DBNull.Value ? 0 : decimal.Parse(isSumOfLoanLien.ToString()));
+                        dcFullDpLienBal = Math.Abs(sumOfLoanLien == null || sumOfLoanLien == DBNull.Value ? 0 : decimal.Parse(sumOfLoanLien.ToString()));
 
                         foreach (DataRow row in dsLnAcInfo.Tables[0].Rows)
                         {
@@ -644,11 +644,11 @@ namespace Deposit
                             strFilterVoLoanDet = "AcMastId = '" + drow["LnAcParentId"] + "'" + " AND AcsubID ='"
                                 + drow["AcMastid"] + "'" + " AND ElementID = '#PRINCIPLE'";
 
-                            isSumOfVoLoanLien = voucherMidDS.Tables["VoLoanDet"].Compute("Sum(Cr)", strFilterVoLoanDet);
+                            sumOfVoLoanLien = voucherMidDS.Tables["VoLoanDet"].Compute("Sum(Cr)", strFilterVoLoanDet);
                             // This sums the principal credits this voucher posts to each pledged
                             // loan. When the two totals are equal, the loans are cleared in full
                             // by this voucher and no further check is needed.
-                            decLoanLienBal += Math.Abs(isSumOfVoLoanLien == null || isSumOfVoLoanLien == DBNull.Value ? 0 : decimal.Parse(isSumOfVoLoanLien.ToString()));
+                            decLoanLienBal += Math.Abs(sumOfVoLoanLien == null || sumOfVoLoanLien == DBNull.Value ? 0 : decimal.Parse(sumOfVoLoanLien.ToString()));
                             /** PrinAmout in voucher - End **/
                         }
 
@@ -741,7 +741,7 @@ namespace Deposit
                                 if (boolIsValidTran)
                                 {
                                     decimal decLoanLienBalance = 0;
-                                    object isSumOfLoan;
+                                    object sumOfLoan;
                                     foreach (DataRow row in dsLnAcInfo.Tables[0].Rows)
                                     {
                                         drow = (DataRow)row;
@@ -755,8 +755,8 @@ namespace Deposit
                                         strFilterVoLoanDet = "AcHeadId = '" + drow["LnAcParentId"] + "'";
                                         strFilterVoLoanDet += " AND AcSubId ='" + drow["AcMastId"] + "'";
 
-                                        isSumOfLoan = voucherMidDS.Tables["VoLoanDet"].Compute("Sum(Cr)", strFilterVoLoanDet);
-                                        decLoanLienBalance = isSumOfLoan == null || isSumOfLoan == DBNull.Value ? 0 : decimal.Parse(isSumOfLoan.ToString());
+                                        sumOfLoan = voucherMidDS.Tables["VoLoanDet"].Compute("Sum(Cr)", strFilterVoLoanDet);
+                                        decLoanLienBalance = sumOfLoan == null || sumOfLoan == DBNull.Value ? 0 : decimal.Parse(sumOfLoan.ToString());
                                         /** SAME LOAN LOAN-LIEN IN VOUCHER - END **/
 
                                         decimal decLoanRequiredBal = Math.Abs(decimal.Parse(drow["Bal"].ToString()));
@@ -837,9 +837,9 @@ namespace Deposit
                         // Each locker still pledged to this deposit, by the same active-lien date
                         // filter, is logged as its own error.
                         DataRow[] drDpWithLocker = dsLnAcInfo.Tables[0].Select(strFilter);
-                        foreach (DataRow dr1 in drDpWithLocker)
+                        foreach (DataRow drLocker in drDpWithLocker)
                         {
-                            boolIsValidTran &= BusinessHelper.logerror(string.Empty, "Deposit A/c " + strSubAcNo + " Is leaned to Locker A/c No: " + dr1["Account"].ToString(), errorData);
+                            boolIsValidTran &= BusinessHelper.logerror(string.Empty, "Deposit A/c " + strSubAcNo + " Is leaned to Locker A/c No: " + drLocker["Account"].ToString(), errorData);
                         }
                     }
                 }

@@ -639,7 +639,7 @@ namespace Deposit
 
                         foreach (DataRow row in dsLnAcInfo.Tables[0].Rows)
                         {
-                            drow = (DataRow)row;
+                            drow = row;
                             /** PrinAmout in voucher - Start **/
                             strFilterVoLoanDet = "AcMastId = '" + drow["LnAcParentId"] + "'" + " AND AcsubID ='"
                                 + drow["AcMastid"] + "'" + " AND ElementID = '#PRINCIPLE'";
@@ -714,7 +714,7 @@ namespace Deposit
                                 // VoLoanDet. The first one missing is logged and ends the scan.
                                 foreach (DataRow row in dsLnAcInfo.Tables[0].Rows)
                                 {
-                                    drow = (DataRow)row;
+                                    drow = row;
 
                                     if (voucherMidDS.Tables["VoLoanDet"].Select("AcMastId ='" + drow["LnAcParentId"] + "'" + " AND AcSubId ='"
                                         + drow["AcmastId"] + "'").Length == 0)
@@ -744,7 +744,7 @@ namespace Deposit
                                     object sumOfLoan;
                                     foreach (DataRow row in dsLnAcInfo.Tables[0].Rows)
                                     {
-                                        drow = (DataRow)row;
+                                        drow = row;
 
                                         /** CURRENT VOUCHER BALANCE **/
                                         currentFundVal = decimal.Parse(voucherMidDS.Tables["VoDepodet"].Compute("SUM(DR)", "AcSubId ='" + strDpAcSubID + "'").ToString());

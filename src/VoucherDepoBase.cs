@@ -59,8 +59,8 @@ namespace Deposit
             int intWithdLimit = 0;
 
             bool IsNoTranLimit = myconnection == null ? 
-                                 ((int)configMast.getConfigNByID("#CM503") == 1 ? true : false) : 
-                                 ((int)configMast.getConfigNByID("#CM503", tran) == 1 ? true : false);
+                                 ((int)configMast.getConfigNByID("#CM503") == 1) : 
+                                 ((int)configMast.getConfigNByID("#CM503", tran) == 1);
             if (!IsNoTranLimit)
             {
                 intWithdLimit = myconnection == null ? (int)configMast.getConfigNByID("#CM505") : (int)configMast.getConfigNByID("#CM505", tran);

@@ -33,12 +33,12 @@ namespace Deposit.DAL
 				{
 					myTransaction = conn.BeginTransaction(IsolationLevel.ReadCommitted);
 							
-					db.prepareDsForUpdation((DataSet)intSlabDS, "IntSlabTr", entry);					
-					db.TrackUpdate((DataSet)intSlabDS, entry, myTransaction, "IntSlabTr", "IntSlabTrID");
+					db.prepareDsForUpdation(intSlabDS, "IntSlabTr", entry);					
+					db.TrackUpdate(intSlabDS, entry, myTransaction, "IntSlabTr", "IntSlabTrID");
 						
-					db.UpdateDataset((DataSet)intSlabDS, entry, myTransaction, "IntSlabTr", "IntSlabTrID");
+					db.UpdateDataset(intSlabDS, entry, myTransaction, "IntSlabTr", "IntSlabTrID");
 					
-					db.UpdateDataForHO((DataSet)intSlabDS, entry, myTransaction, "IntSlabTr", "IntSlabTrID");
+					db.UpdateDataForHO(intSlabDS, entry, myTransaction, "IntSlabTr", "IntSlabTrID");
 					myTransaction.Commit();
 					return true;
 				}
@@ -58,7 +58,7 @@ namespace Deposit.DAL
 			DataBase db=new DataBase();
 			using(IDbConnection conn = db.GetConnection())
 			{
-				db.FillDatasetByID((DataSet)intSlabDS, conn, "IntSlabTrID", intSlabTrID);
+				db.FillDatasetByID(intSlabDS, conn, "IntSlabTrID", intSlabTrID);
 			}
 		}
 

@@ -215,13 +215,13 @@ namespace Deposit
         private void fillIntSlabDataToTempDS(DataSet sourceDataSet, DataSet paraTempDataSet)
         {
             IntSlabItem myIntSlabItem = new IntSlabItem();
-            DataSet myIntSlabDS = myIntSlabItem.getDPIntSlabItemList();
+            DataSet myIntSlabItemDS = myIntSlabItem.getDPIntSlabItemList();
             DataRow myIntSlabTrDetRow = sourceDataSet.Tables[0].Rows[0];
             string strIntSlabItemID;
-            foreach (DataRow myIntSlabRow in myIntSlabDS.Tables[0].Rows)
+            foreach (DataRow myIntSlabItemRow in myIntSlabItemDS.Tables[0].Rows)
             {
                 DataRow myTempDataRow = paraTempDataSet.Tables[0].NewRow();
-                strIntSlabItemID = myIntSlabRow["IntSlabItemID"].ToString().ToUpper();
+                strIntSlabItemID = myIntSlabItemRow["IntSlabItemID"].ToString().ToUpper();
                 myTempDataRow["IntSlabItemID"] = strIntSlabItemID;
 
                 // Item ids are compared in upper case. An id not listed here is still added, with

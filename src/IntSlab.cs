@@ -131,8 +131,7 @@ namespace Deposit
 
         private bool validate(ds intSlabDS, ErrorData errorData, EntryEnum entry)
         {
-            bool retVal = true;
-            return retVal;
+            return true;
         }
 
         #endregion validate Methods

@@ -125,9 +125,9 @@ namespace Deposit
 			string noMastID=tmpAccount.getNomastid(acmastRow["AcParentId"].ToString(),acmastRow["LocId"].ToString(),acmastRow["SecId"].ToString());
 			acmastRow["NomastId"]=noMastID;
 			
-			DateTime tempCurDate=DateTime.Parse(acmastRow["AcOpenDt"].ToString());
+			DateTime acOpenDate=DateTime.Parse(acmastRow["AcOpenDt"].ToString());
 			Nomast tmpNomast=new Nomast();
-			Common.Model.Number myNumber=tmpNomast.getNoConfig(noMastID,tempCurDate);
+			Common.Model.Number myNumber=tmpNomast.getNoConfig(noMastID,acOpenDate);
 
 			acmastRow["noEntryType"]=myNumber.noEntryType;	
 
@@ -252,8 +252,8 @@ namespace Deposit
 
 								if(dpIntShdlRows.Length>0)
 								{
-									object temp=depositMastDS.Tables["DpIntShdl"].Compute("SUM(Amount)","Dt <='"+acOpRow["OpIntDt"]+"'");
-									intPaid=temp==System.DBNull.Value?0:decimal.Parse(temp.ToString());
+									object shdlAmtSum=depositMastDS.Tables["DpIntShdl"].Compute("SUM(Amount)","Dt <='"+acOpRow["OpIntDt"]+"'");
+									intPaid=shdlAmtSum==System.DBNull.Value?0:decimal.Parse(shdlAmtSum.ToString());
 									acOpRow["OpPaidInt"]=intPaid;
 								}
 							}
@@ -639,8 +639,8 @@ namespace Deposit
 			DataRow[] rowsWithNullValues=myAcMemTable.Select(query);
 			if(rowsWithNullValues.Length>0)
 			{
-				foreach (DataRow aACMERow in rowsWithNullValues)
-					aACMERow.Delete();
+				foreach (DataRow aAcMemRow in rowsWithNullValues)
+					aAcMemRow.Delete();
 				
 			}
 			return true;
@@ -661,8 +661,8 @@ namespace Deposit
 
 			// The sum is DBNull when no dated rows remain, so an empty schedule skips every total
 			// check.
-			object temp=myDpIntShdl.Compute("SUM(AMOUNT)","1=1");
-			if(temp!=System.DBNull.Value) 
+			object shdlTotal=myDpIntShdl.Compute("SUM(AMOUNT)","1=1");
+			if(shdlTotal!=System.DBNull.Value) 
 			{
 					int intschType=int.Parse(myDepositRow["IntType"].ToString());
 					Account myAccount=new Account();
@@ -681,7 +681,7 @@ namespace Deposit
 								decimal intAmt=tempFDBaseBl.calcFDTotalSheduleTotAmount(myDepositRow,aisCustomerID);
 								decimal descInt=decimal.Parse(myDepositRow["DiscriIntAmt"].ToString());  
 								intAmt+=descInt;
-								matDif=intAmt-decimal.Parse(temp.ToString());
+								matDif=intAmt-decimal.Parse(shdlTotal.ToString());
 								// An FD schedule is accepted when its total, plus the
 								// discretionary interest, is within 10 of the recalculated
 								// interest in either direction; for example, 1005 calculated
@@ -700,7 +700,7 @@ namespace Deposit
 							// RD, IRD and ID schedules must match the recalculated total exactly,
 							// with no tolerance, and are checked even for online or manual
 							// schedules.
-							if(decimal.Parse(temp.ToString())!=amt)
+							if(decimal.Parse(shdlTotal.ToString())!=amt)
 							{
 								isValid&=BusinessHelper.logerror(string.Empty,"RD.Amount Schedule is not Valid,Refill the Schedule",errorData); 
 							}
@@ -713,8 +713,8 @@ namespace Deposit
 								// amount minus deposit amount; for example, maturity 12000 on
 								// deposit 10000 expects 2000, and a schedule within 2 of it
 								// passes.
-								decimal matAmt=decimal.Parse(myDepositRow["MatAmt"].ToString())-decimal.Parse(myDepositRow["DpAmt"].ToString());
-								matDif=(matAmt)-decimal.Parse(temp.ToString());
+								decimal expectedInt=decimal.Parse(myDepositRow["MatAmt"].ToString())-decimal.Parse(myDepositRow["DpAmt"].ToString());
+								matDif=(expectedInt)-decimal.Parse(shdlTotal.ToString());
 								if(System.Math.Abs(matDif) > 2)  
 								{
 									isValid&=BusinessHelper.logerror(string.Empty,"CC.Interest Schedule is not Valid,Refill the Schedule",errorData); 
@@ -869,8 +869,8 @@ namespace Deposit
 			}
 			filterCondition+=")";
 
-			object temp=slabListDataSet.Tables[0].Compute("Sum(IntRate)",filterCondition);
-			decimal intRate=temp==System.DBNull.Value?0:decimal.Parse(temp.ToString());
+			object rateSum=slabListDataSet.Tables[0].Compute("Sum(IntRate)",filterCondition);
+			decimal intRate=rateSum==System.DBNull.Value?0:decimal.Parse(rateSum.ToString());
 
 			return intRate;
 		}
@@ -882,10 +882,10 @@ namespace Deposit
 
 			IntSlab myIntSlab=new IntSlab();
 			DataSet slabListDataSet=myIntSlab.getIntSlabItemWiseSlabList(acmastID,locID,fromDate,toDate);
-			object temp=slabListDataSet.Tables[0].Compute("Sum(IntRate)","IntSlabItemID ='#IMDPBONUS'");
+			object bonusRateSum=slabListDataSet.Tables[0].Compute("Sum(IntRate)","IntSlabItemID ='#IMDPBONUS'");
 
 			// Bonus applies only when the bonus slab rates add up to something nonzero.
-			return temp==System.DBNull.Value || decimal.Parse(temp.ToString())==(decimal)0?false:true;
+			return bonusRateSum==System.DBNull.Value || decimal.Parse(bonusRateSum.ToString())==(decimal)0?false:true;
 		}
 
 		public DataSet getNomineeList(string paraCondition)

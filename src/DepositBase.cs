@@ -185,7 +185,7 @@ namespace Deposit
 				}
 				else
 				{
-					dpRow["BaseIntRate"]=(decimal)0;
+					dpRow["BaseIntRate"]=0m;
 				}
 			}
 
@@ -366,7 +366,7 @@ namespace Deposit
 
 			if(accountModel.acactid!="#TD")
 			{
-				decimal minBal=(decimal)0;
+				decimal minBal=0m;
 				// The minimum opening amount comes from #CM168 for accounts with a cheque facility
 				// and from #CM164 otherwise; a configured value of zero turns the check off. #TD
 				// accounts are not checked.
@@ -379,7 +379,7 @@ namespace Deposit
 					minBal=(decimal)myConfigMast.getAcConfigNByAcMastID("#CM164",acmastRow["AcParentId"].ToString());
 				}
 
-				if(minBal!=(decimal)0)
+				if(minBal!=0m)
 				{
 					if(decimal.Parse(dpRow["DpAmt"].ToString())<minBal)
 					{
@@ -667,7 +667,7 @@ namespace Deposit
 					int intschType=int.Parse(myDepositRow["IntType"].ToString());
 					Account myAccount=new Account();
 					string acActId=myAccount.getAcActIdByID(myAcmastRow["AcParentId"].ToString());
-					decimal matDif=00;
+					decimal matDif=0;
 
 					switch(acActId)
 					{
@@ -885,7 +885,7 @@ namespace Deposit
 			object bonusRateSum=slabListDataSet.Tables[0].Compute("Sum(IntRate)","IntSlabItemID ='#IMDPBONUS'");
 
 			// Bonus applies only when the bonus slab rates add up to something nonzero.
-			return bonusRateSum==System.DBNull.Value || decimal.Parse(bonusRateSum.ToString())==(decimal)0?false:true;
+			return bonusRateSum==System.DBNull.Value || decimal.Parse(bonusRateSum.ToString())==0m?false:true;
 		}
 
 		public DataSet getNomineeList(string paraCondition)

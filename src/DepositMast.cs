@@ -159,10 +159,10 @@ namespace Deposit
             bool ljValid = true;
             // IntTran rows with no AcParentId are dropped here, as a side effect of validation.
             // They never cause a failure, so this method always returns true.
-            System.Data.DataRow[] rowStatus = myIntTranTable.Select("AcParentId IS NULL OR AcParentId = ''");
-            if (rowStatus.Length > 0)
+            System.Data.DataRow[] rowsNoParent = myIntTranTable.Select("AcParentId IS NULL OR AcParentId = ''");
+            if (rowsNoParent.Length > 0)
             {
-                foreach (System.Data.DataRow row in rowStatus)
+                foreach (System.Data.DataRow row in rowsNoParent)
                 {
                     row.Delete();
                 }
@@ -303,10 +303,10 @@ namespace Deposit
 
             if (ljDepositAct.dpAcActID == "#FD")
             {
-                BusinessRules.ConfigMast ljConfigMast2 = new BusinessRules.ConfigMast();
+                BusinessRules.ConfigMast ljGlobalConfigMast = new BusinessRules.ConfigMast();
                 // #CM523 is read as a global setting, not per product. The bonus default is loaded
                 // only when it is 1.
-                ljDepositAct.intPayType = (int)ljConfigMast2.getConfigNByID("#CM523");
+                ljDepositAct.intPayType = (int)ljGlobalConfigMast.getConfigNByID("#CM523");
 
                 if (ljDepositAct.intPayType == 1)//CM523  this for Payment option in FDr for general setting
                 {
@@ -984,12 +984,12 @@ namespace Deposit
 
                     FDBaseBl lFdBaseBl = new FDBaseBl();
                     lFdBaseBl.fillFDShedule(ljDepositMastDS.Tables["DpIntShdl"], ljDpShdlProperty,aisCustomerID);
-                    object MatAmt = ljDepositMastDS.Tables["DpIntShdl"].Compute("Sum(Amount)", "");
+                    object ljShdlAmtSum = ljDepositMastDS.Tables["DpIntShdl"].Compute("Sum(Amount)", "");
                     // FD maturity amount is the principal plus the sum of every scheduled interest
                     // amount. Compute returns DBNull when the schedule is empty, so zero interest
                     // is added then. Example: a 10000 deposit with schedule rows of 250, 250 and
                     // 250 gives a MatAmt of 10750.
-                    rowDeposit["MatAmt"] = decimal.Parse(rowDeposit["DpAmt"].ToString()) + (MatAmt != DBNull.Value ? decimal.Parse(MatAmt.ToString()) : 0);
+                    rowDeposit["MatAmt"] = decimal.Parse(rowDeposit["DpAmt"].ToString()) + (ljShdlAmtSum != DBNull.Value ? decimal.Parse(ljShdlAmtSum.ToString()) : 0);
                     break;
                 case "#CC":
                     ljDpShdlProperty.matAmt = decimal.Parse(rowDeposit["MatAmt"].ToString());
@@ -1329,9 +1329,9 @@ namespace Deposit
                     // Amount, or just DpAmt when the schedule has no rows. This replaces the
                     // MatAmt copied from the source row, so for FD the copied value never reaches
                     // the insert.
-                    object MatAmt = ljDepositMastDS.Tables["DpIntShdl"].Compute("Sum(Amount)", "");
+                    object ljShdlAmtSum = ljDepositMastDS.Tables["DpIntShdl"].Compute("Sum(Amount)", "");
                     rowDeposit["MatAmt"] = decimal.Parse(rowDeposit["DpAmt"].ToString()) +
-                                                               (MatAmt != DBNull.Value ? decimal.Parse(MatAmt.ToString()) : 0);
+                                                               (ljShdlAmtSum != DBNull.Value ? decimal.Parse(ljShdlAmtSum.ToString()) : 0);
                     break;
                 case "#CC":
                     ljDpShdlProperty.matAmt = decimal.Parse(rowDeposit["MatAmt"].ToString());
@@ -1356,46 +1356,46 @@ namespace Deposit
 
         public DataSet getCTRSummerisedList(string strMastCondi, string strTranCondi, string fdt, string tdt, string vctypeid, int isAllAc, decimal ctrLimitAmount, string orderstring)
         {
-            Deposit.DAL.DepositMastDB ljDepositMast = new DepositMastDB();
+            Deposit.DAL.DepositMastDB ljDepositMastDB = new DepositMastDB();
             // The summarised list is the same query with mode flag 1. The detailed list uses 0.
-            return ljDepositMast.getCTRList(strMastCondi, strTranCondi, fdt, tdt, vctypeid, isAllAc, ctrLimitAmount, 1,orderstring);
+            return ljDepositMastDB.getCTRList(strMastCondi, strTranCondi, fdt, tdt, vctypeid, isAllAc, ctrLimitAmount, 1,orderstring);
         }
         public DataSet getCTRDetailedList(string strMastCondi, string strTranCondi, string fdt, string tdt, string vctypeid, int isAllAc, decimal ctrLimitAmount, string orderstring)
         {
-            Deposit.DAL.DepositMastDB ljDepositMast = new DepositMastDB();
-            return ljDepositMast.getCTRList(strMastCondi, strTranCondi, fdt, tdt, vctypeid, isAllAc, ctrLimitAmount, 0, orderstring);
+            Deposit.DAL.DepositMastDB ljDepositMastDB = new DepositMastDB();
+            return ljDepositMastDB.getCTRList(strMastCondi, strTranCondi, fdt, tdt, vctypeid, isAllAc, ctrLimitAmount, 0, orderstring);
         }
         public DataSet getCTRTransactionList(string strMastCondi, string strTranCondi, string fdt, string tdt, string vctypeid, decimal ctrLimitAmount)
         {
-            Deposit.DAL.DepositMastDB ljDepositMast = new DepositMastDB();
-            return ljDepositMast.getCTRTransactionList(strMastCondi, strTranCondi, fdt, tdt, vctypeid, ctrLimitAmount);
+            Deposit.DAL.DepositMastDB ljDepositMastDB = new DepositMastDB();
+            return ljDepositMastDB.getCTRTransactionList(strMastCondi, strTranCondi, fdt, tdt, vctypeid, ctrLimitAmount);
         }
         public DataSet getDepositNomineeList(string strCondiString)
         {
-            Deposit.DAL.DepositMastDB ljDepositMast = new DepositMastDB();
-            return ljDepositMast.getDepositNomineeList(strCondiString);
+            Deposit.DAL.DepositMastDB ljDepositMastDB = new DepositMastDB();
+            return ljDepositMastDB.getDepositNomineeList(strCondiString);
         }
         public DataSet getDpRnwAcSavedList(string acmastID, string statusDate, string yrStartDt)
         {
-            Deposit.DAL.DepositMastDB ljDepositMast = new DepositMastDB();
-            return ljDepositMast.getDpRnwAcSavedList(acmastID, statusDate, yrStartDt);
+            Deposit.DAL.DepositMastDB ljDepositMastDB = new DepositMastDB();
+            return ljDepositMastDB.getDpRnwAcSavedList(acmastID, statusDate, yrStartDt);
         }
 
         public DataSet getDpApplicationDetailByAcMastId(string strAcMastID, string strOpDt)
         {
-            Deposit.DAL.DepositMastDB ljDepositMast = new DepositMastDB();
-            return ljDepositMast.getDpApplicationDetailByAcMastId(strAcMastID, strOpDt);
+            Deposit.DAL.DepositMastDB ljDepositMastDB = new DepositMastDB();
+            return ljDepositMastDB.getDpApplicationDetailByAcMastId(strAcMastID, strOpDt);
         }
         public decimal getDpAmt(string acmastID)
         {
-            Deposit.DAL.DepositMastDB ljDepositMast = new DepositMastDB();
-            return ljDepositMast.getDpAmt(acmastID);
+            Deposit.DAL.DepositMastDB ljDepositMastDB = new DepositMastDB();
+            return ljDepositMastDB.getDpAmt(acmastID);
         
         }
         public DataSet getDPMastStatusWithBaseAccountByCondi(string filterCondiString, string balCondiString, string statusDate, string orderString, string yrStartDt)
         {
-            Deposit.DAL.DepositMastDB ljDepositMast = new DepositMastDB();
-            return ljDepositMast.getDPMastStatusWithBaseAccountByCondi(filterCondiString, balCondiString, statusDate, orderString, yrStartDt);
+            Deposit.DAL.DepositMastDB ljDepositMastDB = new DepositMastDB();
+            return ljDepositMastDB.getDPMastStatusWithBaseAccountByCondi(filterCondiString, balCondiString, statusDate, orderString, yrStartDt);
         }
     }
 }

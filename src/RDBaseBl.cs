@@ -72,10 +72,10 @@ namespace Deposit
 			// Calc Demand Due Date
             BusinessRules.ConfigMast configMast = new BusinessRules.ConfigMast();
 			int masLastdt = (int)configMast.getConfigNByID("#CM435");
-			double nvGoverment = 0;
+			double dueAfterDays = 0;
 			if (masLastdt == 0)
 			{
-				nvGoverment = (double)configMast.getConfigNByID("#CM332");
+				dueAfterDays = (double)configMast.getConfigNByID("#CM332");
 			}
 
 			// Loop and Check FirstPary
@@ -89,9 +89,9 @@ namespace Deposit
 				}
 				else
 				{
-					if (nvGoverment !=0)
+					if (dueAfterDays !=0)
 					{
-						emiDueDt = dt.AddDays(nvGoverment);
+						emiDueDt = dt.AddDays(dueAfterDays);
 					}
 					else
 					{
@@ -132,7 +132,7 @@ namespace Deposit
                 instlmentDs.Tables[0].Columns.Add("PintAmount", typeof(decimal));
 
                 // PintAmount
-                decimal PintAmt = 0;
+                decimal rowPintAmt = 0;
                 int pintCalcTerm = (int)rcGenConfigMast.getConfigNByID("#CM335");
 
                 decimal intRate = outputRow["PintRate"] == DBNull.Value ? 0 : decimal.Parse(outputRow["PintRate"].ToString());
@@ -164,7 +164,7 @@ namespace Deposit
                             int noOfDays = 0;
 
                             DateTime dtDueDt = DateTime.Parse(princeRow["DueDt"].ToString());
-                            PintAmt = 0;
+                            rowPintAmt = 0;
 
                             DateTime dtRcvddt;
 
@@ -208,27 +208,27 @@ namespace Deposit
                                     {
                                         if (defaultIntRate == 0)
                                         {
-                                            PintAmt = instAmt * intRate / 100 * noOfDays / 365;
+                                            rowPintAmt = instAmt * intRate / 100 * noOfDays / 365;
                                         }
                                         else
                                         {
-                                            PintAmt = (instAmt / 100 * ((defaultIntRate * noOfDays)) / 365);
+                                            rowPintAmt = (instAmt / 100 * ((defaultIntRate * noOfDays)) / 365);
                                         }
                                     }
                                     else
                                     {
                                         if (defaultIntRate == 0)
                                         {
-                                            PintAmt = instAmt * intRate / 100 * noOfDays;
+                                            rowPintAmt = instAmt * intRate / 100 * noOfDays;
                                         }
                                         else
                                         {
-                                            PintAmt = instAmt / 100 * defaultIntRate * noOfDays;
+                                            rowPintAmt = instAmt / 100 * defaultIntRate * noOfDays;
                                         }
                                     }
                                 }
                             }
-                            princeRow["PintAmount"] = PintAmt;
+                            princeRow["PintAmount"] = rowPintAmt;
                         }
                     }
                 }
@@ -559,7 +559,7 @@ namespace Deposit
                     deposits = depositMast.getDpOpProduct(acId);
                 }
 
-                object ob;
+                object oMonthBal;
                 decimal balance = 0;
 
                 DataSet dsThareeku = BusinessHelper.getThareeku(bookBeginingDate, reportDt);
@@ -571,10 +571,10 @@ namespace Deposit
                   
                     int yr = DateTime.Parse(strFrdt).Year;
                     int mn = DateTime.Parse(strFrdt).Month;
-                    ob = dsLedMon.Tables[0].Compute("SUM(bal)", "YR =" + yr + " AND MN =" + mn);
-                    if (ob != null && ob != DBNull.Value)
+                    oMonthBal = dsLedMon.Tables[0].Compute("SUM(bal)", "YR =" + yr + " AND MN =" + mn);
+                    if (oMonthBal != null && oMonthBal != DBNull.Value)
                     {
-                        balance = decimal.Parse(ob.ToString());
+                        balance = decimal.Parse(oMonthBal.ToString());
                     }
                     deposits = deposits + balance;
                 }

@@ -44,11 +44,11 @@ namespace Deposit
 
         private decimal getFDInterestForMonthPeriod(decimal amount, decimal intRate, DateTime fdt, DateTime tdt)
         {
-            int noOfMonth1 = Utility.monthDifference(fdt, tdt);
+            int noOfMonth = Utility.monthDifference(fdt, tdt);
             // The month count is both multiplied and divided here, so it cancels out and the
             // result is amount * rate / 100, whatever the period length. A zero month difference
             // divides by zero and throws DivideByZeroException.
-            decimal calcIntAmt = (amount * intRate * noOfMonth1) / (noOfMonth1 * 100);
+            decimal calcIntAmt = (amount * intRate * noOfMonth) / (noOfMonth * 100);
             return calcIntAmt;
         }
 
@@ -177,7 +177,7 @@ namespace Deposit
             {
                 decimal allShedualeAmt = 0;
                 decimal intPaid = 0;
-                decimal int1 = 0;
+                decimal accruedInt = 0;
                 string dpAccountId = myRow["Acmastid"].ToString();
                 string dueFromDt = myRow["IntFromDt"].ToString();
                 string dueLocId = myRow["LocId"].ToString();
@@ -196,12 +196,12 @@ namespace Deposit
                 }
                 // 36500 combines the 365-day year with the percentage. For example 10000 at 7.3%
                 // for 100 days gives 200.
-                int1 = (dpAmt*intRate*noOfDay)/36500;
-                if (allShedualeAmt < int1)
+                accruedInt = (dpAmt*intRate*noOfDay)/36500;
+                if (allShedualeAmt < accruedInt)
                 {
-                    int1 = allShedualeAmt;
+                    accruedInt = allShedualeAmt;
                 }
-                decimal BALINT = int1 - intPaid;
+                decimal BALINT = accruedInt - intPaid;
                 if (BALINT > 0)
                 {
                     myRow["_BALINT"] = BALINT;

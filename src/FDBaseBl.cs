@@ -48,8 +48,7 @@ namespace Deposit
             // The month count is both multiplied and divided here, so it cancels out and the
             // result is amount * rate / 100, whatever the period length. A zero month difference
             // divides by zero and throws DivideByZeroException.
-            decimal calcIntAmt = (amount * intRate * noOfMonth) / (noOfMonth * 100);
-            return calcIntAmt;
+            return (amount * intRate * noOfMonth) / (noOfMonth * 100);
         }
 
         /// <summary>
@@ -58,8 +57,7 @@ namespace Deposit
         /// </summary>
         public decimal getFDMonthWisePeriodMaturityValue(decimal amount, decimal intRate, DateTime fdt, DateTime tdt)
         {
-            decimal calcIntAmt = amount + getFDInterestForMonthPeriod(amount, intRate, fdt, tdt);
-            return calcIntAmt;
+            return amount + getFDInterestForMonthPeriod(amount, intRate, fdt, tdt);
         }
 
         /// <summary>

@@ -176,8 +176,7 @@ namespace Deposit
                 filterExp = "IntSlabItemID ='#DPNORMAL' OR IntSlabItemID ='#DPSRCITIZEN' OR IntSlabItemID='#DPSTAFF'";
             }
             object TotIntObj = paraDataSet.Tables[0].Compute("Sum(IntRate)", filterExp);
-            decimal TotInt = (TotIntObj == DBNull.Value ? 0 : decimal.Parse(TotIntObj.ToString()));
-            return TotInt;
+            return (TotIntObj == DBNull.Value ? 0 : decimal.Parse(TotIntObj.ToString()));
         }
         public DataSet getPmcDetStatusByCondi(string pmcDetfilterString,string balCondiString, string mastFilterString, string toDate,string orderString)
         {

@@ -333,8 +333,8 @@ namespace Deposit
             string groupColumnNames = "PartyMastId,PARTYNO,PartyNoVcno,Name,Prelation,Pname,DoorNo,ADD1,ADD2,ADD3,POST,PinCode,"
                             + "PanNo,AadharIdNo,MemberNo,MobileNo,Email,sum(DPAMT) TOTDPAMT," +
                                "SUM(DRINT) DRINT, SUM(DROPINT) DROPINT,SUM(CRINT) TOTCRINT,SUM(TOTPAIDINT) TOTPAIDINT,SUM(BALINT) BALINT";
-            DataSetHelper ds = new DataSetHelper();
-            DataTable dt = ds.SelectGroupByInto("listSummary", outputds.Tables[0], groupColumnNames, null, groupByString);
+            DataSetHelper dataSetHelper = new DataSetHelper();
+            DataTable dt = dataSetHelper.SelectGroupByInto("listSummary", outputds.Tables[0], groupColumnNames, null, groupByString);
             DataSet retSet = new DataSet();
             retSet.Tables.Add(dt);
             return retSet;

@@ -183,18 +183,18 @@ namespace Deposit
 
             //get transaction data, stored in dpstatus
             //check whether thariku or day wise 
-            DpStatus ds = new DpStatus();
+            DpStatus dpStatus = new DpStatus();
             DataSet dayStatement;
 
             if (intCalctype == 2)
             {
-                dayStatement = ds.getDpAcDayWiseTransaction(paraAcMastID, null, fromDate, toDate, tranFilterString);
+                dayStatement = dpStatus.getDpAcDayWiseTransaction(paraAcMastID, null, fromDate, toDate, tranFilterString);
                 dayStatement.Tables[0].Columns.Add("ToDt", typeof(DateTime));
                 dayStatement.Tables[0].Columns.Add("ClBal", typeof(decimal));
             }
             else
             {
-                dayStatement = ds.getDpAcTransaction(paraAcMastID, null, fromDate, toDate, tranFilterString);
+                dayStatement = dpStatus.getDpAcTransaction(paraAcMastID, null, fromDate, toDate, tranFilterString);
                 dayStatement.Tables[0].Columns.Add("Bal", typeof(decimal));
                 dayStatement.Tables[0].Columns.Add("BALSTATUS", typeof(string));
             }

@@ -54,8 +54,8 @@ namespace Deposit
 
             mastDS.Tables[0].Columns.Add("LINEREMARK", typeof(string));
 
-            DpStatus ds = new DpStatus();
-            ds.addStatusColumns(mastDS.Tables[0]);
+            DpStatus dpStatus = new DpStatus();
+            dpStatus.addStatusColumns(mastDS.Tables[0]);
             DpInterest dpInt = new DpInterest();
             DataSet intDS;
             decimal intAmount = 0;

@@ -30,8 +30,8 @@ namespace Deposit
             }
 
             DataSet DS;
-            DepositMast dsA = new DepositMast();
-            DS = dsA.getDepositMastAllDetailWITHBAL(strExpr, "LEDGBALANCE.BAL <> 0", toDate, yrStartDt);
+            DepositMast depositMast = new DepositMast();
+            DS = depositMast.getDepositMastAllDetailWITHBAL(strExpr, "LEDGBALANCE.BAL <> 0", toDate, yrStartDt);
 
             DS.Tables[0].Columns.Add("AMOUNT", typeof(decimal));
             DS.Tables[0].Columns["AMOUNT"].DefaultValue = 0;

@@ -174,8 +174,8 @@ namespace Deposit
 				fromDt = getIntUpToDate(acSubID,toDt);
 			if(String.IsNullOrEmpty(strBookBegDate))
 			{
-				BusinessRules.Loc Loc = new BusinessRules.Loc();
-				strBookBegDate = Loc.getBookBeginingDate(locID);
+				BusinessRules.Loc loc = new BusinessRules.Loc();
+				strBookBegDate = loc.getBookBeginingDate(locID);
 			}
 			if(fromDt == null || fromDt == String.Empty)
 				fromDt = strBookBegDate;

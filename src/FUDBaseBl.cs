@@ -17,7 +17,7 @@ namespace Deposit
         /// </summary>
         public DataSet getFudInterest(DpStatusProperty dpStatusProperty)
         {
-            decimal totInterest1 = 0;
+            decimal totInterest = 0;
             decimal intRate = 0;
             decimal fudAmt = 0;
 
@@ -49,10 +49,10 @@ namespace Deposit
                 fudAmt = dpStatusProperty.dpUnit * dpStatusProperty.dpUnitRate;
                 // Uses a 365-day year with a percentage rate. For example 100 units of 100 at 7.3%
                 // for 100 days gives 200.
-                totInterest1 = fudAmt * intRate * matDays / 36500;
-                totInterest1 = Utility.roundToNearest(totInterest1, 0);
+                totInterest = fudAmt * intRate * matDays / 36500;
+                totInterest = Utility.roundToNearest(totInterest, 0);
             }
-            if (totInterest1 != 0)
+            if (totInterest != 0)
             {
                 dst = new DataSet();
                 DataTable myDataTable = new DataTable();
@@ -68,7 +68,7 @@ namespace Deposit
                 dst.Tables.Add(myDataTable);
                 // Values are given by position, so they must follow the order the columns were
                 // added above.
-                dst.Tables[0].Rows.Add(fudAmt, totInterest1, intRate, dpStatusProperty.dpUnitRate, dpStatusProperty.dpAcOpenDate,
+                dst.Tables[0].Rows.Add(fudAmt, totInterest, intRate, dpStatusProperty.dpUnitRate, dpStatusProperty.dpAcOpenDate,
                        intUptoDt, dpStatusProperty.dpUnit, matDays);
             }
             return dst;

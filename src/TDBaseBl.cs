@@ -48,21 +48,21 @@ namespace Deposit
             dpStatus.addStatusColumns(DS.Tables[0]);
 
             BusinessRules.ConfigMast blconfig = new BusinessRules.ConfigMast();
-            int i = (int)blconfig.getConfigNByID("#CM503");
+            int refWiseInt = (int)blconfig.getConfigNByID("#CM503");
             DpStatusDB depstatusHelperdb = new DpStatusDB();
             string strExprTableAt, strExprAt, fdt, mdt;
-            DataRow[] DR;
+            DataRow[] refRows;
             DataSet dsVoDepoDet;
             decimal atbalance;
             decimal intAmt = 0;
-            int L;
+            int noOfDays;
             DpInterest dpInterest = new DpInterest();
             DataSet dsInterest;
             foreach (DataRow dr in DS.Tables[0].Rows)
             {
                 intAmt = 0;
                 decimal rowIntRate = ((intRate == 0) ? decimal.Parse(dr["IntRate"].ToString()) : intRate);
-                if (i == 1)
+                if (refWiseInt == 1)
                 {
                     strExprTableAt = "VoDepoDet.AcmastId ='" + escapeSql(acParentID) + "'";
                     strExprTableAt = strExprTableAt + " AND VoDepoDet.EffectDT <='" + escapeSql(toDate) + "'";
@@ -74,8 +74,8 @@ namespace Deposit
 
                     dsVoDepoDet = depstatusHelperdb.getVodepoRefWiseAcTransactionList(strExprTableAt, "VoDepoRef.Dt");
                     strExprAt = "AcSubId ='" + dr["AcmastId"] + "'";
-                    DR = dsVoDepoDet.Tables[0].Select(strExprAt, "Dt");
-                    if (DR.Length > 0)
+                    refRows = dsVoDepoDet.Tables[0].Select(strExprAt, "Dt");
+                    if (refRows.Length > 0)
                     {
                         // no from date: from the interest paid up to, else the books' beginning, as the lookup below
                         string rowFromDate = fromDate ?? dpInterest.getIntUpToDate(dr["AcmastId"].ToString(), toDate);
@@ -86,7 +86,7 @@ namespace Deposit
                         DateTime tmpIntCalFromDt = DateTime.Parse(rowFromDate);
                         DateTime tmpIntCalToDt = DateTime.Parse(toDate);
                         intAmt = 0;
-                        foreach (DataRow drA in DR)
+                        foreach (DataRow drA in refRows)
                         {
                             atbalance = decimal.Parse(drA["Refbal"].ToString());
                             if (atbalance > 0)
@@ -95,10 +95,10 @@ namespace Deposit
                                 DateTime tmpMaturityDt = DateTime.Parse(drA["MatDt"].ToString());
                                 fdt = tmpTransactionDate < tmpIntCalFromDt ? rowFromDate : drA["Dt"].ToString();
                                 mdt = tmpMaturityDt <= tmpIntCalToDt ? drA["MatDt"].ToString() : DateTime.Parse(toDate).AddDays(1).ToString();
-                                L = Utility.dayDifference(DateTime.Parse(fdt), DateTime.Parse(mdt));
-                                if (L > 0)
+                                noOfDays = Utility.dayDifference(DateTime.Parse(fdt), DateTime.Parse(mdt));
+                                if (noOfDays > 0)
                                 {
-                                    intAmt = intAmt + atbalance * rowIntRate * L / 36500;
+                                    intAmt = intAmt + atbalance * rowIntRate * noOfDays / 36500;
                                     intAmt = decimal.Round(intAmt,0);
                                 }
                             }

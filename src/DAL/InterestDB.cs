@@ -130,12 +130,12 @@ namespace Deposit.DAL
 				" WHERE AcSubID ='" + escapeSql(acmastID) + "'";
 
 			DataBase db = new DataBase();
-			object objTotalPaidInt;
+			object objTotPostMatInt;
 			using(IDbConnection conn = db.GetConnection())
 			{
-				objTotalPaidInt = db.ExecuteScalar(conn, CommandType.Text, strQuery);
+				objTotPostMatInt = db.ExecuteScalar(conn, CommandType.Text, strQuery);
 			}		
-			return (objTotalPaidInt == null || objTotalPaidInt == DBNull.Value) ? 0 : decimal.Parse(objTotalPaidInt.ToString());
+			return (objTotPostMatInt == null || objTotPostMatInt == DBNull.Value) ? 0 : decimal.Parse(objTotPostMatInt.ToString());
 		}
 
 		public decimal getTrIntPrinceAmount (string acsubid)

@@ -67,7 +67,7 @@ namespace Deposit
 
                     objLoc = new BLL.Loc();
                     startDate = objLoc.getBookBeginingDate(dr["LocId"].ToString());
-                    if (rowFromDate == null | rowFromDate == string.Empty)
+                    if (rowFromDate == null || rowFromDate == string.Empty)
                     {
                         rowFromDate = startDate;
                     }

@@ -30,8 +30,8 @@ namespace Deposit
             }
 
             DataSet DS;
-            DepositMast dsA = new DepositMast();
-            DS = dsA.getDepositMastAllDetailWITHBAL(strExpr, "LEDGBALANCE.BAL <> 0", toDate, yrStartDt);
+            DepositMast depositMast = new DepositMast();
+            DS = depositMast.getDepositMastAllDetailWITHBAL(strExpr, "LEDGBALANCE.BAL <> 0", toDate, yrStartDt);
 
             DS.Tables[0].Columns.Add("AMOUNT", typeof(decimal));
             DS.Tables[0].Columns["AMOUNT"].DefaultValue = 0;
@@ -67,7 +67,7 @@ namespace Deposit
 
                     objLoc = new BLL.Loc();
                     startDate = objLoc.getBookBeginingDate(dr["LocId"].ToString());
-                    if (rowFromDate == null | rowFromDate == string.Empty)
+                    if (rowFromDate == null || rowFromDate == string.Empty)
                     {
                         rowFromDate = startDate;
                     }

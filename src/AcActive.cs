@@ -20,11 +20,11 @@ namespace Deposit
 			isValidated = validate(acActiveStateDS, errorData,EntryEnum.New);
 			if(isValidated==true)
 			{
-				int ActiveType = int.Parse(acActiveStateDS.Tables[AcActiveStateTable.TABLE].Rows[0]["ActiveType"].ToString());
+				int activeType = int.Parse(acActiveStateDS.Tables[AcActiveStateTable.TABLE].Rows[0]["ActiveType"].ToString());
 				
-				string LnRecoveryCode = acActiveStateDS.Tables[AcActiveStateTable.TABLE].Rows[0]["LnRecoveryCode"].ToString();
+				string lnRecoveryCode = acActiveStateDS.Tables[AcActiveStateTable.TABLE].Rows[0]["LnRecoveryCode"].ToString();
 				AcActiveDB acActiveDB = new AcActiveDB();
-				return acActiveDB.post(acActiveStateDS, EntryEnum.New,ActiveType,LnRecoveryCode);
+				return acActiveDB.post(acActiveStateDS, EntryEnum.New,activeType,lnRecoveryCode);
 			}
 			return isValidated;
 		}
@@ -36,9 +36,9 @@ namespace Deposit
 			if(isValidated==true)
 			{
 
-				int ActiveType =int.Parse( acActiveStateDS.Tables[AcActiveStateTable.TABLE].Rows[0]["ActiveType"].ToString());
+				int activeType =int.Parse( acActiveStateDS.Tables[AcActiveStateTable.TABLE].Rows[0]["ActiveType"].ToString());
 				AcActiveDB acActiveDB = new AcActiveDB();
-				return acActiveDB.post(acActiveStateDS, EntryEnum.Modify,ActiveType,acActiveStateDS.Tables[AcActiveStateTable.TABLE].Rows[0]["LnRecoveryCode"].ToString());
+				return acActiveDB.post(acActiveStateDS, EntryEnum.Modify,activeType,acActiveStateDS.Tables[AcActiveStateTable.TABLE].Rows[0]["LnRecoveryCode"].ToString());
 			}
 			return isValidated;
 		}
@@ -47,9 +47,9 @@ namespace Deposit
 			try
 			{
 				BusinessHelper.FillDeleteFlag(acActiveStateDS,  AcActiveStateTable.TABLE,  AcActiveStateTable.ACACTIVESTATEID_FLD);
-				int ActiveType =int.Parse( acActiveStateDS.Tables[AcActiveStateTable.TABLE].Rows[0]["ActiveType"].ToString());
+				int activeType =int.Parse( acActiveStateDS.Tables[AcActiveStateTable.TABLE].Rows[0]["ActiveType"].ToString());
 				AcActiveDB acActiveDB = new AcActiveDB();
-				return acActiveDB.post(acActiveStateDS, EntryEnum.Delete,ActiveType,acActiveStateDS.Tables[AcActiveStateTable.TABLE].Rows[0]["LnRecoveryCode"].ToString());
+				return acActiveDB.post(acActiveStateDS, EntryEnum.Delete,activeType,acActiveStateDS.Tables[AcActiveStateTable.TABLE].Rows[0]["LnRecoveryCode"].ToString());
 			}
 			catch
 			{
@@ -104,9 +104,9 @@ namespace Deposit
 				string strLnRecoveryCode = activeRow["LnRecoveryCode"].ToString();
 				if(strLnRecoveryCode == null || strLnRecoveryCode == String.Empty)
 				{
-					int ActiveType =int.Parse( activeRow["ActiveType"].ToString());
+					int activeType =int.Parse( activeRow["ActiveType"].ToString());
 
-					if(ActiveType == 8)
+					if(activeType == 8)
 					{
 						// For AutoRenewalStopped and UnStopped 
 						lastActiveType = acactivedb.getLastActiveType(activeRow["AcSubId"].ToString(),null,"EntityID IN('#RNWSTOP','#ACTRNWSTOP')");
@@ -117,7 +117,7 @@ namespace Deposit
 						BusinessRules.SubAccount subAccount = new BusinessRules.SubAccount();
 						lastActiveType = subAccount.getActiveType(activeRow["AcSubId"].ToString());
 					}
-					switch(ActiveType)
+					switch(activeType)
 					{
 						case 0: if(lastActiveType == 0)
 								{

@@ -93,7 +93,7 @@ namespace Deposit
 			if(!activeRow.IsNull("EntityId") && activeRow["EntityId"].ToString() == "#ACTRNWSTOP") // If Revoking Auto renew stop 
 			{
 				lastActiveType = acactivedb.getLastActiveType(activeRow["AcSubId"].ToString(),null,"EntityID IN('#RNWSTOP','#ACTRNWSTOP')");
-				if(lastActiveType != 8) // Checking the account is Auto Renew Stopped or not 
+				if(lastActiveType != (int)ActiveType.Close) // Checking the account is Auto Renew Stopped or not 
 				{
 					isValidated &= BusinessHelper.logerror(string.Empty, "This is not Auto renew stopped Account,So Revoke Auto renew stop is not required," + 
 						"Verify Account Number", errorData);
@@ -106,7 +106,7 @@ namespace Deposit
 				{
 					int activeType =int.Parse( activeRow["ActiveType"].ToString());
 
-					if(activeType == 8)
+					if(activeType == (int)ActiveType.Close)
 					{
 						// For AutoRenewalStopped and UnStopped 
 						lastActiveType = acactivedb.getLastActiveType(activeRow["AcSubId"].ToString(),null,"EntityID IN('#RNWSTOP','#ACTRNWSTOP')");
@@ -119,24 +119,24 @@ namespace Deposit
 					}
 					switch(activeType)
 					{
-						case 0: if(lastActiveType == 0)
+						case (int)ActiveType.Active: if(lastActiveType == (int)ActiveType.Active)
 								{
 									isValidated &= BusinessHelper.logerror(string.Empty, "This is Active Account,DeActivation is not required,"+
 										"Verify Account Number", errorData);
 								}
 							break;
-						case 1: if(lastActiveType == 1)
+						case (int)ActiveType.InActive: if(lastActiveType == (int)ActiveType.InActive)
 								{
 									isValidated &= BusinessHelper.logerror(string.Empty, "This is already InActive Account,Re InActivation is not required,"+
 										"Verify Account Number", errorData);
 								}
-								else if(lastActiveType == 2)
+								else if(lastActiveType == (int)ActiveType.Dormant)
 								{
 									isValidated &= BusinessHelper.logerror(string.Empty, "This is already Dormant Account,InActivation is restricted,"+
 										"Verify Account Number", errorData);
 								}
 							break;
-						case 8: if(lastActiveType == 8)
+						case (int)ActiveType.Close: if(lastActiveType == (int)ActiveType.Close)
 								{
 									isValidated &= BusinessHelper.logerror(string.Empty, "This Account auto renewal feature already stopped, Verify account number",errorData);
 								}
@@ -234,7 +234,7 @@ namespace Deposit
 						drActiveMast[AcActiveStateTable.ACHEADID_FLD] = drInAc[AcMastTable.ACPARENTID_FLD];
 						drActiveMast[AcActiveStateTable.ACSUBID_FLD] =  drInAc[AcMastTable.ACMASTID_FLD];
 						drActiveMast[AcActiveStateTable.DT_FLD] = todt;
-						drActiveMast[AcActiveStateTable.ACTIVETYPE_FLD] = 1;
+						drActiveMast[AcActiveStateTable.ACTIVETYPE_FLD] = (int)ActiveType.InActive;
 						drActiveMast[AcActiveStateTable.MID_FLD] = "#BINACTIVE";
 						drActiveMast[AcActiveStateTable.OID_FLD] = strUserID;
 						drActiveMast[AcActiveStateTable.UN_FLD] = strUserName;
@@ -249,7 +249,7 @@ namespace Deposit
 				result=true;
 			}
 			else
-				result=ac.post(dsAc,EntryEnum.New,1);
+				result=ac.post(dsAc,EntryEnum.New,(int)ActiveType.InActive);
 			return result;
 		}
 		/// <summary>
@@ -315,7 +315,7 @@ namespace Deposit
 						drActiveMast[AcActiveStateTable.ACHEADID_FLD] = drInAc[AcMastTable.ACPARENTID_FLD];
 						drActiveMast[AcActiveStateTable.ACSUBID_FLD] =  drInAc[AcMastTable.ACMASTID_FLD];
 						drActiveMast[AcActiveStateTable.DT_FLD] = todt;
-						drActiveMast[AcActiveStateTable.ACTIVETYPE_FLD] = 2;
+						drActiveMast[AcActiveStateTable.ACTIVETYPE_FLD] = (int)ActiveType.Dormant;
 						drActiveMast[AcActiveStateTable.MID_FLD] = "#BDORMANT";
 						drActiveMast[AcActiveStateTable.OID_FLD] = strUserId;
 						drActiveMast[AcActiveStateTable.UN_FLD] = strUserName;
@@ -329,7 +329,7 @@ namespace Deposit
 				result=true;
 			}
 			else
-				result=ac.post(dsAc,EntryEnum.New,2);
+				result=ac.post(dsAc,EntryEnum.New,(int)ActiveType.Dormant);
 			return result;
 		}
 		public string getLastLnRecoveryCode(string acsubId, string wefdt )

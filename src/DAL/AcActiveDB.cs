@@ -40,9 +40,9 @@ namespace Deposit.DAL
                     if ((lnRecoveryCode == null || lnRecoveryCode == string.Empty) && activeType!=(int)ActiveType.Close)
                     {
                         SubAccountDB dacExtra = new SubAccountDB();
-                        foreach (DataRow rAcAcTiVe in acActiveStateDS.Tables["AcActiveState"].Rows)
+                        foreach (DataRow rAcActive in acActiveStateDS.Tables["AcActiveState"].Rows)
                         {
-                            DataSet dsAcExtra = dacExtra.getAcExtaRowByAcMastID(rAcAcTiVe["AcsubId"].ToString());
+                            DataSet dsAcExtra = dacExtra.getAcExtaRowByAcMastID(rAcActive["AcsubId"].ToString());
                             dsAcExtra.Tables[0].TableName = "AcExtra";
                             DataRow rAcExtra = dsAcExtra.Tables["AcExtra"].Rows[0];
                             if (entry == EntryEnum.Delete)
@@ -50,11 +50,11 @@ namespace Deposit.DAL
                                 // a deleted entry leaves the account in the state of its last live entry
                                 object lastType = DbQuery.scalar(null, dbTran, "SELECT TOP 1 ActiveType FROM AcActiveState " + Common.Settings.dbNoLockString
                                     + " WHERE AcSubId = @id AND R = 0 AND T = 0 AND ISNULL(LnRecoveryCode, '') = '' AND ActiveType <> " + (int)ActiveType.Close
-                                    + " ORDER BY DT DESC, TNO DESC", "@id", rAcAcTiVe["AcsubId"].ToString());
+                                    + " ORDER BY DT DESC, TNO DESC", "@id", rAcActive["AcsubId"].ToString());
                                 activeType = lastType == null ? 0 : Convert.ToInt32(lastType);
                             }
                             rAcExtra["ActiveType"] = activeType;
-                            rAcExtra["Edt"] = Utility.CleanDate(rAcAcTiVe["EDT"].ToString());
+                            rAcExtra["Edt"] = Utility.CleanDate(rAcActive["EDT"].ToString());
 
                             db.updateDataSetDirect(dsAcExtra, entry, dbTran);
                             db.UpdateDataForHO(dsAcExtra, entry, dbTran, "AcExtra", "AcExtraId");

@@ -92,8 +92,7 @@ namespace Deposit.DAL
             DataBase mydb = new DataBase();
             using (IDbConnection conn = mydb.GetConnection())
             {
-                DataSet returnDataset = mydb.ExecuteDataset(conn, CommandType.Text, strsql);
-                return returnDataset;
+                return mydb.ExecuteDataset(conn, CommandType.Text, strsql);
             }
         }
 
@@ -106,8 +105,7 @@ namespace Deposit.DAL
             DataBase mydb = new DataBase();
             using (IDbConnection conn = mydb.GetConnection())
             {
-                DataSet returnDataset = mydb.ExecuteDataset(conn, CommandType.Text, strsql);
-                return returnDataset;
+                return mydb.ExecuteDataset(conn, CommandType.Text, strsql);
             }
         }
 
@@ -126,8 +124,7 @@ namespace Deposit.DAL
            DataBase mydb = new DataBase();
             using (IDbConnection conn = mydb.GetConnection())
             {
-                DataSet returnDataset = mydb.ExecuteDataset(conn, CommandType.Text, strsql);
-                return returnDataset;
+                return mydb.ExecuteDataset(conn, CommandType.Text, strsql);
             }
         }
 
@@ -170,8 +167,7 @@ namespace Deposit.DAL
             DataBase mydb = new DataBase();
             using (IDbConnection conn = mydb.GetConnection())
             {
-                DataSet returnDataset = mydb.ExecuteDataset(conn, CommandType.Text, strsql);
-                return returnDataset;
+                return mydb.ExecuteDataset(conn, CommandType.Text, strsql);
             }
         }
 
@@ -190,8 +186,7 @@ namespace Deposit.DAL
             DataBase mydb = new DataBase();
             using (IDbConnection conn = mydb.GetConnection())
             {
-                DataSet returnDataset = mydb.ExecuteDataset(conn, CommandType.Text, strsql);
-                return returnDataset;
+                return mydb.ExecuteDataset(conn, CommandType.Text, strsql);
             }
         }
 

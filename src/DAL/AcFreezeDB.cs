@@ -89,8 +89,7 @@ namespace Deposit.DAL
             DataBase mydb = new DataBase();
             using (IDbConnection conn = mydb.GetConnection())
             {
-                DataSet returnDataset = mydb.ExecuteDataset(conn, CommandType.Text, strsql);
-                return returnDataset;
+                return mydb.ExecuteDataset(conn, CommandType.Text, strsql);
             }
         }
 
@@ -103,8 +102,7 @@ namespace Deposit.DAL
             DataBase mydb = new DataBase();
             using (IDbConnection conn = mydb.GetConnection())
             {
-                DataSet returnDataset = mydb.ExecuteDataset(conn, CommandType.Text, strsql);
-                return returnDataset;
+                return mydb.ExecuteDataset(conn, CommandType.Text, strsql);
             }
         }
 
@@ -231,8 +229,7 @@ namespace Deposit.DAL
             DataBase mydb = new DataBase();
             using (IDbConnection conn = mydb.GetConnection())
             {
-                DataSet returnDataset = mydb.ExecuteDataset(conn, CommandType.Text, strsql);
-                return returnDataset;
+                return mydb.ExecuteDataset(conn, CommandType.Text, strsql);
             }
         }
     }

@@ -96,8 +96,8 @@ namespace Deposit
 
             DateTime dt = DateTime.Parse(acRow["AcOpenDt"].ToString());
             Nomast nomast = new Nomast();
-            Number numberDataSet = nomast.getNoConfig(nomastID, dt);
-            acRow["noEntryType"] = numberDataSet.noEntryType;
+            Number number = nomast.getNoConfig(nomastID, dt);
+            acRow["noEntryType"] = number.noEntryType;
 
             Common.Model.Account myAccountModel = account.getAcProperties(acRow["AcParentId"].ToString());
             acRow["BalSheet"] = myAccountModel.balsheet;
@@ -405,8 +405,8 @@ namespace Deposit
 
         public void fillExtraTablesByID(DS.AcRentMastDS acRentMastDS, string acMastID)
         {
-            AcRentMastDB dbCountry = new AcRentMastDB();
-            dbCountry.fillExtraTablesByID(acRentMastDS, acMastID);
+            AcRentMastDB acRentMastDB = new AcRentMastDB();
+            acRentMastDB.fillExtraTablesByID(acRentMastDS, acMastID);
         }
 
         /// <summary>

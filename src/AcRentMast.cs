@@ -59,7 +59,7 @@ namespace Deposit
         {
             try
             {
-                BusinessHelper.FillDeleteFlag((DataSet)acRentMastDS, "Acmast", "AcmastID");
+                BusinessHelper.FillDeleteFlag(acRentMastDS, "Acmast", "AcmastID");
 
                 AcRentMastDB acRentMastDB = new AcRentMastDB();
                 return acRentMastDB.post(acRentMastDS, EntryEnum.Delete);
@@ -75,7 +75,7 @@ namespace Deposit
             try
             {
                 DataBase dbo = new DataBase();
-                dbo.postanyway((DataSet)acRentMastDS, entry);
+                dbo.postanyway(acRentMastDS, entry);
                 return true;
             }
             catch
@@ -110,7 +110,7 @@ namespace Deposit
             {
                 Party party;
                 party = new Party();
-                party.updatePartySharedFieldList((DataSet)acRentMastDS, acRow["PartyMastId"].ToString());
+                party.updatePartySharedFieldList(acRentMastDS, acRow["PartyMastId"].ToString());
             }
             DataRow rentRow = acRentMastDS.Tables["AcRent"].Rows[0];
             rentRow["Dt"] = acRow["AcOpenDt"];
@@ -327,7 +327,7 @@ namespace Deposit
                     AcRentMastDB acRentMastDB = new AcRentMastDB();
 
                     int ipPledgedonce = (int)configMast.getConfigNByID("#CM499");
-                    decimal totBalAmount = new decimal(0);
+                    decimal totBalAmount = 0m;
                     BusinessRules.Account account = new BusinessRules.Account();
                     bool hasPledged = false;
                     foreach (DataRow pledgLoanrow in myPledgeDPTable.Rows)
@@ -382,7 +382,7 @@ namespace Deposit
                         }
                     }
 
-                    if ((rowValid == true && hasPledged != false) && totBalAmount == new decimal(0))
+                    if ((rowValid == true && hasPledged != false) && totBalAmount == 0m)
                     {
                         rowValid &= BusinessHelper.logerror(string.Empty,
                                                              "Pledged deposit total balance amount is Zero(0), is not allowed, Verify",
@@ -529,7 +529,7 @@ namespace Deposit
                 DateTime rentStDt = DateTime.Parse(rentMastDS.Tables[0].Rows[0]["RentFromDt"].ToString());
                 DateTime rentMatDt = DateTime.Parse(toDt);
                 decimal rentAmount = decimal.Parse(rentMastDS.Tables[0].Rows[0]["RentAmt"].ToString());
-                decimal totalOD = new decimal(0), totalCURR = new decimal(0);
+                decimal totalOD = 0m, totalCURR = 0m;
 
                 while (rentStDt <= rentMatDt)
                 {
@@ -547,7 +547,7 @@ namespace Deposit
                             rentStDt = rentStDt.AddMonths(rentIntvl);
                             break;
                         case 2:
-                            rentStDt = rentStDt.AddDays((double)rentIntvl);
+                            rentStDt = rentStDt.AddDays(rentIntvl);
                             break;
                         default:
                             rentStDt = rentStDt.AddYears(rentIntvl);
@@ -594,7 +594,7 @@ namespace Deposit
             {
                 balAmt = dbo.ExecuteScalar(conn, CommandType.Text, amtQuery);
             }
-            return balAmt == null || balAmt == DBNull.Value ? new decimal(0) : decimal.Parse(balAmt.ToString());
+            return balAmt == null || balAmt == DBNull.Value ? 0m : decimal.Parse(balAmt.ToString());
         }
 
 

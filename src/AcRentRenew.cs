@@ -43,7 +43,7 @@ namespace Deposit
         {
             try
             {
-                BusinessHelper.FillDeleteFlag((DataSet)acRentRenewDS,"RentMast","RentMastID");
+                BusinessHelper.FillDeleteFlag(acRentRenewDS,"RentMast","RentMastID");
 
                 AcRentRenewDB dbAcRentRenew = new AcRentRenewDB();
                 return dbAcRentRenew.post(acRentRenewDS, EntryEnum.Delete);
@@ -61,7 +61,7 @@ namespace Deposit
             try
             {
                 DataBase dbo = new DataBase();
-                dbo.postanyway((DataSet)acRentRenewDS, entry);
+                dbo.postanyway(acRentRenewDS, entry);
                 return true;
             }
             catch

@@ -34,10 +34,10 @@ namespace Deposit.DAL
 				{	
 					myTransaction = conn.BeginTransaction(IsolationLevel.ReadCommitted);
 
-					db.prepareDsForUpdation((DataSet)rentAmendDS, "RentAmend", entry);					
-					db.TrackUpdate((DataSet)rentAmendDS, entry, myTransaction, "RentAmend", "RentAmendId");					
-					db.UpdateDataset((DataSet)rentAmendDS, entry, myTransaction, "RentAmend", "RentAmendId");
-					db.UpdateDataForHO((DataSet)rentAmendDS, entry, myTransaction, "RentAmend", "RentAmendId");
+					db.prepareDsForUpdation(rentAmendDS, "RentAmend", entry);					
+					db.TrackUpdate(rentAmendDS, entry, myTransaction, "RentAmend", "RentAmendId");					
+					db.UpdateDataset(rentAmendDS, entry, myTransaction, "RentAmend", "RentAmendId");
+					db.UpdateDataForHO(rentAmendDS, entry, myTransaction, "RentAmend", "RentAmendId");
 
 					myTransaction.Commit();
 					return true;
@@ -58,7 +58,7 @@ namespace Deposit.DAL
 			DataBase db=new DataBase();
 			using(IDbConnection conn = db.GetConnection())
 			{
-				db.FillDatasetByID((DataSet)rentAmendDS, conn, "RentAmendId", rentAmendId);
+				db.FillDatasetByID(rentAmendDS, conn, "RentAmendId", rentAmendId);
 			}
 		}
 

@@ -21,10 +21,10 @@ namespace Deposit.DAL
 				{
 					myTransaction = conn.BeginTransaction(IsolationLevel.ReadCommitted);
 
-					db.prepareDsForUpdation((DataSet)rentCabMastDS, "RentCabMast", entry);
-					db.TrackUpdate((DataSet)rentCabMastDS, entry, myTransaction, "RentCabMast", "RentCabMastId");
-					db.UpdateDataset((DataSet)rentCabMastDS, entry, myTransaction, "RentCabMast", "RentCabMastId");
-					db.UpdateDataForHO((DataSet)rentCabMastDS, entry, myTransaction, "RentCabMast", "RentCabMastId");
+					db.prepareDsForUpdation(rentCabMastDS, "RentCabMast", entry);
+					db.TrackUpdate(rentCabMastDS, entry, myTransaction, "RentCabMast", "RentCabMastId");
+					db.UpdateDataset(rentCabMastDS, entry, myTransaction, "RentCabMast", "RentCabMastId");
+					db.UpdateDataForHO(rentCabMastDS, entry, myTransaction, "RentCabMast", "RentCabMastId");
 
 					myTransaction.Commit();
 					return true;
@@ -41,7 +41,7 @@ namespace Deposit.DAL
 			DataBase db = new DataBase();
 			using(IDbConnection conn = db.GetConnection())
 			{
-				db.FillDatasetByID((DataSet)rentCabMastDS, conn, "RentCabMastId", rentCabMastId);
+				db.FillDatasetByID(rentCabMastDS, conn, "RentCabMastId", rentCabMastId);
 			}
 		}
 

@@ -21,10 +21,10 @@ namespace Deposit.DAL
 				{
 					myTransaction = conn.BeginTransaction(IsolationLevel.ReadCommitted);
 
-					db.prepareDsForUpdation((DataSet)rentItMastDS, "RentItMast", entry);
-					db.TrackUpdate((DataSet)rentItMastDS, entry, myTransaction, "RentItMast", "RentItMastId");
-					db.UpdateDataset((DataSet)rentItMastDS, entry, myTransaction, "RentItMast", "RentItMastId");
-					db.UpdateDataForHO((DataSet)rentItMastDS, entry, myTransaction, "RentItMast", "RentItMastId");
+					db.prepareDsForUpdation(rentItMastDS, "RentItMast", entry);
+					db.TrackUpdate(rentItMastDS, entry, myTransaction, "RentItMast", "RentItMastId");
+					db.UpdateDataset(rentItMastDS, entry, myTransaction, "RentItMast", "RentItMastId");
+					db.UpdateDataForHO(rentItMastDS, entry, myTransaction, "RentItMast", "RentItMastId");
 
 					myTransaction.Commit();
 					return true;
@@ -41,7 +41,7 @@ namespace Deposit.DAL
 			DataBase db = new DataBase();
 			using(IDbConnection conn = db.GetConnection())
 			{
-				db.FillDatasetByID((DataSet)rentItMastDS, conn, "RentItMastId", rentItMastId);
+				db.FillDatasetByID(rentItMastDS, conn, "RentItMastId", rentItMastId);
 			}
 		}
 

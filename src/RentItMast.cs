@@ -77,8 +77,7 @@ namespace Deposit
 
 		private bool validate(RentItMastDS rentItMastDS, ErrorData errorData, EntryEnum entry)
 		{
-			bool isValid = true;
-			return isValid;
+			return true;
 		}
 		#endregion
 

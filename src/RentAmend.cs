@@ -94,9 +94,7 @@ namespace Deposit
 		// validate
 		private  bool validate(Deposit.DS.RentAmendDS rentAmendDS, Common.ErrorData errorData, Common.EntryEnum entry)
 		{
-			bool isValidated = true;
-
-			return isValidated;
+			return true;
 
 		}
 		

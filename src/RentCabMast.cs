@@ -23,8 +23,8 @@ namespace Deposit
 			isValidated = validate(rentCabMastDS, errorData, EntryEnum.NEW);
 			if (isValidated)
 			{
-				RentCabMastDB rentCABMASTDB = new RentCabMastDB();
-				isValidated = rentCABMASTDB.post(rentCabMastDS, EntryEnum.NEW);
+				RentCabMastDB rentCabMastDB = new RentCabMastDB();
+				isValidated = rentCabMastDB.post(rentCabMastDS, EntryEnum.NEW);
 			}
 			return isValidated;
 		}
@@ -35,8 +35,8 @@ namespace Deposit
 			isValidated = validate(rentCabMastDS, errorData, EntryEnum.MODIFY);
 			if (isValidated)
 			{
-				RentCabMastDB rentCABMASTDB = new RentCabMastDB();
-				isValidated = rentCABMASTDB.post(rentCabMastDS, EntryEnum.MODIFY);
+				RentCabMastDB rentCabMastDB = new RentCabMastDB();
+				isValidated = rentCabMastDB.post(rentCabMastDS, EntryEnum.MODIFY);
 			}
 			return isValidated;
 		}
@@ -46,8 +46,8 @@ namespace Deposit
 			try
 			{
 				BusinessHelper.FillDeleteFlag(rentCabMastDS, "RentcabMast", "RentCabMastId");
-				RentCabMastDB rentCABMASTDB = new RentCabMastDB();
-				return rentCABMASTDB.post(rentCabMastDS, EntryEnum.DELETE);
+				RentCabMastDB rentCabMastDB = new RentCabMastDB();
+				return rentCabMastDB.post(rentCabMastDS, EntryEnum.DELETE);
 			}
 			catch
 			{
@@ -169,20 +169,20 @@ namespace Deposit
 		#region Public Methods
 		public void fillByID(RentCabMastDS rentCabMastDS, string rentCabMastId)
 		{
-			RentCabMastDB rentCABMASTDB = new RentCabMastDB();
-			rentCABMASTDB.fillByID(rentCabMastDS, rentCabMastId);
+			RentCabMastDB rentCabMastDB = new RentCabMastDB();
+			rentCabMastDB.fillByID(rentCabMastDS, rentCabMastId);
 		}
 
 		public DataSet getentityproperty(string rentCabMastId)
 		{
-			RentCabMastDB rentCABMASTDB = new RentCabMastDB();
-			return rentCABMASTDB.getentityproperty(rentCabMastId);
+			RentCabMastDB rentCabMastDB = new RentCabMastDB();
+			return rentCabMastDB.getentityproperty(rentCabMastId);
 		}
 
 		public DataSet rentCabMastList(string filterConditon)
 		{
-			RentCabMastDB rentCABMASTDB = new RentCabMastDB();
-			return rentCABMASTDB.rentCabMastList(filterConditon);
+			RentCabMastDB rentCabMastDB = new RentCabMastDB();
+			return rentCabMastDB.rentCabMastList(filterConditon);
 		}
 		#endregion
 

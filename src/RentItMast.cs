@@ -22,8 +22,8 @@ namespace Deposit
 			isValidated = validate(rentItMastDS, errorData, EntryEnum.NEW);
 			if (isValidated)
 			{
-				RentItMastDB rentITMASTDB = new RentItMastDB();
-				isValidated = rentITMASTDB.post(rentItMastDS, EntryEnum.NEW);
+				RentItMastDB rentItMastDB = new RentItMastDB();
+				isValidated = rentItMastDB.post(rentItMastDS, EntryEnum.NEW);
 			}
 			return isValidated;
 		}
@@ -34,8 +34,8 @@ namespace Deposit
 			isValidated = validate(rentItMastDS, errorData, EntryEnum.MODIFY);
 			if (isValidated)
 			{
-				RentItMastDB rentITMASTDB = new RentItMastDB();
-				isValidated = rentITMASTDB.post(rentItMastDS, EntryEnum.MODIFY);
+				RentItMastDB rentItMastDB = new RentItMastDB();
+				isValidated = rentItMastDB.post(rentItMastDS, EntryEnum.MODIFY);
 			}
 			return isValidated;
 		}
@@ -45,8 +45,8 @@ namespace Deposit
 			try
 			{
 				BusinessHelper.FillDeleteFlag(rentItMastDS, "RentItMast", "RentItMastId");
-				RentItMastDB rentITMASTDB = new RentItMastDB();
-				return rentITMASTDB.post(rentItMastDS, EntryEnum.DELETE);
+				RentItMastDB rentItMastDB = new RentItMastDB();
+				return rentItMastDB.post(rentItMastDS, EntryEnum.DELETE);
 			}
 			catch
 			{
@@ -84,20 +84,20 @@ namespace Deposit
 		#region Public Methods
 		public void fillByID(RentItMastDS rentItMastDS, string rentItMastId)
 		{
-			RentItMastDB rentITMASTDB = new RentItMastDB();
-			rentITMASTDB.fillByID(rentItMastDS, rentItMastId);
+			RentItMastDB rentItMastDB = new RentItMastDB();
+			rentItMastDB.fillByID(rentItMastDS, rentItMastId);
 		}
 
 		public DataSet getentityproperty(string rentItMastId)
 		{
-			RentItMastDB rentITMASTDB = new RentItMastDB();
-			return rentITMASTDB.getentityproperty(rentItMastId);
+			RentItMastDB rentItMastDB = new RentItMastDB();
+			return rentItMastDB.getentityproperty(rentItMastId);
 		}
 
         public DataSet getRentItMastGroupList(string paraCondiString)
         {
-            RentItMastDB rentITMASTDB = new RentItMastDB();
-            return rentITMASTDB.getRentItMastGroupList(paraCondiString);
+            RentItMastDB rentItMastDB = new RentItMastDB();
+            return rentItMastDB.getRentItMastGroupList(paraCondiString);
         }
 
         #endregion

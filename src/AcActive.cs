@@ -20,11 +20,11 @@ namespace Deposit
 			isValidated = validate(acActiveStateDS, errorData,EntryEnum.New);
 			if(isValidated==true)
 			{
-				int ActiveType = int.Parse(acActiveStateDS.Tables[AcActiveStateTable.TABLE].Rows[0]["ActiveType"].ToString());
+				int activeType = int.Parse(acActiveStateDS.Tables[AcActiveStateTable.TABLE].Rows[0]["ActiveType"].ToString());
 				
-				string LnRecoveryCode = acActiveStateDS.Tables[AcActiveStateTable.TABLE].Rows[0]["LnRecoveryCode"].ToString();
+				string lnRecoveryCode = acActiveStateDS.Tables[AcActiveStateTable.TABLE].Rows[0]["LnRecoveryCode"].ToString();
 				AcActiveDB acActiveDB = new AcActiveDB();
-				return acActiveDB.post(acActiveStateDS, EntryEnum.New,ActiveType,LnRecoveryCode);
+				return acActiveDB.post(acActiveStateDS, EntryEnum.New,activeType,lnRecoveryCode);
 			}
 			return isValidated;
 		}
@@ -36,9 +36,9 @@ namespace Deposit
 			if(isValidated==true)
 			{
 
-				int ActiveType =int.Parse( acActiveStateDS.Tables[AcActiveStateTable.TABLE].Rows[0]["ActiveType"].ToString());
+				int activeType =int.Parse( acActiveStateDS.Tables[AcActiveStateTable.TABLE].Rows[0]["ActiveType"].ToString());
 				AcActiveDB acActiveDB = new AcActiveDB();
-				return acActiveDB.post(acActiveStateDS, EntryEnum.Modify,ActiveType,acActiveStateDS.Tables[AcActiveStateTable.TABLE].Rows[0]["LnRecoveryCode"].ToString());
+				return acActiveDB.post(acActiveStateDS, EntryEnum.Modify,activeType,acActiveStateDS.Tables[AcActiveStateTable.TABLE].Rows[0]["LnRecoveryCode"].ToString());
 			}
 			return isValidated;
 		}
@@ -47,9 +47,9 @@ namespace Deposit
 			try
 			{
 				BusinessHelper.FillDeleteFlag(acActiveStateDS,  AcActiveStateTable.TABLE,  AcActiveStateTable.ACACTIVESTATEID_FLD);
-				int ActiveType =int.Parse( acActiveStateDS.Tables[AcActiveStateTable.TABLE].Rows[0]["ActiveType"].ToString());
+				int activeType =int.Parse( acActiveStateDS.Tables[AcActiveStateTable.TABLE].Rows[0]["ActiveType"].ToString());
 				AcActiveDB acActiveDB = new AcActiveDB();
-				return acActiveDB.post(acActiveStateDS, EntryEnum.Delete,ActiveType,acActiveStateDS.Tables[AcActiveStateTable.TABLE].Rows[0]["LnRecoveryCode"].ToString());
+				return acActiveDB.post(acActiveStateDS, EntryEnum.Delete,activeType,acActiveStateDS.Tables[AcActiveStateTable.TABLE].Rows[0]["LnRecoveryCode"].ToString());
 			}
 			catch
 			{
@@ -93,7 +93,7 @@ namespace Deposit
 			if(!activeRow.IsNull("EntityId") && activeRow["EntityId"].ToString() == "#ACTRNWSTOP") // If Revoking Auto renew stop 
 			{
 				lastActiveType = acactivedb.getLastActiveType(activeRow["AcSubId"].ToString(),null,"EntityID IN('#RNWSTOP','#ACTRNWSTOP')");
-				if(lastActiveType != 8) // Checking the account is Auto Renew Stopped or not 
+				if(lastActiveType != (int)ActiveType.Close) // Checking the account is Auto Renew Stopped or not 
 				{
 					isValidated &= BusinessHelper.logerror(string.Empty, "This is not Auto renew stopped Account,So Revoke Auto renew stop is not required," + 
 						"Verify Account Number", errorData);
@@ -104,9 +104,9 @@ namespace Deposit
 				string strLnRecoveryCode = activeRow["LnRecoveryCode"].ToString();
 				if(strLnRecoveryCode == null || strLnRecoveryCode == String.Empty)
 				{
-					int ActiveType =int.Parse( activeRow["ActiveType"].ToString());
+					int activeType =int.Parse( activeRow["ActiveType"].ToString());
 
-					if(ActiveType == 8)
+					if(activeType == (int)ActiveType.Close)
 					{
 						// For AutoRenewalStopped and UnStopped 
 						lastActiveType = acactivedb.getLastActiveType(activeRow["AcSubId"].ToString(),null,"EntityID IN('#RNWSTOP','#ACTRNWSTOP')");
@@ -117,26 +117,26 @@ namespace Deposit
 						BusinessRules.SubAccount subAccount = new BusinessRules.SubAccount();
 						lastActiveType = subAccount.getActiveType(activeRow["AcSubId"].ToString());
 					}
-					switch(ActiveType)
+					switch(activeType)
 					{
-						case 0: if(lastActiveType == 0)
+						case (int)ActiveType.Active: if(lastActiveType == (int)ActiveType.Active)
 								{
 									isValidated &= BusinessHelper.logerror(string.Empty, "This is Active Account,DeActivation is not required,"+
 										"Verify Account Number", errorData);
 								}
 							break;
-						case 1: if(lastActiveType == 1)
+						case (int)ActiveType.InActive: if(lastActiveType == (int)ActiveType.InActive)
 								{
 									isValidated &= BusinessHelper.logerror(string.Empty, "This is already InActive Account,Re InActivation is not required,"+
 										"Verify Account Number", errorData);
 								}
-								else if(lastActiveType == 2)
+								else if(lastActiveType == (int)ActiveType.Dormant)
 								{
 									isValidated &= BusinessHelper.logerror(string.Empty, "This is already Dormant Account,InActivation is restricted,"+
 										"Verify Account Number", errorData);
 								}
 							break;
-						case 8: if(lastActiveType == 8)
+						case (int)ActiveType.Close: if(lastActiveType == (int)ActiveType.Close)
 								{
 									isValidated &= BusinessHelper.logerror(string.Empty, "This Account auto renewal feature already stopped, Verify account number",errorData);
 								}
@@ -234,7 +234,7 @@ namespace Deposit
 						drActiveMast[AcActiveStateTable.ACHEADID_FLD] = drInAc[AcMastTable.ACPARENTID_FLD];
 						drActiveMast[AcActiveStateTable.ACSUBID_FLD] =  drInAc[AcMastTable.ACMASTID_FLD];
 						drActiveMast[AcActiveStateTable.DT_FLD] = todt;
-						drActiveMast[AcActiveStateTable.ACTIVETYPE_FLD] = 1;
+						drActiveMast[AcActiveStateTable.ACTIVETYPE_FLD] = (int)ActiveType.InActive;
 						drActiveMast[AcActiveStateTable.MID_FLD] = "#BINACTIVE";
 						drActiveMast[AcActiveStateTable.OID_FLD] = strUserID;
 						drActiveMast[AcActiveStateTable.UN_FLD] = strUserName;
@@ -249,7 +249,7 @@ namespace Deposit
 				result=true;
 			}
 			else
-				result=ac.post(dsAc,EntryEnum.New,1);
+				result=ac.post(dsAc,EntryEnum.New,(int)ActiveType.InActive);
 			return result;
 		}
 		/// <summary>
@@ -315,7 +315,7 @@ namespace Deposit
 						drActiveMast[AcActiveStateTable.ACHEADID_FLD] = drInAc[AcMastTable.ACPARENTID_FLD];
 						drActiveMast[AcActiveStateTable.ACSUBID_FLD] =  drInAc[AcMastTable.ACMASTID_FLD];
 						drActiveMast[AcActiveStateTable.DT_FLD] = todt;
-						drActiveMast[AcActiveStateTable.ACTIVETYPE_FLD] = 2;
+						drActiveMast[AcActiveStateTable.ACTIVETYPE_FLD] = (int)ActiveType.Dormant;
 						drActiveMast[AcActiveStateTable.MID_FLD] = "#BDORMANT";
 						drActiveMast[AcActiveStateTable.OID_FLD] = strUserId;
 						drActiveMast[AcActiveStateTable.UN_FLD] = strUserName;
@@ -329,7 +329,7 @@ namespace Deposit
 				result=true;
 			}
 			else
-				result=ac.post(dsAc,EntryEnum.New,2);
+				result=ac.post(dsAc,EntryEnum.New,(int)ActiveType.Dormant);
 			return result;
 		}
 		public string getLastLnRecoveryCode(string acsubId, string wefdt )
